@@ -372,7 +372,7 @@ public partial class gameSystem
             }
         }
 
-        public virtual void OnCancel(bool aIsAnimation, int aEffID)
+        public virtual void OnCancel(bool aIsAnimation, int aEffID = 0)
         {
             if (State != EState.Dead)
             {
@@ -618,10 +618,10 @@ public partial class gameSystem
                 {
                     VoiceReq(CBattleSetting.EMGBattleVoice.SUPER);
                 }
-                else if (action.cat == ActionCategory.Effect)
+                else if (action.cat == ActionCategory.NativeMagick)
                 {
                     // Voice ids come in pairs picked by coefA: Fire 0–1, Wind 2–3, Water 4–5,
-                    // Light 6–7, Dark 8–9, Effect 10–11. For example, Water with coefA 1 gives
+                    // Light 6–7, Dark 8–9, Native 10–11. For example, Water with coefA 1 gives
                     // voice 5.
                     VoiceReq((CBattleSetting.EMGBattleVoice)(10 + coefA));
                 }
@@ -649,7 +649,7 @@ public partial class gameSystem
                 {
                     VoiceReq((CBattleSetting.EMGBattleVoice)(8 + coefA));
                 }
-                else if (action.attr == MagickAttr.NON)
+                else if (action.attr == MagickAttr.Nothing)
                 {
                     VoiceReq(CBattleSetting.VOICE_NORMAL[coefN]);
                 }
@@ -680,7 +680,7 @@ public partial class gameSystem
 
                     if (setting != null)
                     {
-                        if (setting.type == Efe_2D_setting.Type.Local)
+                        if (setting.type == Efe_2D_setting.Type.Single)
                         {
                             Action<Efe_2D_setting, Transform> actor = (Efe_2D_setting aStg, Transform aTrans) =>
                             {

@@ -330,7 +330,7 @@ public partial class gameSystem
         private static void addSpecialEffect(SpecialEffect aSp, int aActionID, CBtlCharParam aActor, CBtlCharParam aFrom, CBtlCharParam aTo, List<ActResultTarget.Elements> aElementsList)
         {
             //　ターン変化系の特殊能力
-            if (aSp.type != EffectAbilityType.NONE && aActor.lottery(aSp.rate))
+            if (aSp.type != EffectAbilityType.Nil && aActor.lottery(aSp.rate))
             {
                 // EffectTarget.Me points to aFrom, which is the target rather than the actor when
                 // a counter effect calls this with the roles swapped.
@@ -354,9 +354,9 @@ public partial class gameSystem
                                 int tChangeNum = (int)aSp.GetValue(1);
                                 if (tChangeNum > 0)
                                 {
-                                    // NON here means a random element. The range 1..5 assumes the
-                                    // concrete elements follow NON in the enum.
-                                    if (tElm == MagickAttr.NON) { tElm = (MagickAttr)aActor._rand(1, 5); }
+                                    // Nothing here means a random element. The range 1..5 assumes the
+                                    // concrete elements follow Nothing in the enum.
+                                    if (tElm == MagickAttr.Nothing) { tElm = (MagickAttr)aActor._rand(1, 5); }
                                     aElementsList.Add(new ActResultTarget.Elements(aSp.type == EffectAbilityType.AddElement, tElm, tChangeNum, tTarget));
                                 }
                                 break;
@@ -523,7 +523,7 @@ public partial class gameSystem
             if (!aIsNoAttr)
             {
                 tDmgMagicPowerEffectRate += GetMagicPowerEffect(EffectAbilityType.AddAttrDamage, aAction.attr);
-                if (aAction.cat == ActionCategory.Magick)
+                if (aAction.cat == ActionCategory.NativeMagick)
                 {
                     tDmgMagicPowerEffectRate += GetMagicPowerEffect(EffectAbilityType.NativePowerPlus, aAction.attr);
                     tDmgMagicPowerEffectRate -= GetMagicPowerEffect(EffectAbilityType.NativePowerMinus, aAction.attr);
@@ -696,7 +696,7 @@ public partial class gameSystem
         /// <param name="aNum">数</param>
         private void addElement(CBtlCharParam aTarget, MagickAttr aAttr, int aNum, int aActionID)
         {
-            if (aAttr != MagickAttr.NON && Elements.IsAccess(aAttr) && ElementsMax.IsAccess(aAttr))
+            if (aAttr != MagickAttr.Nothing && Elements.IsAccess(aAttr) && ElementsMax.IsAccess(aAttr))
             {
                 // The added count is capped at the remaining capacity, and negative counts become
                 // 0.
@@ -710,7 +710,7 @@ public partial class gameSystem
         /// <param name="aNum">数</param>
         private void decElement(CBtlCharParam aTarget, MagickAttr aAttr, int aNum, int aActionID, bool aIsSteal)
         {
-            if (aAttr != MagickAttr.NON && Elements.IsAccess(aAttr) && ElementsMax.IsAccess(aAttr))
+            if (aAttr != MagickAttr.Nothing && Elements.IsAccess(aAttr) && ElementsMax.IsAccess(aAttr))
             {
                 // The removed count is capped at what is held.
                 aNum = MyMath.MinMax(aNum, 0, Elements[aAttr]);

@@ -176,7 +176,7 @@ public partial class CBtlCharParam : CBtlBase
 
 		if( mgCmd.ability != null ) {
 			foreach (var abi in mgCmd.ability) {
-				if( abi.type != EffectAbilityType.Nothing ) {
+				if( abi.type != EffectAbilityType.Nil ) {
 					aTypeList.Add( abi.type );
 					buff |= ParamFunc.EffectAbilityType2BuffFlg( abi.type );
 				}
@@ -197,7 +197,7 @@ public partial class CBtlCharParam : CBtlBase
 	/// <summary>
 	/// 技効果と瀕死時技効果の数値を返す。
 	/// </summary>
-	public float GetEquipValue(int aId, int aLv, EffectAbilityType aType, int aArgNo)
+	public float GetEquipValue(int aId, int aLv, EffectAbilityType aType, int aArgNo = 0)
 	{
 		float val = 0.0f;
 		if( PARAM_ACTION.IsAccess( aId ) ) {

@@ -489,7 +489,7 @@ public partial class gameSystem
                                         this._btnCnt = 0;
                                         if (0 < this._evolutionAfterId)
                                         {
-                                            CMenuBase.ButtonOK();
+                                            ButtonOK();
                                             this._magicDetail.Open(this._evolutionAfterId, KEY_DIR_25, -1, -1, -1, -1);
                                         }
                                     }
@@ -518,7 +518,7 @@ public partial class gameSystem
                                 if (0 < this._evolutionMagic)
                                 {
                                     int index = this._evolutionMagic - 1;
-                                    CMenuBase.ButtonOK();
+                                    ButtonOK();
                                     this._magicDetail.Open(CMenuBase.g._workUser.MagicId(index), KEY_DIR_25, CMenuBase.g._workUser.MagicLevel(index), CMenuBase.g._workUser.MagicExp(index), CMenuBase.g._workUser.MagicLevelUpExp(index), index);
                                 }
                             }
@@ -528,20 +528,20 @@ public partial class gameSystem
                         // cannot evolve are disabled in it. Otherwise an error is shown for 3000.
                         if (this._isEvolution())
                         {
-                            CMenuBase.ButtonOK();
-                            base.MagicBegin(1, DetailMode.LontTap, false, true, KEY_DIR_20, 0, 0, 0, 0, 0, 0, 89, -1, KEY_DIR_3);
+                            ButtonOK();
+                            this.MagicBegin(1, DetailMode.LontTap, false, true, KEY_DIR_20, 0, 0, 0, 0, 0, 0, 89, -1, KEY_DIR_3);
                             for (int i = 0; i < CMenuBase.g._workUser.MagicCnt; i++)
                             {
                                 if (!CMenuBase.g._workUser.IsMagicEvolution(i))
                                 {
-                                    base.MagicDisable(i);
+                                    this.MagicDisable(i);
                                 }
                             }
                             this._step = 1;
                         }
                         else
                         {
-                            CMenuBase.ButtonSound(0x12f);
+                            ButtonSound(0x12f);
                             base.ErrorDisp(Msg.MSG.ERROR_MAGIC_CANT_EVOLUTION, null, 3000f);
                         }
                         this._btnCnt = 0;
@@ -550,25 +550,25 @@ public partial class gameSystem
 
                 case 1:
                     CMenuBase.g.mdShowBtmText(Msg.MSG.BTM_MAGIC_LIST);
-                    if (!base.MagicRun())
+                    if (!this.MagicRun())
                     {
                         if (CMenuBase.g.mdTapCtrl(ref this._back_tap) == KEY_DIR_7)
                         {
                             CMenuBase.g.gameLibWork.not_flip_cnt = 1;
-                            base.MagicEnd(false);
+                            this.MagicEnd(false);
                             this._step = 0;
                         }
                     }
                     else
                     {
-                        base.Result = base.MagicResult();
+                        base.Result = this.MagicResult();
                         if (0 <= base.Result)
                         {
                             // The picked list index is stored 1-based. The required materials are
                             // then recomputed for the new base spell.
                             this._evolutionMagic = base.Result + 1;
                             this.EvolutionListUp();
-                            base.MagicEnd(false);
+                            this.MagicEnd(false);
                             this._step = 0;
                         }
                     }
@@ -652,7 +652,7 @@ public partial class gameSystem
 
                 case 1:
                     CMenuBase.g._mdMenuHeaderDraw(CLayoutSetting.HeaderY, Msg.MSG.MENU_HEADER_SELECT_FREE_MAGIC);
-                    base.MagicDraw(0, 0, 0, 0, true);
+                    this.MagicDraw(0, 0, 0, 0, true);
                     CMenuBase.g.mdTapDraw(ref this._back_tap, aIsTapTrg, -1, -1, 100, 100);
                     break;
 

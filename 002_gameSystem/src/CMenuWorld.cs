@@ -108,8 +108,8 @@ public partial class gameSystem
 
             g.mdSpriteDraw(736, aX + 110, aY + 74);    // 仮 魔法少女無しスプライト
 
-            int iRare = PARAM_MAGICGIRL[wFriend.magicGirl].rare;
-            int iAttr = PARAM_MAGICGIRL[wFriend.magicGirl].attr;
+            int iRare = (int)PARAM_MAGICGIRL[wFriend.magicGirl].rare;
+            int iAttr = (int)PARAM_MAGICGIRL[wFriend.magicGirl].attr;
             // アイコン＆各種枠
             g.mdIconFullDraw(SIconCtrl.EType.Chr, wFriend.magicGirl, aX + KEY_DIR_SHARP, aY + KEY_DIR_4, iRare, iAttr, 72, -1, 100);
 

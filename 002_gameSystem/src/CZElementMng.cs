@@ -356,9 +356,9 @@ public class CZElementMng : MonoBehaviour {
 
 	public void AddElmCount(CZElementOrb pElement) {
 		m_ElementList.Add(pElement);
-		// Orbs with attribute None join the list but are not counted. A counted attribute stops at
+		// Orbs with attribute Nothing join the list but are not counted. A counted attribute stops at
 		// its limit, while the orb is still added to the list.
-		if(pElement.GetElmAttr() != gameSystem.MagickAttr.None) {
+		if(pElement.GetElmAttr() != gameSystem.MagickAttr.Nothing) {
 			int iAttrId = (int)pElement.GetElmAttr() - 1;
 			if(m_aiElmCount[iAttrId] < m_aiElmMax[iAttrId]) {
 				m_aiElmCount[iAttrId]++;

@@ -318,7 +318,7 @@ public class CZGirlAwake
         bool _bActive = g._workUser.IsCanMagicGirlAwake(this.GirlIndex);
         // The button pattern changes with availability as well as the enabled flag passed to
         // mdTapDraw.
-        m_aAwake[0].SetPtnNo(gameSystem.ETapNew.Square, _bActive ? gameSystem.ETapNewState.Cancel : gameSystem.ETapNewState.Other);
+        m_aAwake[0].SetPtnNo(gameSystem.ETapNew.Square, _bActive ? gameSystem.ETapNewState.Negative : gameSystem.ETapNewState.Other);
         g.mdTapDraw(ref m_aAwake, _bActive, -1, -1);
     }
     //!< 現在強化ずみ情報

@@ -227,7 +227,7 @@ public class CZSpellList : MonoBehaviour
 				}
 				foreach( System.Collections.Generic.KeyValuePair<gameSystem.MagickAttr, int> ptr in m_pTask.GetCharParam().ElementSpells[i].elements )
 				{
-					if( ptr.Key == gameSystem.MagickAttr.Non )
+					if( ptr.Key == gameSystem.MagickAttr.Nothing )
 						continue;
 					// Element attributes map to slots 0..4 by value minus one; Non is skipped
 					// because it would index -1. Each spell owns DZ_ELM_BASE_NUM consecutive slots

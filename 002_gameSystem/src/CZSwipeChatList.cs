@@ -1,4 +1,4 @@
-using gameSystem;
+using static gameSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

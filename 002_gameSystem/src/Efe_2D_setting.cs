@@ -395,7 +395,7 @@ public class Efe_2D_setting : MonoBehaviour {
 	/// <param name="aZ">指定キャラのZ座標.</param>
 	/// <param name="aOffsetY">指定キャラの高さ分のYオフセット(足元座標からなので高さを足す).</param>
 	/// <param name="aRotY">Y座標の回転を変えたい場合.</param>
-	public void Move( float aX, float aY, float aZ, float aOffsetY, float aRotY )
+	public void Move( float aX, float aY, float aZ, float aOffsetY, float aRotY = 0f )
 	{
 		// aRotY is a local copy here, so any mirroring rotation added by MakePos is discarded.
 		// Only the position changes, and random spread is off.

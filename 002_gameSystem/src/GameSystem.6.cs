@@ -591,6 +591,8 @@ public partial class gameSystem
 
         if (mode == -1 || mode == 4)
         {
+            PARAM_L2D.Clear();
+            ParameterLoad<ParamL2D>("L2DParam", true, (newObj) => { PARAM_L2D[newObj.id] = newObj; });
             returnProc = 1;
         }
 
@@ -781,6 +783,8 @@ public partial class gameSystem
 
         if (mode == -1 || mode == KEY_DIR_10)
         {
+            PARAM_TIPS.Clear();
+            ParameterLoad<ParamTips>("TipsParam", true, (newObj) => { PARAM_TIPS[newObj.id] = newObj; });
             returnProc = 1;
         }
 

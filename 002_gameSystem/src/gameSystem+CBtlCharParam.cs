@@ -311,9 +311,9 @@ public partial class gameSystem
 					mahiCheck(out mahiEfeTime, out mahiEfeId);
 					argList.Add(mahiEfeTime);
 					argList.Add(mahiEfeId);
-					// Slot N is mapped to the selector action Enemy_1 plus N. SelectorActionToIDLv
+					// Slot N is mapped to the selector action FreeMin plus N. SelectorActionToIDLv
 					// reverses this for values below 11.
-					ret = mSelector.Select(ESelectorAction.Enemy_1 + aNo, aTargetNo, argList);
+					ret = mSelector.Select(ESelectorAction.FreeMin + aNo, aTargetNo, argList);
 				}
 			}
 
@@ -990,10 +990,10 @@ public partial class gameSystem
 				aActionLvOut = 1;
 				ret = true;
 			}
-			else if( aAction >= gameSystem.ESelectorAction.Enemy_1 && (int)aAction < 11 )
+			else if( aAction >= gameSystem.ESelectorAction.FreeMin && (int)aAction < 11 )
 			{
 				//通常行動の場合
-				int actNum = (int)( aAction - gameSystem.ESelectorAction.Enemy_1 );
+				int actNum = (int)( aAction - gameSystem.ESelectorAction.FreeMin );
 				if( mSelector.ActID.IsAccess( actNum ) )
 				{
 					aActionIDOut = mSelector.ActID[actNum];
@@ -1020,9 +1020,9 @@ public partial class gameSystem
 		*/
 		public PreMotion SelectorActionToPreMotion( ESelectorAction aAction )
 		{
-			if( aAction >= gameSystem.ESelectorAction.Enemy_1 && (int)aAction < 11 )
+			if( aAction >= gameSystem.ESelectorAction.FreeMin && (int)aAction < 11 )
 			{
-				int actNum = (int)( aAction - gameSystem.ESelectorAction.Enemy_1 );
+				int actNum = (int)( aAction - gameSystem.ESelectorAction.FreeMin );
 				if( mSelector.PreMo.IsAccess( actNum ) )
 				{
 					return mSelector.PreMo[actNum];

@@ -9,6 +9,7 @@ public partial class gameSystem
     /// </summary>
     private partial class CMagicGirlList
     {
+#if false // copies of the enums in gameSystem.33.cs, whose flag values the callers combine
         /// <summary>
         /// リストモード
         /// </summary>
@@ -29,6 +30,7 @@ public partial class gameSystem
             Number,
             Equip
         }
+#endif
 
         /// <summary>
         /// ソートボタン

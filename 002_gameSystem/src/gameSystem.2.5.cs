@@ -160,7 +160,7 @@ public partial class gameSystem
                     m_UserMagicList = g._workUser.CopyMagicList();
                     m_SortCtrl.Init(ref m_UserMagicList, CSortCtrl.EZ_SORT_MODE.MAGIC);
                     break;
-                case (int)EZ_LIST_MODE.UserCatalogue:
+                case (int)EZ_LIST_MODE.Equip:
                     _magicCnt = g._workUser.MagicCnt;
                     _magicMax = g._workUser.magicBox;
                     m_iListNum = _magicCnt;
@@ -363,7 +363,7 @@ public partial class gameSystem
 
             // In user catalogue mode, spells without parameters or that cannot be equipped are
             // never selectable.
-            if (m_iMode == (int)EZ_LIST_MODE.UserCatalogue && this.m_SortCtrl != null)
+            if (m_iMode == (int)EZ_LIST_MODE.Equip && this.m_SortCtrl != null)
             {
                 if (PARAM_ACTION.IsAccess(g._workUser.MagicId(aIndex)))
                 {

@@ -134,9 +134,9 @@ public partial class gameSystem{
 		menu_stat_img_set_flg = 0;
 
         Binding.exe_plugin_init();
-        sdcard_path = Binding.sdcard_path;
-        mem_path = Binding.mem_path;
-        pack_name = Binding.package_name;
+        sdcard_path = Binding.get_sdcard_path();
+        mem_path = Binding.get_mem_path();
+        pack_name = Binding.get_package_name();
         Binding.exe_plugin_end();
 
 		g2d_init( screen_width, screen_height );

@@ -696,7 +696,7 @@ public partial class gameSystem
         /// </summary>
         public bool SuperMagicAdd(int aId, int aPublishNo, DateTime aPublishDate)
         {
-            if (0 <= aId && aId < PARAM_ACTION.array.Length)
+            if (PARAM_ACTION.IsAccess(aId))
             {
                 // 重複チェック
                 foreach (WorkAction work in superMagicList)

@@ -116,6 +116,7 @@ public partial class gameSystem
 			}
 			return true;
 		}
+#if false // copy of CBannerCtrl.EZ_BANNER_SEQ in gameSystem.28.cs
 		public enum EZ_BANNER_SEQ
 		{
 			STEP_INIT,
@@ -125,6 +126,7 @@ public partial class gameSystem
 			STEP_WEBVIEW,
 			STEP_ERROR
 		}
+#endif
 	}
 	[System.Serializable]
 	public class CKeyValue<T, U>

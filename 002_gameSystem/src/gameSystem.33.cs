@@ -303,7 +303,7 @@ public partial class gameSystem
             string text = null;
             switch ((CSortCtrl.EZ_AWAKE_SORT)m_SortCtrl.GetSortId())
             {
-                case CSortCtrl.EZ_AWAKE_SORT.OBTAIN:
+                case CSortCtrl.EZ_AWAKE_SORT.CATALOGUE:
                 default:
                     {
                         int level = g._workUser.MagicGirlLevel(lv);

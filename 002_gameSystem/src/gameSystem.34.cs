@@ -276,7 +276,7 @@ public partial class gameSystem
                     g._mdMenuHeaderDraw(CLayoutSetting.HeaderY, Msg.MSG.MENU_HEADER_MAGIC_LIST);
                     MagicDraw(0, 0);
                     // The sale button is shown active only when at least one spell is selected.
-                    _sale_tap[0].SetPtnNo(ETapNew.Circle, _magicList.IsSelect ? ETapNewState.Active : ETapNewState.Inactive);
+                    _sale_tap[0].SetPtnNo(ETapNew.Circle, _magicList.IsSelect ? ETapNewState.Positive : ETapNewState.Disable);
                     g.mdTapDraw(ref _sale_tap, aIsTapTrg);
                     break;
                 //	魔法一覧		魔法売却	確認

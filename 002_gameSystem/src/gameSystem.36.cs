@@ -39,7 +39,7 @@ public partial class gameSystem
 		/// </summary>
 		private void _drawCheckAfterWindow(int iPhase)
 		{
-			global::gameSystem.CMenuBase.DialogDraw(ref _shopCheckAfter_tap, isSingle: true, ref base.m_iWinCount);
+			global::gameSystem.CMenuBase.DialogDraw(ref _shopCheckAfter_tap, true, ref base.m_iWinCount);
 			string sz = string.Empty;
 			string sz2 = string.Empty;
 			string sz3 = string.Empty;
@@ -102,7 +102,7 @@ public partial class gameSystem
 
 		private void _drawErrorWindow()
 		{
-			global::gameSystem.CMenuBase.DialogDraw(ref _shopCheckAfter_tap, isSingle: true, ref base.m_iWinCount);
+			global::gameSystem.CMenuBase.DialogDraw(ref _shopCheckAfter_tap, true, ref base.m_iWinCount);
 			string empty = string.Empty;
 			// The case values match the ERR_ members of EZ_NOTICE_ID (2 to 5). Any other id draws
 			// an empty string inside the dialog.

@@ -239,7 +239,7 @@ public partial class gameSystem
         || (sp != null && aActor.lottery(sp.rate)))
         {
           //被対象（sp.targetが"自分"なら自分、それ以外は被ダメージ対象）
-          CBtlCharParam target = (sp != null && sp.target == EffectTarget.Myself) ? this : aTarget;
+          CBtlCharParam target = (sp != null && sp.target == EffectTarget.Me) ? this : aTarget;
           // When the target resists, the effect reports no hit even though its roll succeeded.
           if (aIsResistCheck && !target.canAddCondition(aActor, aType)) return false;
           if (aResult != null)
@@ -268,7 +268,7 @@ public partial class gameSystem
             // arg1 1 limits the counter to magic or MP attacks, 2 to normal attacks, and any other
             // value allows all actions.
             if (arg1 == 1)
-              checkAct = (aAction.type == ActionType.MagicAttack || aAction.type == ActionType.MpAttack);
+              checkAct = (aAction.type == ActionType.HpAttack || aAction.type == ActionType.MpAttack);
             else if (arg1 == 2)
               checkAct = (aAction.cat == ActionCategory.NormalAttack);
             if (checkAct)
@@ -280,7 +280,7 @@ public partial class gameSystem
                 {
                   // Nested EffectCounter entries are skipped, so a counter cannot chain into
                   // another counter.
-                  if (sp.type != EffectAbilityType.None && sp.type != EffectAbilityType.EffectCounter)
+                  if (sp.type != EffectAbilityType.Nil && sp.type != EffectAbilityType.EffectCounter)
                     list.Add(new EffectCounterValue(){sp=sp, actId=action.id, targetEff=arg2, attackerEff=arg3});
                 }
               }
@@ -336,7 +336,7 @@ public partial class gameSystem
             {
               // The two rate-if-effect types are skipped, so these rate effects cannot trigger
               // themselves.
-              if (es.GetType() != EffectAbilityType.None && es.GetType() != EffectAbilityType.MaRateIfEffect && es.GetType() != EffectAbilityType.MdRateIfEffect && func(es.GetType()))
+              if (es.GetType() != EffectAbilityType.Nil && es.GetType() != EffectAbilityType.MaRateIfEffect && es.GetType() != EffectAbilityType.MdRateIfEffect && func(es.GetType()))
               {
                 retVal = arg0;
                 return true;
@@ -572,7 +572,7 @@ public partial class gameSystem
     //属性攻撃と属性連鎖（乗算する倍率値）[BuffFlg.AttrChain]
     float GetAttrChain(ParamAction aAction)
     {
-      if (aAction.type == ActionType.MagicAttack || aAction.type == ActionType.MpAttack)
+      if (aAction.type == ActionType.HpAttack || aAction.type == ActionType.MpAttack)
       {
         if ((Condition & BuffFlg.AttrChain) != 0)
         {
@@ -648,7 +648,7 @@ public partial class gameSystem
       {
         foreach(SpecialEffect sp in aSp)
         {
-          if (sp.target == EffectTarget.Target && sp.type != EffectAbilityType.None && !ParamFunc.IsAtOnceEffectAbility(sp.type))
+          if (sp.target == EffectTarget.Target && sp.type != EffectAbilityType.Nil && !ParamFunc.IsAtOnceEffectAbility(sp.type))
           {
             canUseTarget = true;
             // aEnableEquip is false here, so only conditions already applied count, not
@@ -707,7 +707,7 @@ public partial class gameSystem
       {
         foreach(SpecialEffect sp in aSp)
         {
-          if (sp.type != EffectAbilityType.None && GetEffectTargetTypeTurn(sp.type, 9, false) != 0)
+          if (sp.type != EffectAbilityType.Nil && GetEffectTargetTypeTurn(sp.type, 9, false) != 0)
           {
             return true;
           }
@@ -720,7 +720,7 @@ public partial class gameSystem
     public int GetEffectTargetTypeTurn(EffectAbilityType aType, int aMax = 9, bool aEnableEquip = true)
     {
       int turn = 0;
-      if (aType == EffectAbilityType.None) return turn;
+      if (aType == EffectAbilityType.Nil) return turn;
       //まず装備効果（付与済み効果を無効にする場合もある）
       if (aEnableEquip && mEquipEffectTargetTypeList.Contains(aType)) return -1;
 

@@ -597,7 +597,7 @@ public partial class gameSystem
 		Error		= 5,
 		}
 
-	private enum EStaminaMode : int
+	internal enum EStaminaMode : int
 		{
 		Normal	= 0,
 		Raid	= 1,

@@ -180,7 +180,7 @@ public partial class gameSystem
 		return null;
 		}
 	
-	private void mdWidgetListMoveStart( float aMoveTime )
+	private void mdWidgetListMoveStart( float aMoveTime = 1.0f )
 		{
 		foreach( CWidget widget in _widgetList )
 			{
@@ -1154,7 +1154,7 @@ public partial class gameSystem
 
 			// The yes button shows as locked during a download, matching the skip check in phase
 			// 10.
-			_md_script_yesno_tap[ 0 ].SetPtnNo( ETapNew.Square, ( is_lock )?ETapNewState.Locked:ETapNewState.Nil );
+			_md_script_yesno_tap[ 0 ].SetPtnNo( ETapNew.Square, ( is_lock )?ETapNewState.Disable:ETapNewState.Positive );
 			CMenuBase.DialogDraw( ref _md_script_yesno_tap, true, ref m_iWinCount );
 
 			mdStringSize( KEY_DIR_12 );
@@ -1187,7 +1187,7 @@ public partial class gameSystem
 	{
 		// A download reports 1 here; the skip button is drawn locked and takes no taps.
 		bool is_lock = data_download_chk() == 1;
-		_md_script_skip_tap[ 0 ].SetPtnNo( ETapNew.Diamond, ( is_lock )?ETapNewState.Locked:ETapNewState.Normal );
+		_md_script_skip_tap[ 0 ].SetPtnNo( ETapNew.Diamond, ( is_lock )?ETapNewState.Disable:ETapNewState.Positive );
 		mdTapDraw( ref _md_script_skip_tap, (is_lock==false) );
 		return is_lock;
 	}

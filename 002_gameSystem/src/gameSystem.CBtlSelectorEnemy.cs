@@ -269,9 +269,9 @@ public partial class gameSystem
         private int getNextSelectAction(out ESelectorAction aAct)
         {
             var no = -1;
-            // Silence swaps the scripted action for the Chinmoku action; the scripted step itself
+            // Silence swaps the scripted action for the Normal (attack) action; the scripted step itself
             // stays the same.
-            aAct = (Param.IsChinmoku ? ESelectorAction.Chinmoku : NextSelectAction);
+            aAct = (Param.IsChinmoku ? ESelectorAction.Normal : NextSelectAction);
 
             return no;
         }
@@ -496,7 +496,7 @@ public partial class gameSystem
                 {
                     // Non-Me conditions switch every member of this character's party; the result
                     // is the longest transition time.
-                    if (tbl.target == AITarget.Me)
+                    if (tbl.target == AISwTarget.Me)
                     {
                         time = ChangeAI(tbl);
                     }

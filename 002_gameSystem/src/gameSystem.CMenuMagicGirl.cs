@@ -335,7 +335,7 @@ partial class gameSystem
         case 1:
           g._mdMenuHeaderDraw(CLayoutSetting.HeaderY, Msg.MSG.MENU_HEADER_MAGIC_GIRL_LIST);
           this.MagicGirlDraw(0, 0, 0, 0, true);
-          this._sale_tap[0].SetPtnNo(ETapNew.Circle, this._magicGirlList.IsSelect ? ETapNewState.Normal : ETapNewState.Dummy);
+          this._sale_tap[0].SetPtnNo(ETapNew.Circle, this._magicGirlList.IsSelect ? ETapNewState.Positive : ETapNewState.Disable);
           g.mdTapDraw(ref this._sale_tap, bEnable);
           break;
         case 2:

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Velroren;
 using UnityEngine;
 
-namespace gameSystem
+public partial class gameSystem
 {
   public partial class CBtlCharDisp : CBtlBase
   {
@@ -196,7 +196,7 @@ namespace gameSystem
         {
           bool isIf = false;
           // Any other compare type leaves isIf false, so the entry is ignored.
-          if (data.compareType == Efe_UserData_setting.Data.CompareType.UserDataOnly)
+          if (data.compareType == Efe_UserData_setting.Data.CompareType.TextOnly)
           {
             isIf = data.userDataText == aData.text;
           }
@@ -227,10 +227,10 @@ namespace gameSystem
                 if (efe.modelName != data.modelName)
                 {
                   efe.SSListClear();
-                  // OnTarget creates one instance per target; with no targets, nothing is created
+                  // TargetNum creates one instance per target; with no targets, nothing is created
                   // and the model name is not recorded.
                   int num = 1;
-                  if (data.createNum == Efe_UserData_setting.Data.CreateNum.OnTarget)
+                  if (data.createNum == Efe_UserData_setting.Data.CreateNum.TargetNum)
                   {
                     num = EffectController.targets.GetCount();
                   }
@@ -245,9 +245,9 @@ namespace gameSystem
                     if (!efe.baseObjList.IsAccess(listCnt))
                     {
                       baseObj = new GameObject("SSEfe_No" + data.no + "_" + listCnt);
-                      // NONE becomes PartsPos only for a newly made base object. A reused one
-                      // keeps its current position, because no case below handles NONE.
-                      if (createPos == Efe_UserData_setting.Data.CreatePos.NONE)
+                      // CurrentPos becomes PartsPos only for a newly made base object. A reused one
+                      // keeps its current position, because no case below handles CurrentPos.
+                      if (createPos == Efe_UserData_setting.Data.CreatePos.CurrentPos)
                       {
                         createPos = Efe_UserData_setting.Data.CreatePos.PartsPos;
                       }

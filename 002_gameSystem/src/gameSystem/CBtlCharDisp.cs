@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-namespace gameSystem
+public partial class gameSystem
 {
 	//********************************************************************
 	// キャラ表示管理クラス
@@ -28,7 +28,7 @@ namespace gameSystem
 		protected Vector3											mHeadOffset;
 		protected Vector3											mModelOffset;
 		protected uint												mDonMoveFlg;
-		protected SSEfeCtrl 										mSSEfe;
+		protected EffectControl										EffectController;
 		protected int												mObjIndex    = -1;
 		protected int												mCurAnimeTblNo = -1;
 		protected int												mCurAnimeLayer = -1;

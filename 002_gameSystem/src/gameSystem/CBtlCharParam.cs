@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Linq;
 
-namespace gameSystem
+public partial class gameSystem
 {
 	//********************************************************************
 	// キャラパラ管理クラス

@@ -3,7 +3,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 
-namespace gameSystem
+public partial class gameSystem
 {
 	public class CBtlMapDisp : CBtlCharDisp
 	{
@@ -12,6 +12,12 @@ namespace gameSystem
 			Nil,									// なし
 			ScrollStart,						// スクロール開始
 			ScrollStop,						// スクロール停止
+		};
+
+		public enum EKeyNameAnm
+		{
+			CAMERA_BG = 14,					// 背景カメラのレイヤー
+			STAGE = 150,					// ステージのオブジェクト番号
 		};
 
 		UVScroll mUvScroll;

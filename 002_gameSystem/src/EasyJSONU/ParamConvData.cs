@@ -1,0 +1,19 @@
+using System;
+
+namespace EasyJSONU
+{
+	// How one column of a server list maps onto a parameter field (see gameSystem.ParseCsvBase).
+	public class ParamConvData
+	{
+		public string name;					// field path, e.g. "magicArray[]" or "attackMotion.move"
+		public Predicate<string> ignore;	// a value it accepts is skipped
+		public bool isClear;				// this column restarts the array
+
+		public ParamConvData(string aName, Predicate<string> aIgnore, bool aIsClear)
+		{
+			name = aName;
+			ignore = aIgnore;
+			isClear = aIsClear;
+		}
+	}
+}

@@ -1,0 +1,102 @@
+// Key numbers and key bits of the input layer. A key number n (KEY_DIR_*) indexes the key work
+// (sys_button_key, key_idx_flg_tbl); its bit _KEY_DIR_* is the flag it sets in joy / joyTrg.
+public partial class gameSystem
+{
+	public const int KEY_DIR_0 = 12;
+	public const int KEY_DIR_1 = 13;
+	public const int KEY_DIR_2 = 14;
+	public const int KEY_DIR_3 = 15;
+	public const int KEY_DIR_4 = 16;
+	public const int KEY_DIR_5 = 17;
+	public const int KEY_DIR_6 = 18;
+	public const int KEY_DIR_7 = 19;
+	public const int KEY_DIR_8 = 20;
+	public const int KEY_DIR_9 = 21;
+	public const int KEY_DIR_10 = 22;
+	public const int KEY_DIR_11 = 23;
+	public const int KEY_DIR_12 = 24;
+	public const int KEY_DIR_13 = 25;
+	public const int KEY_DIR_14 = 26;
+	public const int KEY_DIR_15 = 27;
+	public const int KEY_DIR_16 = 28;
+	public const int KEY_DIR_17 = 29;
+	public const int KEY_DIR_18 = 30;
+	public const int KEY_DIR_19 = 31;
+	public const int KEY_DIR_20 = 32;
+	public const int KEY_DIR_21 = 33;
+	public const int KEY_DIR_22 = 34;
+	public const int KEY_DIR_23 = 35;
+	public const int KEY_DIR_24 = 36;
+	public const int KEY_DIR_25 = 37;
+	public const int KEY_DIR_26 = 38;
+	public const int KEY_DIR_27 = 39;
+	public const int KEY_DIR_28 = 40;
+	public const int KEY_DIR_29 = 41;
+	public const int KEY_DIR_30 = 42;
+	public const int KEY_DIR_31 = 43;
+	public const int KEY_DIR_SC_UP = 44;
+	public const int KEY_DIR_SC_DN = 45;
+	public const int KEY_DIR_MENU = 46;
+	public const int KEY_DIR_ASTER = 47;
+	public const int KEY_DIR_SHARP = 48;
+	public const int KEY_DIR_MOVE = 49;
+	public const int KEY_DIR_ANA_ALL = 50;
+	public const int KEY_DIR_ANA_ALL2 = 51;
+	public const int KEY_DIR_ANA_ALL3 = 52;
+	public const int KEY_DIR_ANA_ALL4 = 53;
+	public const int KEY_SENSOR_INIT = 54;
+	public const int KEY_DIR_ALL = 55;
+	public const int KEY_DIR_MAX = 56;
+	public const int KEY_ALL_WORK_IDX = 120;
+	public const int USER_KEY_BUTTON_MAX = 64;
+
+	// sys_button_set_idx states and key_on_proc modes
+	public const int SYS_KEY_BUTTON_OFF = 128;
+	public const int SYS_KEY_BUTTON_ON = 256;
+	public const int SYS_KEY_BUTTON_MOVE = 512;
+	public const int SYS_KEY_BUTTON_MOVE_END = 1024;
+
+	// up 1, down 8, left 64, right 128 (key_idx_flg_tbl 0..7), soft keys 256 and 512
+	public const long DEF_KEY_MOVE = 1L | 8L | 64L | 128L;
+	public const long _KEY_DIR_SOFT1 = 256L;
+	public const long _KEY_DIR_SELECT = 1024L;
+	public const long _KEY_DIR_CANCEL = 2048L;
+	public const long _KEY_DIR_0 = 1L << KEY_DIR_0;
+	public const long _KEY_DIR_1 = 1L << KEY_DIR_1;
+	public const long _KEY_DIR_2 = 1L << KEY_DIR_2;
+	public const long _KEY_DIR_3 = 1L << KEY_DIR_3;
+	public const long _KEY_DIR_4 = 1L << KEY_DIR_4;
+	public const long _KEY_DIR_5 = 1L << KEY_DIR_5;
+	public const long _KEY_DIR_6 = 1L << KEY_DIR_6;
+	public const long _KEY_DIR_7 = 1L << KEY_DIR_7;
+	public const long _KEY_DIR_8 = 1L << KEY_DIR_8;
+	public const long _KEY_DIR_9 = 1L << KEY_DIR_9;
+	public const long _KEY_DIR_14 = 1L << KEY_DIR_14;
+	public const long _KEY_DIR_15 = 1L << KEY_DIR_15;
+	public const long _KEY_DIR_16 = 1L << KEY_DIR_16;
+	public const long _KEY_DIR_17 = 1L << KEY_DIR_17;
+	public const long _KEY_DIR_18 = 1L << KEY_DIR_18;
+	public const long _KEY_DIR_19 = 1L << KEY_DIR_19;
+	public const long _KEY_DIR_20 = 1L << KEY_DIR_20;
+	public const long _KEY_DIR_21 = 1L << KEY_DIR_21;
+	public const long _KEY_DIR_22 = 1L << KEY_DIR_22;
+	public const long _KEY_DIR_23 = 1L << KEY_DIR_23;
+	public const long _KEY_DIR_24 = 1L << KEY_DIR_24;
+	public const long _KEY_DIR_25 = 1L << KEY_DIR_25;
+	public const long _KEY_DIR_26 = 1L << KEY_DIR_26;
+	public const long _KEY_DIR_27 = 1L << KEY_DIR_27;
+	public const long _KEY_DIR_28 = 1L << KEY_DIR_28;
+	public const long _KEY_DIR_29 = 1L << KEY_DIR_29;
+	public const long _KEY_DIR_31 = 1L << KEY_DIR_31;
+	public const long _KEY_DIR_SC_UP = 1L << KEY_DIR_SC_UP;
+	public const long _KEY_DIR_SC_DN = 1L << KEY_DIR_SC_DN;
+	public const long _KEY_DIR_MENU = 1L << KEY_DIR_MENU;
+	public const long _KEY_DIR_ASTER = 1L << KEY_DIR_ASTER;
+	public const long _KEY_DIR_SHARP = 1L << KEY_DIR_SHARP;
+	public const long _KEY_DIR_MOVE = 1L << KEY_DIR_MOVE;
+	public const long _KEY_DIR_ANA_ALL = 1L << KEY_DIR_ANA_ALL;
+	public const long _KEY_DIR_ANA_ALL2 = 1L << KEY_DIR_ANA_ALL2;
+	public const long _KEY_DIR_ANA_ALL3 = 1L << KEY_DIR_ANA_ALL3;
+	public const long _KEY_DIR_ANA_ALL4 = 1L << KEY_DIR_ANA_ALL4;
+	public const long _KEY_SENSOR_INIT = 1L << KEY_SENSOR_INIT;
+}
