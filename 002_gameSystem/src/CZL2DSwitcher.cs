@@ -96,7 +96,7 @@ public class CZL2DSwitcher
         new gameSystem.MdTapTbl(924, 56, 80, 80, 8, 1, 81),  
     };
 
-    private gameSystem.MdWinDrawParts   m_FrameParts    = null;     // Switch-02.png（ハンドルあり，クローズボタンあり）
+    private gameSystem.MdWinDrawParts   m_FrameParts    = default;     // Switch-02.png（ハンドルあり，クローズボタンあり）
 
     private List<int>               m_L2DList       = null;
     private List<int>               m_BelongingList = null;     // 所有リスト

@@ -11,6 +11,7 @@ public class CZSphereMng : MonoBehaviour
 	/* データ定数 */
 	private const int DZ_TOPOLOGY_SIZE			= 17;		/* トポロジー読み込みのステップ数 */
 	private const int DZ_CONTENT_SIZE			= 12;		/* 効果読み込みのステップ数 */
+	public const int DZ_SHPERE_INIT			= 0xff;		/* 親なし */
 
 	private const float DZ_MAX_SCALE			= 2.0f;		/* ボードの拡大限界 */
 	private const float DZ_MIN_SCALE			= 0.5f;		/* ボードの縮小限界 */

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Ez;
-using EasyJSON;
 
 public class CZTaskShop : MonoBehaviour {
     public CZTaskShop()

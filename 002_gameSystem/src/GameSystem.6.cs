@@ -5,7 +5,6 @@ using UnityEngine;
 using System;
 using System.Xml.Serialization;
 using LitJson;
-using EasyJSON;
 
 /////////////////////////////////////////////////////////
 // ゲームシステム初期化

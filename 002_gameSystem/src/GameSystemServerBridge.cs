@@ -135,11 +135,13 @@ public partial class gameSystem
 
 		public static void Save(bool aIsLocal = false)
 		{
+			g.user_local_save();
 			GSYS.www_save_req();
 		}
 		public static void LoadStart(bool aIsLocal = false)
 		{
 			_isLocalLoad = aIsLocal;
+			g.user_local_load();
 		}
 		public static bool LoadWait()
 		{

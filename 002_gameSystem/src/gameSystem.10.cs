@@ -596,8 +596,8 @@ public partial class gameSystem
                     work.MagicGirlAdd(magicgirlData);
                     // Both download requests are made only for girls actually added, at resource
                     // id +1000 and +5000.
-                    this.download_file_req(magicgirlData.GetResId() + 1000, 0);  // MG再生用
-                    this.download_file_req(magicgirlData.GetResId() + 5000, 99);  // 変身アニメ
+                    download_file_req(magicgirlData.GetResId() + 1000, 0);  // MG再生用
+                    download_file_req(magicgirlData.GetResId() + 5000, 99);  // 変身アニメ
                 }
             }
         }

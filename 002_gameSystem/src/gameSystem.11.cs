@@ -5,7 +5,6 @@ using System.IO;
 using System.Text;
 using Ionic.Zlib;
 using Renvitor;
-using Sys;
 
 public partial class gameSystem {
 	//====================================================================================================
@@ -251,7 +250,7 @@ public partial class gameSystem {
 	//********************************
 	//Voice Global
 	//********************************
-	void voi_stop(GameLib app) {}
+	void voi_stop(GameLib app) { Velroren.SndDrv.voice_stop(); }
 
 	void voice_req_trans(string name, int no) {}
 

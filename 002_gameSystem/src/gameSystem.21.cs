@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SystemData;
 
 public partial class gameSystem {
 

@@ -1,5 +1,3 @@
-using GameEvent;
-using velroren2unity;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -238,9 +238,9 @@ public partial class gameSystem {
         }
 
         public static void ErrorSet(EError aError) {
-            // Only codes from 1 to below KEY_DIR_16 are stored. Nil and higher codes are ignored,
+            // Only codes from 1 to below Max are stored. Nil and higher codes are ignored,
             // so ErrorClear is the only way to reset the error.
-            if (0 < (int)aError && (int)aError < KEY_DIR_16) {
+            if (0 < (int)aError && aError < EError.Max) {
                 _error = aError;
             }
         }
@@ -313,6 +313,7 @@ public partial class gameSystem {
             CoinAdd,
             ExpUse,
             ExpAdd,
+            VersionInfo, VersionInfoEx,
             Max,
         }
     }

@@ -4,15 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Rand = UnityEngine.Random;
 using Range = UnityEngine.Mathf;
-using Gender = CDataUserProfile.Gender;
 using Live2D;
 using sys = SystemFunction;
 using G_buttons_string = GButtonDrawer_string;
 using TimeSpan = System.TimeSpan;
-using XmlTool = gameSystem.CXmlTool;
 
-using RoomState = PlayerBattleData.RoomState;
-using RoomPlayerState = PlayerBattleData.RoomPlayerState;
 using EBtlState = gameSystem.EBtlState;
 using EStaminaMode = gameSystem.EStaminaMode;
 using gs = gameSystem.CGameState;

@@ -5,10 +5,8 @@ using System.Collections.Generic;
 using Renvitor;
 
 
-using EvdeVio;
 
 
-using Welledex;
 
 
 

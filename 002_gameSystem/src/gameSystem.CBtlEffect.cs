@@ -155,12 +155,6 @@ public partial class gameSystem
 			}
 		}
 
-		public static bool IsPlay(string aName)
-		{
-			GameObject obj;
-			return aName != null && sPlaying.TryGetValue(aName, out obj) && obj != null;
-		}
-
 		public static Efe_2D_setting GetEfe2DSetting(int aNo, int aMode = 0)
 		{
 			GameObject prefab = load(aNo, aMode);
@@ -173,10 +167,10 @@ public partial class gameSystem
 			return prefab != null ? prefab.GetComponent<Efe_UserData_setting>() : null;
 		}
 
-		public static T GetEfeComponent<T>(int aNo) where T : Component
+		public static T GetEfeComponent<T>(int aNo)
 		{
 			GameObject prefab = load(aNo);
-			return prefab != null ? prefab.GetComponent<T>() : null;
+			return prefab != null ? prefab.GetComponent<T>() : default(T);
 		}
 	}
 }

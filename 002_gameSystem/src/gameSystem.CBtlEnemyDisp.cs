@@ -20,7 +20,7 @@ public partial class gameSystem
 			int modelNo = mModelDat.modelNo;
 			float scale = mModelDat.prefabScale * (mModelDat.size > 0 ? mModelDat.size : 100) / 100f;
 			Vector3 pos = (detail.isBoss != 0) ? CBattleSetting.BOSS_BASE_POS[0] : CBattleSetting.ENEMY_BASE_POS[aNo % CBattleSetting.ENEMY_BASE_POS.Length];
-			string bundle = getBundleName(modelNo + 2000);
+			string bundle = getBundleName(modelNo + 3000);
 			LoadSSAssets(
 				aParam,
 				aNo,
@@ -30,7 +30,7 @@ public partial class gameSystem
 				new Vector3(scale, scale, scale),
 				true,
 				new string[] { bundle },
-				new string[] { string.Format("{0:000}en00_Anim_Control", modelNo) },
+				new string[] { string.Format("Monster{0:0000}_Control", modelNo) },
 				new bool[] { true },
 				CBattleSetting.ANIME_TBL_MON,
 				"Enemy" + aNo + "_model" + modelNo);

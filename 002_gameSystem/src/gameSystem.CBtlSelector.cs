@@ -38,7 +38,7 @@ public partial class gameSystem
 		public bool IsSelectFinish { get; private set; }
 		public bool IsEscape { get { return IsSelectFinish && SelectAction == ESelectorAction.Escape; } }
 		public bool IsPass { get { return IsSelectFinish && SelectAction == ESelectorAction.Pass; } }
-		public bool IsContinue { get { return IsSelectFinish && SelectAction == ESelectorAction.Continue; } }
+		public bool IsContinue { get { return IsSelectFinish && (SelectAction == ESelectorAction.Continue || SelectAction == ESelectorAction.EneContinue); } }
 		public int TargetNo { get; set; }
 		public ESelectorAction SelectAction { get; set; }
 		public List<int> SelectArgList { get; private set; }
@@ -67,12 +67,12 @@ public partial class gameSystem
 		}
 
 		/// <summary>
-		/// Choosing is open: selecting, nothing chosen yet, no interval, alive, and (online) the
-		/// character is driven from this device.
+		/// Choosing is open: selecting, nothing chosen yet, no interval, alive, (online) driven from
+		/// this device, and (tutorial) its gauge not locked by the script.
 		/// </summary>
 		public bool IsActive
 		{
-			get { return State == EState.Selecting && !IsSelectFinish && mInterval <= 0 && !Param.IsDead && IsLocal; }
+			get { return State == EState.Selecting && !IsSelectFinish && mInterval <= 0 && !Param.IsDead && IsLocal && !(CBtlTutorial.IsRun && CBtlTutorial.IsGaugeLock(Param.SerialNo)); }
 		}
 
 		// オンラインでは自分のキャラと（部屋主なら）敵だけをこの端末で選ぶ
@@ -221,7 +221,8 @@ public partial class gameSystem
 
 	/// <summary>
 	/// プレイヤー側: chosen by hand from the battle UI while manual; otherwise (or while confused
-	/// or charmed) after a wait it uses the strongest slot it can pay for on a fitting target.
+	/// or charmed) after a wait it uses the strongest slot it can pay for on a fitting target. A
+	/// running tutorial's chosen magic or transformation comes first.
 	/// </summary>
 	public class CBtlSelectorAuto : CBtlSelector
 	{
@@ -236,7 +237,18 @@ public partial class gameSystem
 		{
 			while (true)
 			{
-				if (IsActive && (!IsManual || IsForceAuto()))
+				if (IsActive && CBtlTutorial.IsRun && CBtlTutorial.SelectedMagic[0] == Param.SerialNo)
+				{
+					// チュートリアルが指定した魔法と対象
+					Param.SelectMagic(CBtlTutorial.SelectedMagic[1], CBtlTutorial.SelectedMagic[2]);
+					CBtlTutorial.SelectedMagic[0] = -1;
+				}
+				else if (IsActive && CBtlTutorial.IsRun && CBtlTutorial.SelectedTrans[0] == Param.SerialNo && Param.IsTransGaugeFull)
+				{
+					Param.SelectTrans();
+					CBtlTutorial.SelectedTrans[0] = -1;
+				}
+				else if (IsActive && (!IsManual || IsForceAuto()))
 				{
 					if (mLag < 0)
 					{

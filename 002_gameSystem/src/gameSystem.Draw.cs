@@ -9,7 +9,7 @@ public partial class gameSystem
 	/* 描画リクエスト層 : 画面・カメラ */
 
 	private const int REQ_MAX = 8192;		// 1レイヤーのリクエスト数
-	private const int LAYER_MAX = 32;		// カメラレイヤー数 ( Unity のレイヤー数 )
+	private const int LAYER_MAX = 32;		// カメラレイヤー数 ( Unity のレイヤー数 ) 31 はミラー用
 	private const int TEX_MAX = 1024;		// tex_tbl : 0-597 画像 598 キャプチャ 599- フォント 640- mdSprite
 	private const int MD_TEX_TOP = 640;
 
@@ -166,9 +166,10 @@ public partial class gameSystem
 		cam.depth = cam_layer * 10;
 		cam.cullingMask = 1 << cam_layer;
 		cam.clearFlags = CameraClearFlags.Depth;
-		cam.rect = new Rect(view_x / disp_width, view_y / disp_height, w * view_scale / disp_width, h * view_scale / disp_height);
+		float rx = Mathf.Clamp01((view_x + (x + draw_ofx) * view_scale) / disp_width), ry = Mathf.Clamp01((disp_height - view_y - (y + draw_ofy + h) * view_scale) / disp_height);
+		cam.rect = new Rect(rx, ry, Math.Min(1 - rx, w * view_scale / disp_width), Math.Min(1 - ry, h * view_scale / disp_height));
 		// Turned over on x so that y grows downwards on the screen, as the game counts it.
-		cam.transform.position = new Vector3(cx, cy, -1000);
+		cam.transform.position = new Vector3(cx, cy, 1000);
 		cam.transform.rotation = Quaternion.Euler(180, 0, 0);
 		gcam.SetActive(true);
 		gobj2d.SetActive(true);
@@ -201,7 +202,7 @@ public partial class gameSystem
 			req_str[i] = null;
 		}
 		req_cnt = 0;
-		if (cam_layer < LAYER_MAX - 1) cam_layer++;
+		if (cam_layer < LAYER_MAX - 2) cam_layer++;
 	}
 
 	private GameObject req_obj_get(List<GameObject> pool, int n, bool text)
@@ -242,7 +243,7 @@ public partial class gameSystem
 		Vector3 p = req_vert[i][0];
 		o.transform.localPosition = p;
 		MeshRenderer mr = o.GetComponent<MeshRenderer>();
-		mr.sortingOrder = n;
+		mr.sortingOrder = cam_layer * REQ_MAX + n;
 		if (req_str[i] != null)
 		{
 			TextMesh tm = o.GetComponent<TextMesh>();
@@ -274,8 +275,10 @@ public partial class gameSystem
 		mr.material.color = c[0];
 		// 0x10 is the additive blend flag (see fillTriangle).
 		mr.material.renderQueue = (req_flg[i] & KEY_DIR_4) != 0 ? 3100 : 3000;
-		o.name = tex != null ? tex.name : "fill";
+		o.name = tex != null ? tex.name : "fill #" + col_hex(c[0].r) + col_hex(c[0].g) + col_hex(c[0].b) + col_hex(c[0].a);
 	}
+
+	private static string col_hex(float v) { return Mathf.RoundToInt(Mathf.Clamp01(v) * 255).ToString("x2"); }
 
 	/// <summary>Rotates the corners by deg degrees about (cx, cy), anticlockwise as seen on the screen.</summary>
 	private void roll_vert(Vector3[] vert, float deg, float cx, float cy)
@@ -491,7 +494,7 @@ public partial class gameSystem
 
 	public Texture2D[] tex_tbl = new Texture2D[TEX_MAX];
 	public int[] img_load_type = new int[512];
-	// 0-8 app_image_load で読むシステム画像, 9 起動画面 ( 中身は起動時に決まる )
+	// app_image_load / FontReq で読むシステム画像の名前 ( 空は無し )
 	public string[] texture_tbl = new string[10] { "", "", "", "", "", "", "", "", "", "" };
 
 	public int tex_getWidth(int no)

@@ -29,7 +29,7 @@ public partial class gameSystem
 	private static int eve_old_sw;
 	private static int eve_old_sh;
 	private static int[] event_tex_no_tbl;
-	private static CHR_DAT_TBL[] event_chr_dat_tbl;
+	private static EasyJSONU.CHR_DAT_TBL[] event_chr_dat_tbl;
 	private static string[] event_lank_text_tbl;
 	private string gacya_rank_text = string.Empty;
 
@@ -163,6 +163,11 @@ public partial class gameSystem
 	private int m_iCapDsType;
 	private int m_iCapLineCnt;
 	private int m_iCapKaigyoOfs = 8;
+	//	流れる文字（m_iMsgMode 2）
+	private int m_iScrSize = 24;
+	private int m_iInterval = -1;
+	private float m_fScrOfs;
+	private float m_fScrSpd = 1f;
 
 	//	画面フェード（event_gacya_fade_start）
 	private float ev_fade_r, ev_fade_g, ev_fade_b, ev_fade_a;
@@ -272,7 +277,7 @@ public partial class gameSystem
 		if (line_eve_key)
 		{
 			//	セリフ表示中：タップで全文表示、全文ならタップで次へ
-			if ((gameLibWork.joyTrg & _KEY_DIR_SELECT) == 0 && mdTapCtrlScreen() == false) return;
+			if (gameLibWork.joyTrg == 0) return;
 			if (eve_msg_ctrl.now()) { eve_msg_ctrl.end(); return; }
 			line_eve_key = false;
 			eve_msg_next();
@@ -294,12 +299,6 @@ public partial class gameSystem
 			}
 		}
 		if (line_eve_idx >= line_eve_script.Length && !line_eve_key) line_eve_exit = true;
-	}
-
-	//	メッセージ送りのタップ（画面全体）
-	private bool mdTapCtrlScreen()
-	{
-		return gameLibWork.joyTrg != 0;
 	}
 
 	//	行の中の命令を全部実行し、残りのセリフを返す
@@ -376,6 +375,15 @@ public partial class gameSystem
 			return true;
 		case "MSG_MODE":
 			m_iMsgMode = (1 < p.Length) ? int_Parse(p[1]) : 0;
+			return true;
+		case "SCROLL":
+			//	%SCROLL,文字の大きさ,速さ,一行目/二行目/...% 下から上へ流し終わるまで止まる
+			m_iMsgMode = 2;
+			m_iScrSize = (1 < p.Length) ? int_Parse(p[1]) : 24;
+			m_fScrSpd = (2 < p.Length) ? float_Parse(p[2]) : 1f;
+			m_ScrollText = new List<string>((3 < p.Length) ? p[3].Split('/') : new string[0]);
+			m_fScrOfs = 0f;
+			line_eve_pause = true;
 			return true;
 		case "SEL":
 			//	%SEL,答え1,答え2,...% 次の行以降「%LABEL,答え%」へ分かれる

@@ -188,6 +188,17 @@ public partial class gameSystem
 
 	private partial class CMenuGacya : CMenuBase
 	{
+		//	ガチャ画面の背景エフェクト（一つだけ）
+		private void _makeEfe()
+		{
+			if (string.IsNullOrEmpty(m_GacyaMenuEfeName)) m_GacyaMenuEfeName = g.mdMenuEffectMake(300, 0, 320, 0, 1);
+		}
+		private void _killEfe()
+		{
+			if (!string.IsNullOrEmpty(m_GacyaMenuEfeName)) g.mdMenuEffectKill(m_GacyaMenuEfeName);
+			m_GacyaMenuEfeName = null;
+		}
+
 		//	開催中のガチャを並べる
 		private void _makeGacyaList()
 		{

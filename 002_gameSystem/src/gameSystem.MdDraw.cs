@@ -127,18 +127,37 @@ public partial class gameSystem
 		return null;
 	}
 
-	public int mdGetSpriteW(int no)
+	/// <summary>
+	/// The cut of pattern no in its sheet's texture; a pattern with no numbers in its table (0, 0,
+	/// 0, 0) is the whole sheet. False when no registered sheet holds no.
+	/// </summary>
+	private bool md_ptn(int no, out MdSpriteDef d, out int cx, out int cy, out int w, out int h)
 	{
 		int o;
-		MdSpriteDef d = md_spr_find(no, out o);
-		return d == null ? 0 : d.ptn[o + 2];
+		d = md_spr_find(no, out o);
+		cx = cy = w = h = 0;
+		if (d == null) return false;
+		cx = d.ptn[o]; cy = d.ptn[o + 1]; w = d.ptn[o + 2]; h = d.ptn[o + 3];
+		if (cx == 0 && cy == 0 && w == 0 && h == 0)
+		{
+			w = tex_getWidth(d.tex);
+			h = tex_getHeight(d.tex);
+		}
+		return true;
+	}
+
+	public int mdGetSpriteW(int no)
+	{
+		MdSpriteDef d; int cx, cy, w, h;
+		md_ptn(no, out d, out cx, out cy, out w, out h);
+		return w;
 	}
 
 	public int mdGetSpriteH(int no)
 	{
-		int o;
-		MdSpriteDef d = md_spr_find(no, out o);
-		return d == null ? 0 : d.ptn[o + 3];
+		MdSpriteDef d; int cx, cy, w, h;
+		md_ptn(no, out d, out cx, out cy, out w, out h);
+		return h;
 	}
 
 	public int get_ptn_width(GameLib app, int no) { return mdGetSpriteW(no); }
@@ -155,11 +174,9 @@ public partial class gameSystem
 	/// </summary>
 	private void md_spr_draw(int no, int x, int y, float rx, float ry, float rw, float rh, int sx, int sy, float deg, Color col, bool flip)
 	{
-		int o;
-		MdSpriteDef d = md_spr_find(no, out o);
-		if (d == null) return;
-		int w = d.ptn[o + 2], h = d.ptn[o + 3];
-		drawImage(d.tex, x + rx * sx / 100f, y + ry * sy / 100f, d.ptn[o] + rx, d.ptn[o + 1] + ry, rw, rh, sx / 100f, sy / 100f,
+		MdSpriteDef d; int cx, cy, w, h;
+		if (!md_ptn(no, out d, out cx, out cy, out w, out h)) return;
+		drawImage(d.tex, x + rx * sx / 100f, y + ry * sy / 100f, cx + rx, cy + ry, rw, rh, sx / 100f, sy / 100f,
 			deg, w / 2f - rx, h / 2f - ry, col, col, col, col, 0, flip ? 1 : 0);
 	}
 
@@ -308,7 +325,7 @@ public partial class gameSystem
 	{
 		string s = num.ToString();
 		int w = 0;
-		foreach (char c in s) w += (int)(mdGetSpriteW(top + (c - '0')) * scale) + gap;
+		foreach (char c in s) if (c >= '0' && c <= '9') w += (int)(mdGetSpriteW(top + (c - '0')) * scale) + gap;
 		x -= (int)((w - gap) * anchor);
 		foreach (char c in s)
 		{

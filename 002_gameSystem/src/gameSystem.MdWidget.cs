@@ -117,14 +117,14 @@ public partial class gameSystem
 
 	private GameObject md_mirror;
 
-	/// <summary>A camera showing the models of the last layer in the w x h box at (x, y), until mdMirrorDrawExit.</summary>
+	/// <summary>A camera showing what is on layer 31 (models put there) in the w x h box at (x, y), until mdMirrorDrawExit.</summary>
 	public void mdMirrorDrawInit(int x, int y, int w, int h)
 	{
 		mdMirrorDrawExit();
 		md_mirror = new GameObject("Mirror");
 		Camera cam = md_mirror.AddComponent<Camera>();
 		cam.depth = (LAYER_MAX - 1) * 10;
-		cam.cullingMask = 1 << end_cam_layer;
+		cam.cullingMask = 1 << (LAYER_MAX - 1);
 		cam.clearFlags = CameraClearFlags.Depth;
 		cam.rect = new Rect((view_x + (x + draw_ofx) * view_scale) / disp_width, 1 - (view_y + (y + h + draw_ofy) * view_scale) / disp_height,
 			w * view_scale / disp_width, h * view_scale / disp_height);

@@ -17,6 +17,7 @@ public partial class gameSystem
 	public bool GoHomeWait;
 	public bool SilentGirl;
 	private bool _mdMenuTitleReq;
+	private bool _menuFadeIn;			// メニューに入った時の明ける途中
 	private int _titlePhase;
 
 	public static int DZ_BTM_MENU_OFS;
@@ -133,6 +134,7 @@ public partial class gameSystem
 			_mdMenuShortCutSet(CMenuWorld.PhaseWorldSolo, CMenuWorld.FindShortCutRefCon(_mdBtlRet.worldId, _mdBtlRet.stageId, _mdBtlRet.questId));
 		}
 		mFadeCtrl.Init(Renvitor.Def.FPS / 4, 0);
+		_menuFadeIn = true;
 	}
 
 	//	メニューを動かす。メニューの外（バトル・スクリプト・タイトル）へ出るときは true
@@ -144,9 +146,8 @@ public partial class gameSystem
 			_mdMenuShortCut();
 			_MW.phase = 1;
 		}
-		mFadeCtrl.Run(false);
+		if (_menuFadeIn && mFadeCtrl.Run(false)) _menuFadeIn = false;
 		_menuList[_MW.type].Run();
-		mdTimeUpdate();
 
 		if (_mdMenuTitleReq)
 		{
@@ -250,11 +251,11 @@ public partial class gameSystem
 	}
 
 	//	画面下の説明文
-	private void mdShowBtmText(string aText)
+	public void mdShowBtmText(string aText)
 	{
 		CZBottomText.Instance.ShowText(aText);
 	}
-	private void mdHideBtmText(bool aIsImmediate)
+	public void mdHideBtmText(bool aIsImmediate = false)
 	{
 		if (CZBottomText.Exists) CZBottomText.Instance.HideText(aIsImmediate);
 	}
@@ -316,5 +317,24 @@ public partial class gameSystem
 			if (obj != null) UnityEngine.Object.Destroy(obj);
 			_menuEffect.Remove(aName);
 		}
+	}
+	//	ヒント（PARAM_TIPS を5秒ごとに替える）
+	public void DrawTips(bool aIsFillBlack)
+	{
+		if (aIsFillBlack) fillRectRGB(0, 0, 1136, 640, 0x7F000000, 0, 1);
+		if (PARAM_TIPS == null || PARAM_TIPS.Count == 0) return;
+		if (TipsList == null || TipsList.Count != PARAM_TIPS.Count)
+		{
+			TipsList = new List<int>(PARAM_TIPS.Keys);
+			TipsCount = -1f;
+		}
+		if (TipsCount < 0f || Time.realtimeSinceStartup - TipsCount > 5f)
+		{
+			TipsIndex = (TipsIndex + 1) % TipsList.Count;
+			TipsCount = Time.realtimeSinceStartup;
+		}
+		mdStringSize(KEY_DIR_10);
+		mdStringColor(-1);
+		mdStringDraw(PARAM_TIPS[TipsList[TipsIndex]].text, 568, 550, 1);
 	}
 }

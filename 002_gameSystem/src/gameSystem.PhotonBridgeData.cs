@@ -184,5 +184,6 @@ public partial class gameSystem
 	public enum ESyncCmd
 	{
 		Nil,
+		BattleStart,	// 部屋がバトルを始めた
 	}
 }

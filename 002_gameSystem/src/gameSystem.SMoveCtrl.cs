@@ -3,16 +3,17 @@ using System;
 public partial class gameSystem
 {
 	/// <summary>
-	/// 値の追従: each Move steps the value toward a target. Mode 0 moves aSpeed units a second;
-	/// any other mode closes aSpeed per mille of the remaining distance each call (ease out).
+	/// 値の追従 (a value type, so an unset one sits at 0): each Move steps the value toward a
+	/// target. Mode 0 moves aSpeed units a second; any other mode closes aSpeed per mille of the
+	/// remaining distance each call (ease out).
 	/// </summary>
-	public class SMoveCtrl
+	public struct SMoveCtrl
 	{
 		public int Pos { get; private set; }
 
 		public SMoveCtrl(int aPos)
 		{
-			Init(aPos);
+			Pos = aPos;
 		}
 
 		public void Init(int aPos)
@@ -34,10 +35,10 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// 時間指定の移動: from the value given to Init to the target given to Move, over the move
-	/// time, along the chosen curve.
+	/// 時間指定の移動 (a value type): from the value given to Init to the target given to Move,
+	/// over the move time, along the chosen curve.
 	/// </summary>
-	public class SMoveTarget
+	public struct SMoveTarget
 	{
 		public enum EMove
 		{
@@ -50,7 +51,7 @@ public partial class gameSystem
 
 		private float mOrigin;
 		private EMove mType;
-		private float mTime = 1f;
+		private float mTime;
 		private float mElapsed;
 
 		public bool IsMove { get; private set; }

@@ -182,6 +182,14 @@ public partial class gameSystem
 			GameClearFlg.TUTO_MENU_1ST_QUEST,
 			GameClearFlg.TUTO_MENU_PARTY,
 		};
+		//	"TUTO_MENU_<番号>" の番号（スクリプト t-1<番号>）。3 は成長盤、9 と 19 はクリアを保存しない
+		static readonly GameClearFlg[] DZ_MENU_TUTO = {
+			GameClearFlg.TUTO_MENU_EQUIP, GameClearFlg.TUTO_MENU_PARTY, GameClearFlg.TUTO_MENU_GIRL_COMPOSE, GameClearFlg.TUTO_MENU_GROW,
+			GameClearFlg.TUTO_MENU_MAGIC_COMPOSE, GameClearFlg.TUTO_MENU_MAGIC_EVOLUTION, GameClearFlg.TUTO_MENU_1ST_GACYA, GameClearFlg.TUTO_MENU_1ST_QUEST,
+			GameClearFlg.TUTO_MENU_CHARA_QUEST, GameClearFlg.TUTO_MENU_GIRL_LIST, GameClearFlg.TUTO_MENU_MAGIC_LIST, GameClearFlg.TUTO_MENU_GIRL_DETAIL,
+			GameClearFlg.TUTO_MENU_GIRL_AWAKE, GameClearFlg.TUTO_MENU_MEMORYS_RECORD, GameClearFlg.TUTO_MENU_EVENT_REWARD, GameClearFlg.TUTO_MENU_MULTI_WANT,
+			GameClearFlg.TUTO_MENU_MULTI_JOIN, GameClearFlg.TUTO_MENU_MULTI_ONLINE, GameClearFlg.TUTO_MENU_MAGIC_DETAIL, GameClearFlg.TUTO_FIRST_BATTLE_RESULT,
+		};
 		public static bool IsRun;
 		static GameClearFlg _cur = GameClearFlg.Nil;
 		static ECmd _cmd = ECmd.NONE;
@@ -216,10 +224,10 @@ public partial class gameSystem
 		public static void Start(int aIdx, bool aIsForce = false)
 		{
 			if (_cur == GameClearFlg.Nil || (IsRun && !aIsForce)) return;
-			int bit = 0;
-			for (uint f = (uint)_cur; f > 1; f >>= 1) bit++;
-			g.event_tutorial_init("TUTO_MENU_" + bit);
-			g.event_tutorial_start("TUTO_MENU_" + bit, aIdx);
+			int no = Array.IndexOf(DZ_MENU_TUTO, _cur);
+			if (no < 0) return;
+			g.event_tutorial_init("TUTO_MENU_" + no);
+			g.event_tutorial_start("TUTO_MENU_" + no, aIdx);
 			g.tutorialClearFlg = _cur;
 			IsRun = true;
 			_cmdDone = true;

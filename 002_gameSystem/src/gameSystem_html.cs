@@ -2,13 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using Net.System;
-using Net.Base;
-using Net.Lib;
-using Net.Helper;
 
-using Save.Play;
-using Save.Local;
 
 
 // =============================================================================

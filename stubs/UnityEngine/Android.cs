@@ -10,7 +10,6 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 		public void Call(string methodName, params object[] args) => Debug.Log("Android " + className + "." + methodName + ": no plug-in");
 		public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return default; }
-		public T GetStatic<T>(string fieldName) => default;
 		public void Dispose() { }
 	}
 

@@ -109,6 +109,7 @@ namespace UnityEngine
 	public sealed class AudioSource : Behaviour
 	{
 		public AudioClip clip;
+		public float volume = 1f;
 		float endTime = -1f;
 		public bool isPlaying => Time.time < endTime;
 		public void Play() { endTime = Time.time + (clip?.length ?? 0f); }
@@ -129,6 +130,7 @@ namespace UnityEngine
 
 	public sealed class Light : Behaviour
 	{
+		public float intensity = 1f;
 		public LightShadows shadows;
 	}
 }

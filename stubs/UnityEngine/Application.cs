@@ -11,19 +11,14 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static int targetFrameRate = -1;
-		public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "unity-standin-data");
+		public static string persistentDataPath { get; internal set; } = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "unity-standin-data")).FullName;
 		public static string streamingAssetsPath => Path.Combine(Host.ResourcesRoot, "StreamingAssets");
-		public static string dataPath => Host.ResourcesRoot;
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => false;
 		// This machine is on a local network (the server stand-in is on it); a test may cut it.
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		// A device with no browser: the address is logged and kept, opened nowhere.
 		public static readonly List<string> openedURLs = new List<string>();
 		public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("OpenURL: " + url); }
-		public static void Quit() { quitRequested = true; }
-		public static bool quitRequested;
 		// Builds the scene's description, Resources/Scenes/<name>.prefab, into the scene.
 		public static void LoadLevelAdditive(string name) => SceneManagement.SceneManager.LoadScene(name, SceneManagement.LoadSceneMode.Additive);
 	}
@@ -34,17 +29,12 @@ namespace UnityEngine
 	{
 		public static int width = 1136, height = 640;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static float dpi => 96f;
-		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
 	}
 
 	public static class SystemInfo
 	{
 		public static string operatingSystem => Environment.OSVersion.ToString();
 		public static string graphicsDeviceName => "Null Device";
-		public static string deviceModel => Environment.MachineName;
-		public static string deviceUniqueIdentifier => Environment.MachineName;
-		public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20);
 	}
 
 	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
@@ -68,25 +58,21 @@ namespace UnityEngine
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
-		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup => unscaledTime;
-		public static float timeSinceLevelLoad => time;
+		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float timeScale = 1f;
 		internal static void Advance(float dt)
 		{
 			frameCount++;
-			unscaledDeltaTime = dt; unscaledTime += dt;
+			realtimeSinceStartup += dt;
 			deltaTime = dt * timeScale; time += deltaTime;
 		}
-		internal static void Reset() { time = deltaTime = unscaledDeltaTime = unscaledTime = 0; frameCount = 0; timeScale = 1f; }
+		internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1f; }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) => Host.Log?.WriteLine(message);
-		public static void LogWarning(object message) => Host.Log?.WriteLine("Warning: " + message);
 		public static void LogError(object message) { Host.Errors.Add(message?.ToString()); Host.Log?.WriteLine("Error: " + message); }
 		public static void LogException(Exception e) => Host.LogException(e);
 	}
@@ -95,7 +81,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-		public int value;
 		public static int NameToLayer(string layerName)
 		{
 			if (string.IsNullOrEmpty(layerName)) return -1;
@@ -105,10 +90,6 @@ namespace UnityEngine
 			names.Add(layerName);
 			return names.Count - 1;
 		}
-		public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] : "";
-		public static int GetMask(params string[] layerNames) { int m = 0; foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public abstract class PropertyAttribute : Attribute { }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: UnityEngine.Events, listeners called in the order they were added.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events

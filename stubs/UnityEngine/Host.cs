@@ -19,7 +19,7 @@ namespace UnityEngine
 		static readonly Queue<InputFrame> inputQueue = new Queue<InputFrame>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-		// Where Resources.Load reads (default ./Resources) and where persistentDataPath and PlayerPrefs live.
+		// Where Resources.Load reads (default ./Resources), and the folder of Application.persistentDataPath.
 		public static string ResourcesRoot = Path.Combine(Directory.GetCurrentDirectory(), "Resources");
 		public static void SetDataPath(string folder)
 		{
@@ -37,16 +37,17 @@ namespace UnityEngine
 			Log?.WriteLine("Exception: " + e);
 		}
 
-		// Clears every object, queued input and destroy, the clock and the random seed.
+		// Clears every object, queued input and destroy, the clock, the random seed and what was logged or opened.
 		public static void Reset()
 		{
-			foreach (GameObject g in objects) g.destroyed = true;
-			foreach (MonoBehaviour b in behaviours) b.destroyed = true;
+			foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
 			objects.Clear(); behaviours.Clear(); toDestroy.Clear(); timedDestroy.Clear(); inputQueue.Clear(); Errors.Clear();
 			Input.Set(null);
 			Time.Reset();
 			Random.InitState(0);
 			EventState.Reset();
+			Application.openedURLs.Clear(); Handheld.playedMovies.Clear();
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}
 
 		internal static IEnumerable<GameObject> AllObjects() => objects.Where(g => !g.destroyed).ToList();
@@ -77,9 +78,9 @@ namespace UnityEngine
 
 		internal static void Added(Component c)
 		{
-			if (!(c is MonoBehaviour b)) return;
+			if (!(c is MonoBehaviour b) || !c.gameObject.inScene) return;
 			behaviours.Add(b);
-			if (c.gameObject.inScene && c.gameObject.activeInHierarchy) Wake(b);
+			if (c.gameObject.activeInHierarchy) Wake(b);
 		}
 
 		static void Wake(MonoBehaviour b)
@@ -191,24 +192,18 @@ namespace UnityEngine
 		// ---- input (screen pixels, origin bottom-left as in Unity) ----
 		public static void Tap(float x, float y)
 		{
-			QueueTouch(new Vector2(x, y), TouchPhase.Began, Vector2.zero);
-			QueueTouch(new Vector2(x, y), TouchPhase.Ended, Vector2.zero);
+			QueueTouch(new Vector2(x, y), TouchPhase.Began);
+			QueueTouch(new Vector2(x, y), TouchPhase.Ended);
 		}
 		// A finger down at (x1,y1), moved over `steps` frames to (x2,y2), then lifted.
 		public static void Drag(float x1, float y1, float x2, float y2, int steps = 10)
 		{
-			Vector2 a = new Vector2(x1, y1), b = new Vector2(x2, y2), last = a;
-			QueueTouch(a, TouchPhase.Began, Vector2.zero);
-			for (int i = 1; i <= steps; i++)
-			{
-				Vector2 p = Vector2.Lerp(a, b, (float)i / steps);
-				QueueTouch(p, TouchPhase.Moved, p - last);
-				last = p;
-			}
-			QueueTouch(b, TouchPhase.Ended, Vector2.zero);
+			Vector2 a = new Vector2(x1, y1), b = new Vector2(x2, y2);
+			QueueTouch(a, TouchPhase.Began);
+			for (int i = 1; i <= steps; i++) QueueTouch(Vector2.Lerp(a, b, (float)i / steps), TouchPhase.Moved);
+			QueueTouch(b, TouchPhase.Ended);
 		}
-		static void QueueTouch(Vector2 p, TouchPhase phase, Vector2 delta) =>
-			inputQueue.Enqueue(new InputFrame { touch = new Touch { position = p, phase = phase, deltaPosition = delta, tapCount = 1 } });
+		static void QueueTouch(Vector2 p, TouchPhase phase) => inputQueue.Enqueue(new InputFrame { touch = new Touch { position = p, phase = phase } });
 
 		// A key pressed for one frame and released on the next.
 		public static void Key(KeyCode key)
@@ -230,7 +225,7 @@ namespace UnityEngine
 			public Rect? rect;
 			public bool ui;
 			public int order;
-			public float depth;
+			public float camDepth, depth;
 		}
 
 		// Lines "name (x, y) image=... text=..." for what is visible, first drawn first.
@@ -249,8 +244,9 @@ namespace UnityEngine
 			List<Item> items = new List<Item>();
 			foreach (GameObject root in AllObjects().Where(g => g.transform.parent == null && g.activeInHierarchy))
 				Walk(root, items);
-			// UI on an overlay canvas comes after the world; then by sorting order, farthest first, tree order.
-			return items.Select((it, n) => (it, n)).OrderBy(p => p.it.ui ? 1 : 0).ThenBy(p => p.it.order).ThenByDescending(p => p.it.depth).ThenBy(p => p.n).Select(p => p.it).ToList();
+			// UI on an overlay canvas comes after the world; then by camera depth, sorting order, farthest first, tree order.
+			return items.Select((it, n) => (it, n)).OrderBy(p => p.it.ui ? 1 : 0).ThenBy(p => p.it.camDepth).ThenBy(p => p.it.order)
+				.ThenByDescending(p => p.it.depth).ThenBy(p => p.n).Select(p => p.it).ToList();
 		}
 
 		static void Walk(GameObject g, List<Item> items)
@@ -272,9 +268,9 @@ namespace UnityEngine
 				Canvas canvas = g.GetComponentInParent<Canvas>();
 				if (canvas != null && !canvas.enabled) return null;
 				Camera cam = canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay ? canvas.worldCamera ?? CameraFor(g.layer) : null;
-				Item it = new Item { obj = g, ui = canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay, order = canvas?.sortingOrder ?? 0 };
+				Item it = new Item { obj = g, ui = canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay, order = canvas?.sortingOrder ?? 0, camDepth = cam?.depth ?? 0 };
 				it.screen = ToScreen(g.transform.position, it.ui ? null : cam);
-				it.image = gr is Image im ? im.sprite?.name : gr is RawImage ri ? ri.texture?.name : null;
+				it.image = (gr as Image)?.sprite?.name;
 				it.text = (gr as Text)?.text;
 				if (g.transform is RectTransform rt)
 				{
@@ -285,11 +281,13 @@ namespace UnityEngine
 				}
 				return it;
 			}
+			// Drawn only by a camera that sees its layer (in a scene without cameras, at its world place).
 			Camera c = CameraFor(g.layer);
+			if (c == null && AllObjects().Any(o => o.GetComponent<Camera>() != null)) return null;
 			Vector3 w = g.transform.position;
 			return new Item
 			{
-				obj = g, screen = ToScreen(w, c), order = r.sortingOrder,
+				obj = g, screen = ToScreen(w, c), order = r.sortingOrder, camDepth = c?.depth ?? 0,
 				depth = c == null ? w.z : Vector3.Dot(w - c.transform.position, c.transform.forward),
 				image = r is SpriteRenderer sr ? sr.sprite?.name : r.sharedMaterial?.mainTexture?.name,
 				text = tm?.text,

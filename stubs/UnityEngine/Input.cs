@@ -10,9 +10,7 @@ namespace UnityEngine
 	{
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public enum KeyCode
@@ -45,13 +43,11 @@ namespace UnityEngine
 		}
 
 		public static int touchCount => current.touch.HasValue ? 1 : 0;
-		public static Touch[] touches => current.touch.HasValue ? new[] { current.touch.Value } : new Touch[0];
 		public static Touch GetTouch(int index)
 		{
 			if (index >= touchCount) throw new System.ArgumentException("Index out of bounds.");
 			return current.touch.Value;
 		}
-		public static bool multiTouchEnabled { get; set; }
 
 		public static Vector3 mousePosition => new Vector3(lastPosition.x, lastPosition.y, 0);
 		static bool Phase(int button, params TouchPhase[] phases) => button == 0 && current.touch.HasValue && phases.Contains(current.touch.Value.phase);
@@ -63,7 +59,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) => current.down.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => current.up.Contains(key);
 		public static string inputString => current.typed;
-		public static bool anyKeyDown => current.down.Count > 0 || GetMouseButtonDown(0);
 
 		// Axes read the arrow keys: a name ending in X (or "Horizontal") is left/right, else up/down.
 		public static float GetAxisRaw(string axisName)
@@ -72,6 +67,5 @@ namespace UnityEngine
 			KeyCode minus = horizontal ? KeyCode.LeftArrow : KeyCode.DownArrow, plus = horizontal ? KeyCode.RightArrow : KeyCode.UpArrow;
 			return (GetKey(plus) ? 1f : 0f) - (GetKey(minus) ? 1f : 0f);
 		}
-		public static float GetAxis(string axisName) => GetAxisRaw(axisName);
 	}
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			Coroutine c = new Coroutine(this, routine, null);
+			Coroutine c = new Coroutine(routine, null);
 			coroutines.Add(c);
 			c.Step();
 			return c;
@@ -23,14 +23,13 @@ namespace UnityEngine
 			MethodInfo m = Host.FindMethod(GetType(), methodName);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			IEnumerator e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-			Coroutine c = new Coroutine(this, e, methodName);
+			Coroutine c = new Coroutine(e, methodName);
 			coroutines.Add(c);
 			c.Step();
 			return c;
 		}
 		public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines) if (c.methodName == methodName) c.done = true; }
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
-
 	}
 
 	public class YieldInstruction { }
@@ -44,7 +43,6 @@ namespace UnityEngine
 	// Steps a routine and the routines it yields, one frame at a time.
 	public sealed class Coroutine : YieldInstruction
 	{
-		readonly MonoBehaviour owner;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal readonly string methodName;
 		internal bool done;
@@ -52,9 +50,8 @@ namespace UnityEngine
 		float waitUntil;
 		int lastFrame = -1;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal Coroutine(IEnumerator routine, string methodName)
 		{
-			this.owner = owner;
 			this.methodName = methodName;
 			if (routine == null) done = true; else stack.Push(routine);
 		}

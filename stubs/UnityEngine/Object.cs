@@ -21,23 +21,23 @@ namespace UnityEngine
 		public override int GetHashCode() => base.GetHashCode();
 		public override string ToString() => name + " (" + GetType().Name + ")";
 
-		public static Object Instantiate(Object original) => Clone(original, null);
+		public static Object Instantiate(Object original) => Clone(original);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object o = Clone(original, null);
+			Object o = Clone(original);
 			Transform t = o is GameObject g ? g.transform : (o as Component)?.transform;
 			if (t != null) { t.position = position; t.rotation = rotation; }
 			return o;
 		}
-		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
+		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original);
 
-		static Object Clone(Object original, Transform parent)
+		static Object Clone(Object original)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-			if (original is GameObject g) return GameObject.CloneTree(g, parent);
+			if (original is GameObject g) return GameObject.CloneTree(g);
 			if (original is Component c)
 			{
-				GameObject copy = GameObject.CloneTree(c.gameObject, parent);
+				GameObject copy = GameObject.CloneTree(c.gameObject);
 				int i = c.gameObject.components.IndexOf(c);
 				return copy.components[i];
 			}
@@ -187,14 +187,13 @@ namespace UnityEngine
 		// Copies the tree (children, components and, as Unity does, their serialized fields: public
 		// or [SerializeField], not readonly or [NonSerialized]); references into the copied tree are
 		// pointed at the copies. The copy is in the scene and gets Awake.
-		internal static GameObject CloneTree(GameObject src, Transform parent)
+		internal static GameObject CloneTree(GameObject src)
 		{
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject copy = CopyObjects(src, map);
 			copy.name = src.name + "(Clone)";
 			foreach (var pair in map)
 				if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
-			if (parent != null) copy.transform.SetParent(parent, false);
 			copy.transform.localPosition = src.transform.localPosition;
 			copy.transform.localRotation = src.transform.localRotation;
 			copy.transform.localScale = src.transform.localScale;
@@ -241,7 +240,7 @@ namespace UnityEngine
 					f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
 		}
 
-		static bool Serialized(FieldInfo f) => !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
+		static bool Serialized(FieldInfo f) => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
 
 		static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
 		{
@@ -260,7 +259,7 @@ namespace UnityEngine
 				foreach (object e in list) copy.Add(CopyValue(e, map, depth + 1));
 				return copy;
 			}
-			if (t.IsClass && t != typeof(string) && t.IsSerializable && !(v is Delegate))
+			if (t.IsClass && t != typeof(string) && t.IsDefined(typeof(SerializableAttribute)) && !(v is Delegate))
 			{
 				object copy = Activator.CreateInstance(t, true);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(Serialized))

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: cameras with real projection, renderers, materials, textures, sprites and text meshes.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Resources, TextAsset and AssetBundle, read from plain files.
+// Stand-in for the Unity engine: Resources, TextAsset, AssetBundle and PlayerPrefs, read from and kept in plain files.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -95,8 +95,6 @@ namespace UnityEngine
 			if (o != null) o.name = name;
 			return o;
 		}
-		public T LoadAsset<T>(string name) where T : Object => Load(name, typeof(T)) as T;
-		public bool Contains(string name) => Load(name) != null;
 		public void Unload(bool unloadAllLoadedObjects) { entries.Clear(); destroyed = true; }
 	}
 
@@ -119,10 +117,11 @@ namespace UnityEngine
 				int depth = 0, i = 0;
 				while (i < line.Length && (line[i] == ' ' || line[i] == '\t')) { depth += line[i] == '\t' ? 2 : 1; i++; }
 				depth /= 2;
-				string[] w = line.Substring(i).Split((char[])null, 3, StringSplitOptions.RemoveEmptyEntries);
-				GameObject g = stack[Math.Min(depth, stack.Count - 1)];
-				stack.RemoveRange(Math.Min(depth, stack.Count - 1) + 1, stack.Count - Math.Min(depth, stack.Count - 1) - 1);
-				string rest = w.Length > 1 ? line.Substring(i).Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries)[1] : "";
+				string[] w = line.Substring(i).Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+				string rest = w.Length > 1 ? w[1].Trim() : "";
+				depth = Math.Min(depth, stack.Count - 1);
+				stack.RemoveRange(depth + 1, stack.Count - depth - 1);
+				GameObject g = stack[depth];
 				switch (w[0])
 				{
 					case "child":
@@ -172,5 +171,32 @@ namespace UnityEngine
 			AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a.GetName().Name == "Game" ? 0 : 1)
 				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
 				.FirstOrDefault(x => typeof(Component).IsAssignableFrom(x) && (x.FullName == name || x.Name == name));
+	}
+
+	// Kept in <persistentDataPath>/PlayerPrefs.txt, one "key<TAB>value" a line (escaped), read on first use, written by Save.
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, string> values;
+		static string folder;
+		static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
+
+		static Dictionary<string, string> Values
+		{
+			get
+			{
+				if (values != null && folder == Application.persistentDataPath) return values;
+				folder = Application.persistentDataPath;
+				values = new Dictionary<string, string>();
+				if (File.Exists(FilePath))
+					foreach (string[] p in File.ReadAllLines(FilePath).Select(l => l.Split('\t')).Where(p => p.Length == 2))
+						values[Uri.UnescapeDataString(p[0])] = Uri.UnescapeDataString(p[1]);
+				return values;
+			}
+		}
+
+		public static void SetInt(string key, int value) => Values[key] = value.ToString(CultureInfo.InvariantCulture);
+		public static void SetString(string key, string value) => Values[key] = value;
+		public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out string v) ? v : defaultValue;
+		public static void Save() => File.WriteAllLines(FilePath, Values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: the UI (UnityEngine.UI) components and Canvas; Host's screen listing reads them.
-using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -26,17 +25,8 @@ namespace UnityEngine.UI
 
 	public class Image : Graphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite;
-		public Sprite overrideSprite { get => sprite; set => sprite = value; }
-		public Type type;
 		public float fillAmount = 1f;
-		public bool preserveAspect;
-	}
-
-	public class RawImage : Graphic
-	{
-		public Texture texture;
 	}
 
 	public class Text : Graphic
@@ -48,12 +38,10 @@ namespace UnityEngine.UI
 		public TextAnchor alignment;
 	}
 
-	public class Shadow : MonoBehaviour
+	public class Outline : MonoBehaviour
 	{
 		public Color effectColor = new Color(0, 0, 0, 0.5f);
-		public Vector2 effectDistance = new Vector2(1, -1);
 	}
-	public class Outline : Shadow { }
 
 	public struct SpriteState
 	{
@@ -66,7 +54,6 @@ namespace UnityEngine.UI
 		public enum Transition { None, ColorTint, SpriteSwap, Animation }
 		public Transition transition = Transition.ColorTint;
 		public SpriteState spriteState;
-		public Graphic targetGraphic;
 		[SerializeField] bool m_interactable = true;
 		Sprite normalSprite;
 		public bool interactable
@@ -76,7 +63,7 @@ namespace UnityEngine.UI
 			{
 				if (m_interactable == value) return;
 				m_interactable = value;
-				Image img = (targetGraphic ?? GetComponent<Graphic>()) as Image;
+				Image img = GetComponent<Image>();
 				if (transition != Transition.SpriteSwap || img == null) return;
 				if (!value) { normalSprite = img.sprite; if (spriteState.disabledSprite != null) img.sprite = spriteState.disabledSprite; }
 				else if (normalSprite != null) img.sprite = normalSprite;
@@ -117,11 +104,5 @@ namespace UnityEngine.UI
 	public class ScrollRect : MonoBehaviour
 	{
 		public bool horizontal = true, vertical = true;
-		public RectTransform content;
-	}
-
-	public class Mask : MonoBehaviour
-	{
-		public bool showMaskGraphic = true;
 	}
 }

@@ -58,10 +58,10 @@ namespace UnityEngine
 		readonly Fetch fetch;
 		public string url { get; }
 		public WWW(string url) { this.url = url; fetch = new Fetch(url, null); }
+		// With a body the request is a POST.
 		public WWW(string url, byte[] postData) { this.url = url; fetch = new Fetch(url, postData); }
 
 		public bool isDone => fetch.isDone;
-		public float progress => isDone ? 1f : 0f;
 		public int bytesDownloaded => (int)fetch.bytesDownloaded;
 		public string error => isDone ? fetch.error : null;
 		public byte[] bytes => isDone && fetch.error == null ? fetch.data : new byte[0];
@@ -99,9 +99,7 @@ namespace UnityEngine.Experimental.Networking
 		public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
 		public AsyncOperation Send() { downloadHandler.fetch = new Fetch(url, null); return new Operation(downloadHandler.fetch); }
 		public bool isDone => downloadHandler.fetch?.isDone ?? false;
-		public bool isError => isDone && error != null;
 		public string error => downloadHandler.fetch?.error;
-		public ulong downloadedBytes => (ulong)(downloadHandler.fetch?.bytesDownloaded ?? 0);
 		public void Dispose() { }
 
 		sealed class Operation : AsyncOperation

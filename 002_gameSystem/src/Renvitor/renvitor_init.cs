@@ -2,13 +2,7 @@ using UnityEngine;
 
 using Renvitor;
 using Env;
-using Henge;
-using Henge.SSpr;
-using Henge.HtmlText;
-using Henge.Btnaction;
 using Velroren;
-using GameMain;
-using Henge.PngUtil;
     
 namespace Renvitor
 {

@@ -1,0 +1,86 @@
+public partial class gameSystem
+{
+	partial class CMenuOther : CMenuBase
+	{
+		//	その他メニューの表示（Run の画面ごと）
+		public override void Draw()
+		{
+			g._backGround.Draw(DrawCnt, true);
+			if (_drawMode == 0)
+			{
+				g.mdWidgetListGet(0).Show();
+				g.mdWidgetListGet(1).Show();
+				g.mdWidgetListGet(2).Show();
+			}
+			else
+			{
+				g.mdWidgetListGet(0).Hide();
+				g.mdWidgetListGet(2).Hide();
+			}
+			g.mdWidgetListDraw(true);
+			if (!string.IsNullOrEmpty(m_strHeaderTitle)) g._mdMenuHeaderDraw(CLayoutSetting.HeaderY_sub, m_strHeaderTitle);
+
+			switch (Phase)
+			{
+			case 1: g.mdTapDraw(ref _otherTop_tap, true); break;
+			case 2: g.mdTapDraw(ref _friendTop_tap, true); break;
+			case 3:
+			case 4:
+				g.mdWindowDraw(CLayoutSetting.FriendListFrmX, CLayoutSetting.FriendListFrmY, CLayoutSetting.FriendListFrmW, CLayoutSetting.FriendListFrmH, ref friendFrameParts);
+				_scrollList.Draw();
+				if (m_bNoData)
+				{
+					g.mdStringSize(KEY_DIR_12);
+					g.mdStringColor(-1);
+					g.mdStringDraw(Msg.MSG.BTM_OTHER_FRIEND_YET, 568, 320, 1);
+				}
+				g.mdTapDraw(ref _otherBtnBack_tap, true);
+				break;
+			case 11: g.mdTapDraw(ref _friendInvite_tap, true); break;
+			case 12: g.mdTapDraw(ref _catalogueTop_tap, true); break;
+			case 14: _advTypeList.Draw(0, 0); g.mdTapDraw(ref _otherBtnBack_tap, true); break;
+			case 15: _advList.Draw(0, 0); g.mdTapDraw(ref _otherBtnBack_tap, true); break;
+			case 17:
+				_magicGirlList.Draw(0, 0);
+				if (_girlDetail != null && _girlDetail.IsRun) _girlDetail.Draw(0, 0);
+				g.mdTapDraw(ref _otherBtnBack_tap, true);
+				break;
+			case 19:
+				_magicList.Draw(0, 0);
+				if (_magicDetail != null) _magicDetail.Draw(248, USER_KEY_BUTTON_MAX);
+				g.mdTapDraw(ref _otherBtnBack_tap, true);
+				break;
+			case 21:
+				_enemyList.Draw();
+				if (_enemyDetail != null && _enemyDetail.IsRun) _enemyDetail.Draw(0, 0);
+				g.mdTapDraw(ref _otherBtnBack_tap, true);
+				break;
+			case 25:
+				g.mdStringSize(KEY_DIR_14);
+				g.mdStringColor(-1);
+				g.mdStringDraw(m_strCode ?? string.Empty, 568, 320, 1);
+				g.mdTapDraw(ref _otherBtnBack_tap, true);
+				break;
+			case 27: g.mdTapDraw(ref _agreementTop_tap, true); break;
+			case 28: g.mdTapDraw(ref _profileTop_tap, true); break;
+			case 37:
+				g.webViewBarDraw();
+				g.mdStringSize(KEY_DIR_10);
+				g.mdStringColor(-1);
+				g.mdStringDraw(m_strWebViewTitle ?? string.Empty, 568, KEY_DIR_20, 1);
+				g.mdTapDraw(ref _webClose_tap, true);
+				break;
+			case 43:
+				g.mdFadeDraw(127);
+				DialogDraw(ref _otherOK_tap, true, ref m_iWinCount);
+				break;
+			case 45:
+				g.mdFadeDraw(127);
+				DialogDraw(ref _otherYesNo_tap, true, ref m_iWinCount);
+				break;
+			}
+			g.mFadeCtrl.Draw(false);
+			base.Draw();
+		}
+	}
+}
