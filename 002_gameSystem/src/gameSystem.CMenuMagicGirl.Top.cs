@@ -102,6 +102,7 @@ public partial class gameSystem
 			case 6: SphereDraw(); break;
 			case 7: EquipDraw(); break;
 			}
+			MagicGirlDetailDraw(0, 0);
 			if (_drawMode == 0) g.mdTapDraw(ref _top_tap, Phase == 1, -1, -1, 100, 100);
 			CMenuDirect.Draw();
 			g.mFadeCtrl.Draw(false);

@@ -268,7 +268,19 @@ public partial class gameSystem
 		if (line_eve_exit) return;
 		if (line_eve_wait > 0) { line_eve_wait--; return; }
 		if (timer_now(ref line_eve_waitf)) { timer_chk(ref line_eve_waitf); return; }
-		if (eve_tuto_cmd_wait || eve_data_cmd_wait || line_eve_pause) return;
+		//	TUTO_WAIT: チュートリアルの待ち（ボタン・ターン・モーションなど）が終わるまで
+		if (eve_tuto_cmd_wait)
+		{
+			if (event_tutorial_act_chk()) return;
+			eve_tuto_cmd_wait = false;
+		}
+		//	DATA_WAIT: ダウンロードが終わるまで
+		if (eve_data_cmd_wait)
+		{
+			if (data_download_chk() == 1) return;
+			eve_data_cmd_wait = false;
+		}
+		if (line_eve_pause) return;
 		if (eve_img_cmd_tbl_wait)
 		{
 			if (eve_img_cmd_tbl_act) return;
@@ -287,6 +299,7 @@ public partial class gameSystem
 		while (line_eve_idx < line_eve_script.Length && !line_eve_exit)
 		{
 			string line = line_eve_script[line_eve_idx++];
+			eve_img_cmd_break = false;
 			string msg = line_eve_exec_line(line);
 			if (msg.Length > 0)
 			{

@@ -24,6 +24,8 @@ public partial class gameSystem
 		public RectInt rect;
 		public int color;
 		public int alpha;
+		public int ds;					// 文字の描き方（eve_ds_type_get）
+		public bool dark;				// 暗い窓
 		public string text;
 		public float time, cnt;
 		public GameObject obj;
@@ -302,7 +304,7 @@ public partial class gameSystem
 		CEveOverlay o = _eveOverlayAdd("WINDOW", aTag, aIdx, 0);
 		o.rect = new RectInt((int)aRect.x, (int)aRect.y, (int)aRect.width, (int)aRect.height);
 		o.text = aText;
-		o.color = aWinType.Equals("DARK") ? 1 : 0;
+		o.dark = aWinType.Equals("DARK");
 	}
 	private void eve_win_off(string aTag)
 	{
@@ -315,7 +317,7 @@ public partial class gameSystem
 		o.rect = new RectInt((int)aPos.x, (int)aPos.y, 0, 0);
 		o.text = aText.Replace("/", "\n");
 		o.color = aColTxt;
-		o.alpha = aDsType;
+		o.ds = aDsType;
 	}
 	private void eve_str_off(string aTag)
 	{
@@ -401,7 +403,7 @@ public partial class gameSystem
 				break;
 			case "WINDOW":
 				{
-					MdWinDrawParts parts = new MdWinDrawParts(EWinType.WinZ1, (o.color == 1) ? EWinWall.Dark : EWinWall.Light);
+					MdWinDrawParts parts = new MdWinDrawParts(EWinType.WinZ1, o.dark ? EWinWall.Dark : EWinWall.Light);
 					mdWindowDraw(o.rect.x, o.rect.y, o.rect.width, o.rect.height, ref parts, -1, a);
 					if (o.text.Length > 0)
 					{
@@ -414,7 +416,7 @@ public partial class gameSystem
 			case "STR":
 				mdStringSize(KEY_DIR_10);
 				mdStringColor(o.color);
-				mdStringDraw(o.text, o.rect.x, o.rect.y, o.alpha & 1);
+				mdStringDraw(o.text, o.rect.x, o.rect.y, o.ds & 1);
 				break;
 			}
 		}

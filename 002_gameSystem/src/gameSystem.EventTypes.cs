@@ -144,7 +144,9 @@ public partial class gameSystem
 			}
 			int face = Math.Max(0, Math.Min(fno, 6));
 			int rgb = ((_color >> 16) & 0xff) * 100 / 255;
-			g.draw_ptn_sub2(g.gameLibWork, ptn_idx + face, (int)x + sx + ofs_tbl[face * 2], (int)y + ofs_tbl[face * 2 + 1], 100, 100, hanten_flg, (int)alpha, rgb, 0, 0, 0, 0, 0, spr_pri);
+			sprite_hanten_flg = (hanten_flg != 0) ? 1 : 0;
+			g.draw_ptn_sub2(g.gameLibWork, ptn_idx + face, (int)x + sx + ofs_tbl[face * 2], (int)y + ofs_tbl[face * 2 + 1], 100, 100, 0, (int)alpha, rgb, 0, 0, 0, 0, 0, spr_pri);
+			sprite_hanten_flg = 0;
 			return ret;
 		}
 	}

@@ -91,6 +91,7 @@ public partial class gameSystem
 		public float prefabScale = 1f;
 		public float pictureBookScale = 1f;
 		public int pictureBookNo;
+		public string pictureBookText = "";	// the catalogue's description
 		public bool isRelease;
 		public Motion attackMotion = new Motion();
 		public Motion[] magicMotionArray = new Motion[0];

@@ -22,9 +22,10 @@ public partial class gameSystem
 	private MdTapTbl[] _md_script_log_tap = {
 		new MdTapTbl(1002, 64, 23, 11, ETapNew.Diamond, ETapNewState.Positive, "ログを表示", null, 18, 0, -1)
 	};
+	//	[0] はい（13、ダウンロード中は押せない） [1] いいえ（12）
 	private MdTapTbl[] _md_script_yesno_tap = {
-		new MdTapTbl(CLayoutSetting.DialogNoX, CLayoutSetting.DialogBtnY, 24, 12, ETapNew.Square, ETapNewState.Negative, Msg.MSG.dialog_cancel, null, 22, 0, -1),
-		new MdTapTbl(CLayoutSetting.DialogYesX, CLayoutSetting.DialogBtnY, 25, 13, ETapNew.Square, ETapNewState.Positive, Msg.MSG.dialog_ok, null, 22, 0, -1)
+		new MdTapTbl(CLayoutSetting.DialogYesX, CLayoutSetting.DialogBtnY, 25, 13, ETapNew.Square, ETapNewState.Positive, Msg.MSG.dialog_ok, null, 22, 0, -1),
+		new MdTapTbl(CLayoutSetting.DialogNoX, CLayoutSetting.DialogBtnY, 24, 12, ETapNew.Square, ETapNewState.Negative, Msg.MSG.dialog_cancel, null, 22, 0, -1)
 	};
 
 	private void md_script_init(GameLib app, string scr_id)

@@ -51,13 +51,13 @@ public partial class gameSystem
 	public int[][]			get_res_mode_tbl = { new int[] { 1, 2, 3, 7, 9, 4 } };
 
 	// 3D objects (GSYS.cobj_data_obj) and their animation frames
-	public bool[]			cobj_data_del_flg = new bool[KEY_DIR_23];
+	public bool[]			cobj_data_del_flg = new bool[209];
 	public bool[]			cobj_tex_del_flg = new bool[600];
-	public int[]			cobj_ani_tim = new int[KEY_DIR_23];
-	public int[]			cobj_ani_st = new int[KEY_DIR_23];
-	public int[]			cobj_ani_ed = new int[KEY_DIR_23];
-	public int[]			cobj_ani_stop = new int[KEY_DIR_23];
-	public bool[]			cobj_ani_loop_flg = new bool[KEY_DIR_23];
+	public int[]			cobj_ani_tim = new int[209];
+	public int[]			cobj_ani_st = new int[209];
+	public int[]			cobj_ani_ed = new int[209];
+	public int[]			cobj_ani_stop = new int[209];
+	public bool[]			cobj_ani_loop_flg = new bool[209];
 	public GameObject		now_act_ply_obj;
 
 	// cameras

@@ -29,7 +29,7 @@ public partial class gameSystem
 		public int wave;
 		public int playerSerialNo;
 		public int retryCnt;
-		public int[] dropCnt = new int[3];
+		public List<int> dropCnt = new List<int> { 0, 0, 0 };
 		public List<CBtlCharParamSave> paramSave = new List<CBtlCharParamSave>();
 
 		// aWaveList: the waves the server sent (null: the quest's enemy sets); aParamList and

@@ -21,6 +21,8 @@ namespace UnityEngine
 	public static class GUIUtility
 	{
 		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivotPoint) { GUI.scale = scale; GUI.pivot = pivotPoint; }
+		// The clipboard of this machine-less device: what the game copied, kept in memory.
+		public static string systemCopyBuffer = string.Empty;
 	}
 
 	public static class GUI

@@ -135,7 +135,7 @@ namespace UnityEngine
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void Apply() { }
 		// Takes the size from a PNG header.
-		internal bool LoadImage(byte[] data)
+		public bool LoadImage(byte[] data)
 		{
 			if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
 			width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];

@@ -1,8 +1,8 @@
 using System;
 
-namespace EasyJSONU
+public partial class gameSystem
 {
-	// How one column of a server list maps onto a parameter field (see gameSystem.ParseCsvBase).
+	// How one column of a server list maps onto a parameter field (see ParseCsvBase.SetRow).
 	public class ParamConvData
 	{
 		public string name;					// field path, e.g. "magicArray[]" or "attackMotion.move"

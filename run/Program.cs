@@ -1,0 +1,132 @@
+// The start: does Unity's part and no more. It builds the objects the scene would hold and the code
+// looks up by name, puts GSYS and gameSystem on the host object, starts the game server stand-in and
+// points GSYS's base URLs at it, then runs frames from an input file (see Scene.Step).
+using System;
+using System.IO;
+using UnityEngine;
+
+public sealed class Scene : IDisposable
+{
+	public readonly GameServer server;
+	public readonly GameObject host;
+	public readonly gameSystem game;
+
+	// root: the project's folder (Resources/ and stubs/GameServer/data/ are read from it);
+	// dataPath: where the game saves (persistentDataPath and PlayerPrefs).
+	public Scene(string root, string dataPath)
+	{
+		Host.Reset();
+		Host.ResourcesRoot = Path.Combine(root, "Resources");
+		Host.SetDataPath(dataPath);
+		server = new GameServer(Path.Combine(root, "stubs", "GameServer", "data"));
+		server.Start();
+		GSYS.base_url = server.BaseUrl;
+		GSYS.base_download_urlw = server.BaseUrl + "assets/";
+		GSYS.base_download_csv_urlw = server.BaseUrl + "csv/";
+
+		GameObject cam = new GameObject("Main Camera");
+		cam.AddComponent<Camera>();
+		new GameObject("Directional light").AddComponent<Light>();
+		new GameObject("Notification").AddComponent<CZLocalNotification>();
+		new GameObject("TouchParticle").AddComponent<Env.ParticleScript>();
+		new GameObject("ErrWinCamera").AddComponent<Camera>();
+		new GameObject("ErrWinCanvas").AddComponent<Canvas>();
+		new GameObject("BtmCamera").AddComponent<Camera>();
+		GameObject btm = new GameObject("BtmCanvas");
+		btm.AddComponent<Canvas>();
+		GameObject home = new GameObject("BtnHome");
+		home.transform.SetParent(btm.transform, false);
+		home.AddComponent<UnityEngine.UI.Image>();
+		home.AddComponent<UnityEngine.UI.Button>();
+		new GameObject("BottomBelt").AddComponent<UnityEngine.UI.Image>();
+		new GameObject("BottomText").AddComponent<CZBottomText>();
+		GameObject l2d = new GameObject("Live2DCamera");
+		l2d.AddComponent<Camera>();
+		l2d.AddComponent<CZL2DCamera>();
+		GameObject l2dObj = new GameObject("Live2DObj");
+		l2dObj.transform.SetParent(l2d.transform, false);
+		l2dObj.AddComponent<LAppModelProxy>();
+		GameObject movie = new GameObject("MovieCamera");
+		movie.AddComponent<Camera>();
+		movie.AddComponent<MoviePlayer>();
+
+		host = new GameObject("GameSystem");
+		host.AddComponent<Camera>();
+		host.AddComponent<PhotonView>();
+		host.AddComponent<GoogleIABEventListener>();
+		host.AddComponent<GSYS>();
+		game = host.AddComponent<gameSystem>();
+		Renvitor.Wk.sys_object = host;
+		Renvitor.Wk.base_camera = cam;
+		Renvitor.Wk.main_camear = cam.GetComponent<Camera>();
+		Renvitor.Wk.base_light = GameObject.Find("Directional light");
+		Renvitor.Wk.game_system = game;
+		Renvitor.Wk.GameMode = 0;
+	}
+
+	// One line of an input file: tap X Y | drag X1 Y1 X2 Y2 | key NAME | wait N | screen.
+	// Coordinates are the game's 1136x640 screen, origin top-left.
+	public void Step(string line, TextWriter output)
+	{
+		string[] w = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return;
+		switch (w[0])
+		{
+			case "tap": Host.Tap(F(w[1]), Screen.height - F(w[2])); Host.Frames(2); break;
+			case "drag": Host.Drag(F(w[1]), Screen.height - F(w[2]), F(w[3]), Screen.height - F(w[4])); Host.Frames(12); break;
+			case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Host.Frames(2); break;
+			case "wait": Host.Frames(int.Parse(w[1])); break;
+			case "screen": PrintScreen(output); break;
+			default: throw new FormatException("unknown step: " + line);
+		}
+	}
+
+	public void PrintScreen(TextWriter output)
+	{
+		output.WriteLine("--- screen at frame " + Time.frameCount + " ---");
+		foreach (string s in Host.Screen()) output.WriteLine(s);
+	}
+
+	static float F(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+
+	public void Dispose() => server.Stop();
+}
+
+static class Program
+{
+	static int Main(string[] args)
+	{
+		string input = null, data = null;
+		int frames = 300;
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--input") input = args[++i];
+			else if (args[i] == "--frames") frames = int.Parse(args[++i]);
+			else if (args[i] == "--data") data = args[++i];
+			else { Console.Error.WriteLine("usage: dotnet run --project run -- [--input FILE] [--frames N] [--data DIR]"); return 2; }
+		}
+		string root = FindRoot();
+		using (Scene scene = new Scene(root, data ?? Path.Combine(root, "run", "save")))
+		{
+			if (input == null)
+			{
+				Host.Frames(frames);
+				scene.PrintScreen(Console.Out);
+			}
+			else
+			{
+				foreach (string line in File.ReadAllLines(input)) scene.Step(line, Console.Out);
+			}
+		}
+		foreach (string e in Host.Errors) Console.Error.WriteLine(e);
+		return Host.Errors.Count == 0 ? 0 : 1;
+	}
+
+	// The folder holding Game.csproj, from the working folder up.
+	static string FindRoot()
+	{
+		for (string d = Directory.GetCurrentDirectory(); d != null; d = Path.GetDirectoryName(d))
+			if (File.Exists(Path.Combine(d, "Game.csproj"))) return d;
+		throw new DirectoryNotFoundException("run it inside the project (no Game.csproj above " + Directory.GetCurrentDirectory() + ")");
+	}
+}
