@@ -42,12 +42,15 @@ public sealed class Scene : IDisposable
 		new GameObject("BottomText").AddComponent<CZBottomText>();
 		GameObject l2d = new GameObject("Live2DCamera");
 		l2d.AddComponent<Camera>();
-		l2d.AddComponent<CZL2DCamera>();
 		GameObject l2dObj = new GameObject("Live2DObj");
 		l2dObj.transform.SetParent(l2d.transform, false);
 		l2dObj.AddComponent<LAppModelProxy>();
+		l2d.AddComponent<CZL2DCamera>();
 		GameObject movie = new GameObject("MovieCamera");
 		movie.AddComponent<Camera>();
+		GameObject video = new GameObject("Video");
+		video.transform.SetParent(movie.transform, false);
+		video.AddComponent<MediaPlayerCtrl>();
 		movie.AddComponent<MoviePlayer>();
 
 		host = new GameObject("GameSystem");
@@ -60,8 +63,6 @@ public sealed class Scene : IDisposable
 		Renvitor.Wk.base_camera = cam;
 		Renvitor.Wk.main_camear = cam.GetComponent<Camera>();
 		Renvitor.Wk.base_light = GameObject.Find("Directional light");
-		Renvitor.Wk.game_system = game;
-		Renvitor.Wk.GameMode = 0;
 	}
 
 	// One line of an input file: tap X Y | drag X1 Y1 X2 Y2 | key NAME | wait N | screen.

@@ -154,10 +154,12 @@ namespace UnityEngine
 		}
 
 		// ---- the frame loop ----
-		// One frame: advances Time by 1/Application.targetFrameRate (30 if unset), delivers the next
-		// queued input, then Start, Update, coroutines, LateUpdate, OnPostRender, OnGUI and the destroys.
+		// One frame: finishes the fetches of earlier frames, advances Time by 1/Application.targetFrameRate
+		// (30 if unset), delivers the next queued input, then Start, Update, coroutines, LateUpdate,
+		// OnPostRender, OnGUI and the destroys.
 		public static void Frame()
 		{
+			Fetch.Settle();
 			Time.Advance(1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30));
 			Input.Set(inputQueue.Count > 0 ? inputQueue.Dequeue() : null);
 			EventState.Deliver();

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: WWW and UnityWebRequest, fetching file:// and http:// for real on a background task.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
@@ -9,9 +10,11 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
 	// One fetch: the body is read in the background; it counts as done from the frame after it ends.
+	// Host.Frame first waits (up to 10 s) for the fetches of earlier frames, so runs repeat exactly.
 	internal sealed class Fetch
 	{
 		static readonly HttpClient http = new HttpClient();
+		static readonly List<Task> pending = new List<Task>();
 		readonly int startFrame = Time.frameCount;
 		readonly Task task;
 		long received;
@@ -47,6 +50,13 @@ namespace UnityEngine
 				}
 				catch (Exception e) { error = e is FileNotFoundException || e is DirectoryNotFoundException ? "Couldn't open file " + url : e.Message; }
 			});
+			pending.Add(task);
+		}
+
+		internal static void Settle()
+		{
+			Task.WaitAll(pending.ToArray(), TimeSpan.FromSeconds(10));
+			pending.RemoveAll(t => t.IsCompleted);
 		}
 
 		public bool isDone => task.IsCompleted && Time.frameCount > startFrame;
