@@ -14,7 +14,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void The_start_boots_the_game_into_its_boot_phase_without_errors()
+	public void Boot_checks_the_version_downloads_the_data_and_reaches_the_title()
 	{
 		string save = Path.Combine(Path.GetTempPath(), "game-start-test");
 		if (Directory.Exists(save)) Directory.Delete(save, true);
@@ -23,8 +23,10 @@ public class StartTests
 		{
 			Host.Frames(30);
 			Assert.Same(scene.game, Renvitor.Wk.game_system);
-			Assert.Equal(2, Renvitor.Wk.GameMode);
 			Assert.Equal(2, scene.game.gameLibWork.gamPha);
+			Host.Frames(2400);
+			Assert.True(System.Array.Exists(Host.Screen(), l => l.Contains("text=\"TITLE\"")), string.Join("\n", Host.Screen()) + " pha=" + scene.game.gameLibWork.gamPha);
+			Assert.True(File.Exists(Path.Combine(save, "QuestParam.csv")));
 			Assert.Empty(Host.Errors);
 		}
 	}
