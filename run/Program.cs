@@ -66,15 +66,15 @@ public sealed class Scene : IDisposable
 	}
 
 	// One line of an input file: tap X Y | drag X1 Y1 X2 Y2 | key NAME | wait N | screen.
-	// Coordinates are the game's 1136x640 screen, origin top-left.
+	// Coordinates are screen pixels as the screen listing prints them (origin bottom-left).
 	public void Step(string line, TextWriter output)
 	{
 		string[] w = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0 || w[0].StartsWith("#")) return;
 		switch (w[0])
 		{
-			case "tap": Host.Tap(F(w[1]), Screen.height - F(w[2])); Host.Frames(2); break;
-			case "drag": Host.Drag(F(w[1]), Screen.height - F(w[2]), F(w[3]), Screen.height - F(w[4])); Host.Frames(12); break;
+			case "tap": Host.Tap(F(w[1]), F(w[2])); Host.Frames(2); break;
+			case "drag": Host.Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); Host.Frames(12); break;
 			case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Host.Frames(2); break;
 			case "wait": Host.Frames(int.Parse(w[1])); break;
 			case "screen": PrintScreen(output); break;
