@@ -6,20 +6,13 @@ using Xunit;
 [Collection("engine")]
 public class StartTests
 {
-	static string Root()
-	{
-		string d = Directory.GetCurrentDirectory();
-		while (!File.Exists(Path.Combine(d, "Game.csproj"))) d = Path.GetDirectoryName(d);
-		return d;
-	}
-
 	[Fact]
 	public void Boot_checks_the_version_downloads_the_data_and_reaches_the_title()
 	{
 		string save = Path.Combine(Path.GetTempPath(), "game-start-test");
 		if (Directory.Exists(save)) Directory.Delete(save, true);
 		Host.Log = null;
-		using (Scene scene = new Scene(Root(), save))
+		using (Scene scene = new Scene(Jobs.Root(), save))
 		{
 			Host.Frames(30);
 			Assert.Same(scene.game, Renvitor.Wk.game_system);

@@ -128,6 +128,11 @@ public partial class gameSystem
 	public void user_local_load()
 	{
 		string fname = mem_path + "user.json";
-		_workUser = File.Exists(fname) ? JsonSerializer.Deserialize<WorkUser>(File.ReadAllText(fname), user_json_opt) : new WorkUser(Msg.MSG.DUMMY_STRING_4, 0);
+		if (File.Exists(fname)) {
+			_workUser = JsonSerializer.Deserialize<WorkUser>(File.ReadAllText(fname), user_json_opt);
+			return;
+		}
+		_workUser = new WorkUser(Msg.MSG.DUMMY_STRING_4, 0);
+		_workUser.partyArray[0].Init(_workUser.MagicGirlAdd(CGameSetting.StarterMagicGirlId, 0, DateTime.Now) + 1, 0, 0);
 	}
 }

@@ -80,7 +80,7 @@ public partial class gameSystem
 
 	private TutorialClearCheckTable[] _tutorialClearCheckTable = {
 		new TutorialClearCheckTable(GameClearFlg.OP_ADV_01, GameClearFlg.OP_ADV_01, "ADV", "op-1"),
-		new TutorialClearCheckTable(GameClearFlg.OP_BAT_01, GameClearFlg.OP_ADV_01, "BATTLE", "TUTO_1", 1, 1, 1, 1),
+		new TutorialClearCheckTable(GameClearFlg.OP_BAT_01, GameClearFlg.OP_ADV_01, "BATTLE", "TUTO_1", 1, 101, 1011, 101),
 		new TutorialClearCheckTable(GameClearFlg.OP_ADV_02, GameClearFlg.OP_BAT_01, "ADV", "op-2"),
 		new TutorialClearCheckTable(GameClearFlg.OP_ADV_03, GameClearFlg.OP_ADV_02, "ADV", "op-3"),
 	};

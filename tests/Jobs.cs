@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+// Boots the game as the start does (run/'s Scene) for the job tests: to the title, and to the home
+// screen for a player who has already finished the opening (saved as the game saves its user).
+static class Jobs
+{
+	// The project's folder: the one above this file's.
+	public static string Root([CallerFilePath] string here = "") => Path.GetDirectoryName(Path.GetDirectoryName(here));
+
+	public static string NewSave(string name)
+	{
+		string save = Path.Combine(Path.GetTempPath(), "game-test-" + name);
+		if (Directory.Exists(save)) Directory.Delete(save, true);
+		return save;
+	}
+
+	public static Scene Title(string name)
+	{
+		Host.Log = null;
+		Scene scene = new Scene(Root(), NewSave(name));
+		Host.Frames(2400);
+		return scene;
+	}
+
+	// A player past the opening story and battle, with the starter girl, at the home screen.
+	public static Scene Home(string name)
+	{
+		Scene scene = Title(name);
+		gameSystem g = scene.game;
+		g.user_local_load();
+		g._workUser.clearFlg = (gameSystem.GameClearFlg)(-1);
+		g.user_local_save();
+		Host.Tap(568, 320);
+		for (int i = 0; i < 600 && g.gameLibWork.gamPha != 403; i++) Host.Frame();
+		Host.Frames(120);
+		return scene;
+	}
+
+	public static bool Shows(string text) => Host.Screen().Any(l => l.Contains("text=\"" + text + "\""));
+
+	public static string ScreenText() => string.Join("\n", Host.Screen());
+}
