@@ -217,6 +217,7 @@ public partial class gameSystem
                     case 12:
                         // ガチャ演出へ
                         GachaBtn gb        = m_Btn[_slideListButtonResult];
+                        g.m_GacyaPay       = gb;
                         _killEfe();
                         
                         // The tutorial flag is cleared before the draw plays, so leaving during

@@ -6,7 +6,7 @@ public class CZGirlAwake
     /// Captured once when the class is first touched, so every instance shares the game system that
     /// existed at that moment.
     /// </summary>
-    private static gameSystem g = Renvitor.Wk.game_system;
+    private static gameSystem g => Renvitor.Wk.game_system;
     //!< シングルトン用
     private static CZGirlAwake m_Instance = null;
     //!< 基本座標

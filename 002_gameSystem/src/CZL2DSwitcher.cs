@@ -27,7 +27,7 @@ public class CZL2DSwitcher
     /// This is read once when the class is first used, so every instance shares the gameSystem that
     /// existed at that moment.
     /// </summary>
-    private static gameSystem g = Renvitor.Wk.game_system;
+    private static gameSystem g => Renvitor.Wk.game_system;
 
     public static CZL2DSwitcher Instance
     {

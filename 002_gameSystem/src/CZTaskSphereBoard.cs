@@ -734,7 +734,7 @@ public class CZTaskSphereBoard : MonoBehaviour
 		}
 		// The loaded bundle is kept and unloaded in OnDestroy.
 		m_pFaceBundle = AssetBundle.CreateFromFile(pBundleName);
-		m_FaceTex = m_pFaceBundle.Load(pTexName) as Texture2D;
+		if (m_pFaceBundle != null) m_FaceTex = m_pFaceBundle.Load(pTexName) as Texture2D;
 	}
 
 	private void Initialize()

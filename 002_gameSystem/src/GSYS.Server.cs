@@ -145,8 +145,9 @@ public partial class GSYS {
 	public static void use_coin(int coin) { cgi_req(cgi_coin, "use_coin", prm("num", coin), set_user); }
 	public static int use_coin_wait() { return cgi_coin.ret; }
 	public static void add_coin(int coin) { cgi_req(cgi_coin, "add_coin", prm("num", coin), set_user); }
-	public static void use_gp(int gp) { cgi_req(new CGI(), "use_gp", prm("num", gp), set_user); }
-	public static void add_gp(int gp) { cgi_req(new CGI(), "add_gp", prm("num", gp), set_user); }
+	// 成長ポイントはセーブの持つ分 (_workUser.exp) から払い、サーバーにも知らせる
+	public static void use_gp(int gp) { cgi_req(new CGI(), "use_gp", prm("num", gp), d => { set_user(d); Renvitor.Wk.game_system._workUser.AddExp(-gp); }); }
+	public static void add_gp(int gp) { cgi_req(new CGI(), "add_gp", prm("num", gp), d => { set_user(d); Renvitor.Wk.game_system._workUser.AddExp(gp); }); }
 	public static void maseki_use(int num) { cgi_req(cgi_stone, "use_stone", prm("num", num), set_user); }
 	public static int recover_power_cgi_wait() { return cgi_stone.ret; }
 	public static int extend_box_wait() { return cgi_stone.ret; }
@@ -375,7 +376,10 @@ public partial class GSYS {
 		cgi_req(new CGI(), "girl_awake", prm("medal", medal, "item_id", ids, "item_num", nums), set_user);
 	}
 	public static void CGIReqItemList() {
-		cgi_req(cgi_item, "item_list", null, d => { cgi_item_list = to<List<CgiItem>>(d["list"]); });
+		cgi_req(cgi_item, "item_list", null, d => {
+			cgi_item_list = to<List<CgiItem>>(d["list"]);
+			Renvitor.Wk.game_system._workUser.ItemListSet(cgi_item_list);
+		});
 	}
 	public static int CGIWaitItemList() { return cgi_item.ret; }
 }

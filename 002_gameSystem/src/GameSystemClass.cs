@@ -46,7 +46,7 @@ public partial class gameSystem
 			OffsetX = 0;
 			OffsetY = 0;
 		}
-		private static gameSystem g = Renvitor.Wk.game_system;
+		private static gameSystem g => Renvitor.Wk.game_system;
 
 		#region プロパティ
 		public int OffsetX { get; set; }
@@ -149,7 +149,7 @@ public partial class gameSystem
 			_efect = null;
 			_efectReq = 0;
 		}
-		private static gameSystem g = Renvitor.Wk.game_system;
+		private static gameSystem g => Renvitor.Wk.game_system;
 
 		#region プロパティ
 		public EType Type { get; set; }

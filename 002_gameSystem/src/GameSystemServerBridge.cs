@@ -832,7 +832,7 @@ public partial class gameSystem
 		private static int _loading_fade_cnt = 0;
 
 		private static EError _error = EError.Nil;
-		private static gameSystem g = Renvitor.Wk.game_system;
+		private static gameSystem g => Renvitor.Wk.game_system;
 		#endregion
 	}
 	#endregion // サーバー通信橋渡し

@@ -48,7 +48,7 @@ public partial class gameSystem
         /// <summary>
         /// This is a static link to the shared game system, read once when the class is first used.
         /// </summary>
-        protected static gameSystem g = Renvitor.Wk.game_system;
+        protected static gameSystem g => Renvitor.Wk.game_system;
 
         public SELECT_MARK_TYPE SelectMarkType { get; private set; }
 

@@ -46,7 +46,7 @@ public partial class gameSystem
             new MdTapTbl((ushort)(CLayoutSetting.MagicList.BtnSortX), (ushort)(CLayoutSetting.MagicList.BtnSortY), 30, 18, "ソート", 758, 32, -1),
         };
 
-        protected static gameSystem g = Renvitor.Wk.game_system;
+        protected static gameSystem g => Renvitor.Wk.game_system;
 
         public CScrollList ScrollList
         {

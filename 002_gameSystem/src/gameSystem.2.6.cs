@@ -43,7 +43,7 @@ public partial class gameSystem
         /// <summary>
         /// Static, so the static DrawDetail can draw without an open instance.
         /// </summary>
-        static private gameSystem g = Renvitor.Wk.game_system;
+        static private gameSystem g => Renvitor.Wk.game_system;
 
         // -------------------------------------------------------
         // 生成／停止の制御系

@@ -1219,7 +1219,7 @@ public partial class gameSystem {
 		/// The game system reference is stored once, when the type is first used. If the global
 		/// changes later, this field does not follow it.
 		/// </summary>
-		private static gameSystem g = Renvitor.Wk.game_system;
+		private static gameSystem g => Renvitor.Wk.game_system;
 
 		/// <summary>
 		/// A positive count fades from opaque to clear, counting down. A negative count fades from
@@ -1315,7 +1315,7 @@ public partial class gameSystem {
         /// The game system reference is stored once, when the type is first used, and is shared by
         /// every drag controller.
         /// </summary>
-        protected static gameSystem g = Renvitor.Wk.game_system;
+        protected static gameSystem g => Renvitor.Wk.game_system;
 
         /// <summary>
         /// The default speed factor that Init applies each time it runs. It can be changed through

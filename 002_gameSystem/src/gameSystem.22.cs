@@ -242,7 +242,7 @@ public partial class gameSystem {
 		protected List<gameSystem.SButton> _btnList;
 		protected int _pushAnime;
 
-		protected static gameSystem g = Renvitor.Wk.game_system;
+		protected static gameSystem g => Renvitor.Wk.game_system;
 		public CScrollList() { }
 		public int PosX { get { return _x; } }
 		public int PosY { get { return _y; } }
@@ -1105,7 +1105,7 @@ public partial class gameSystem {
 
 	private partial class CSlideList {
 		public CSlideList() { }
-		private static gameSystem g = Renvitor.Wk.game_system;
+		private static gameSystem g => Renvitor.Wk.game_system;
 		public static readonly int DZ_SEL_TIME = 6;
 
 		protected int _x;

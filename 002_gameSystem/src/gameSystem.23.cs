@@ -946,7 +946,7 @@ public partial class gameSystem
         protected int iTmpNo;
         protected int _pushAnime;
 
-        private static gameSystem g = Renvitor.Wk.game_system;
+        private static gameSystem g => Renvitor.Wk.game_system;
 
         public bool CircleEnable { get; set; }
         public bool CirclePushEnable { get; set; }

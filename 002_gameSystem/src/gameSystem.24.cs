@@ -589,7 +589,7 @@ public partial class gameSystem {
         private WidgetDraw _proc;
         private int _trg;
 
-        static private gameSystem g = Renvitor.Wk.game_system;
+        static private gameSystem g => Renvitor.Wk.game_system;
     }
     public class CCoroutine {
         private System.Collections.IEnumerator mIe;

@@ -388,7 +388,7 @@ public partial class gameSystem {
         /// The order of each label array must match the numeric values of its sort enum, because
         /// the selected menu index is cast directly to that enum.
         /// </summary>
-        private static gameSystem g = Renvitor.Wk.game_system;
+        private static gameSystem g => Renvitor.Wk.game_system;
 
         #region 定数
         private static readonly string[] mc_asGirlSort = new string[] {

@@ -295,7 +295,7 @@ public partial class gameSystem
             m_texWin = Resources.Load<Texture2D>("menu/windowR");
             m_bRetry = false;
         }
-        private static gameSystem g = Renvitor.Wk.game_system;
+        private static gameSystem g => Renvitor.Wk.game_system;
 
 
         //==================================
@@ -509,7 +509,7 @@ public partial class gameSystem
         //バナーここまで
 
         // 参照クラス
-        private static gameSystem g = Renvitor.Wk.game_system;   //!< gameSystemクラス
+        private static gameSystem g => Renvitor.Wk.game_system;   //!< gameSystemクラス
         //==================================
         /// <summary>
         /// 初期化
@@ -765,7 +765,7 @@ public partial class gameSystem
    
         //変数ここまで
         //参照クラス
-        private static gameSystem g = Renvitor.Wk.game_system;   //!< gameSystemクラス
+        private static gameSystem g => Renvitor.Wk.game_system;   //!< gameSystemクラス
         //参照クラスここまで
         //==================================
         /// <summary>

@@ -307,7 +307,7 @@ public partial class gameSystem
 			Response,
 			Max
 		}
-		protected static gameSystem g = Renvitor.Wk.game_system;
+		protected static gameSystem g => Renvitor.Wk.game_system;
 		public static readonly int DZ_WIN_ANIM_TIME = 5;
 		public static int FriendApproval = 0;
 		protected gameSystem.GameClearFlg m_CurTutorial;

@@ -1235,7 +1235,7 @@ public partial class gameSystem
 
 
 
-        protected static gameSystem g = Renvitor.Wk.game_system;
+        protected static gameSystem g => Renvitor.Wk.game_system;
 
 
 

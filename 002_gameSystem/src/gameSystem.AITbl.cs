@@ -91,13 +91,15 @@ public partial class gameSystem
 		{
 			if (cond2 == AICondition2.None) return true;
 			if (aParam == null) return false;
+			// OnDamage は HP が減る前に呼ばれるので、受けるダメージを引いた HP で見る
+			float hpp = (aParam.Hp - aDamage) * 100f / aParam.HpMax;
 			if (AICondition2.OnHpLess10 <= cond2 && cond2 <= AICondition2.OnHpLess90)
-				return aParam.Hpp < (cond2 - AICondition2.OnHpLess10 + 1) * 10;
+				return hpp < (cond2 - AICondition2.OnHpLess10 + 1) * 10;
 			if (AICondition2.OnHpOver10 <= cond2 && cond2 <= AICondition2.OnHpOver90)
-				return aParam.Hpp >= (cond2 - AICondition2.OnHpOver10 + 1) * 10;
+				return hpp >= (cond2 - AICondition2.OnHpOver10 + 1) * 10;
 			switch (cond2)
 			{
-			case AICondition2.OnHpMax: return aParam.Hp >= aParam.HpMax;
+			case AICondition2.OnHpMax: return aParam.Hp - aDamage >= aParam.HpMax;
 			case AICondition2.OnGaugeToSelect: return aParam.GaugeState == CBtlCharParam.EGaugeState.SelectLine;
 			case AICondition2.OnGaugeToExec: return aParam.GaugeState == CBtlCharParam.EGaugeState.ExecLineExec;
 			}

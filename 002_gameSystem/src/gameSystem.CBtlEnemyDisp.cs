@@ -20,7 +20,9 @@ public partial class gameSystem
 			int modelNo = mModelDat.modelNo;
 			float scale = mModelDat.prefabScale * (mModelDat.size > 0 ? mModelDat.size : 100) / 100f;
 			Vector3 pos = (detail.isBoss != 0) ? CBattleSetting.BOSS_BASE_POS[0] : CBattleSetting.ENEMY_BASE_POS[aNo % CBattleSetting.ENEMY_BASE_POS.Length];
+			// Without the model's bundle the stand-in model in Resources/retry_data/mon is used.
 			string bundle = getBundleName(modelNo + 3000);
+			string path = System.IO.File.Exists(bundle) ? "" : "retry_data/mon/";
 			LoadSSAssets(
 				aParam,
 				aNo,
@@ -29,8 +31,8 @@ public partial class gameSystem
 				new Vector3(0f, 0f, 0f),
 				new Vector3(scale, scale, scale),
 				true,
-				new string[] { bundle },
-				new string[] { string.Format("Monster{0:0000}_Control", modelNo) },
+				new string[] { path == "" ? bundle : null },
+				new string[] { path + string.Format("Monster{0:0000}_Control", modelNo) },
 				new bool[] { true },
 				CBattleSetting.ANIME_TBL_MON,
 				"Enemy" + aNo + "_model" + modelNo);

@@ -280,7 +280,7 @@ public partial class gameSystem
 			{
 				var act = PARAM_ACTION.SafeGet(ActID[i]);
 				if (act == null || !Param.CostCheck(i)) continue;
-				if (act.IsHealType() && !Param.MyPartyParam.Any(p => !p.IsDead && p.Hpp < 50f)) continue;
+				if (act.IsHealType() && !Param.MyPartyParam.Any(p => !p.IsDead && p.Hpp < CBattleSetting.MA_HEAL_HP_PERCENT)) continue;
 				float pow = act.Power(ActLv[i]);
 				if (best < 0 || pow > bestPow)
 				{
@@ -303,6 +303,9 @@ public partial class gameSystem
 			var target = mBattle.GetParam(tag);
 			if (target != null && !target.IsDead && target.IsPlayerSide != Param.IsPlayerSide) return tag;
 			var list = Param.TargetPartyParam.Where(p => !p.IsDead && !p.IsNonAim).ToList();
+			// 属性有利な相手を MA_SELECT_GOOD_TARGET_RATE % で選ぶ
+			var good = list.Where(p => act != null && act.IsAttrGood(p.Attr)).ToList();
+			if (good.Count > 0 && Param.lottery(CBattleSetting.MA_SELECT_GOOD_TARGET_RATE)) list = good;
 			return list.Count > 0 ? list[Param._rand(list.Count - 1)].SerialNo : -1;
 		}
 	}

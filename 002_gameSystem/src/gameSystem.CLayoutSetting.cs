@@ -315,7 +315,7 @@ public partial class gameSystem
 			public const int ListBaseX = 68;
 			public const int ListBaseY = 40;
 			public const int ListBaseW = 1000;
-			public const int ListBaseH = 440;
+			public const int ListBaseH = 600;		// down to the draw buttons (y 450..535) and the detail button (530..600)
 			public const int ListGap = 40;
 			public const int ListImgW = 900;
 			public const int ListImgH = 340;

@@ -425,9 +425,12 @@ public partial class gameSystem
 	//---------------------------------------------------------------
 	//	ガチャ演出
 	//---------------------------------------------------------------
-	//	引いた結果をセーブする（終わりは GSYS.cgi_end_chk で待つ）
+	//	引いた物を持ち物に入れ、代金を払ってからセーブする（終わりは GSYS.cgi_end_chk で待つ）
 	private void event_gacya_save()
 	{
+		GSYS.cgi_gacha_result.ForEach(gacya_result_get);
+		GSYS.cgi_gacha_bonus.ForEach(gacya_result_get);
+		gacya_pay(m_GacyaPay);
 		data_download_now = true;
 		GSYS.www_save_req();
 	}

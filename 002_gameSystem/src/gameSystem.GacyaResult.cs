@@ -88,6 +88,7 @@ public partial class gameSystem
 
 	private CZGacyaResultList m_GacyaResultList;
 	private ParamGacyaResult m_CheckGacyaResult;
+	private GachaBtn m_GacyaPay;		//	引いているガチャのボタン（代金）
 	private CScrollList _gacyaResultScrollList;
 	private CCoroutine m_GacyaResultFadeCor;
 	private CCoroutine m_GacyaResultCor;
@@ -178,6 +179,36 @@ public partial class gameSystem
 		if (aMode == 1) return _workUser.IsMagicGirlLock(aIdx);
 		if (aMode == 2) return _workUser.IsMagicLock(aIdx);
 		return false;
+	}
+	//	引いた魔法少女・魔法を持ち物に入れ、一覧に出す名前などを埋める
+	private void gacya_result_get(ParamGacyaResult r)
+	{
+		if (r.mode == 1 && PARAM_MAGICGIRL.IsAccess(r.id))
+		{
+			ParamMagicGirl mg = PARAM_MAGICGIRL[r.id];
+			r.new_flg = _workUser.AddGirlCatalogue(mg.pictureBookNo);
+			r.idx = _workUser.MagicGirlAdd(r.id, 0, DateTime.Now);
+			r.name = mg.name; r.zoku = mdAttrString(mg.attr); r.rareType = mg.rare;
+			r.mag_name = PARAM_ACTION.IsAccess(mg.magic) ? PARAM_ACTION[mg.magic].name : string.Empty;
+		}
+		else if (r.mode == 2 && PARAM_ACTION.IsAccess(r.id))
+		{
+			ParamAction ac = PARAM_ACTION[r.id];
+			r.new_flg = !_workUser.IsMagicCatalogue(ac.pictureBookNo);
+			r.idx = _workUser.MagicAdd(r.id, 0, DateTime.Now);
+			r.name = ac.name; r.zoku = mdAttrString(ac.attr); r.setumei = ac.desc; r.mp = ac.mp; r.rareType = ac.rare;
+		}
+	}
+	//	引いたボタンの払い方で、代金を持ち物から引く（有償・無償の魔法石はサーバーが引く）
+	private void gacya_pay(GachaBtn aBtn)
+	{
+		switch (aBtn.kind)
+		{
+		case GachaBtn.Kind.MgcStone:	_workUser.AddMagicStone(-aBtn.cost); break;
+		case GachaBtn.Kind.FreePoint:	_workUser.AddGacyaPoint(-aBtn.cost); break;
+		case GachaBtn.Kind.GirlTicket:	_workUser.girlGacyaTicket -= aBtn.cost; break;
+		case GachaBtn.Kind.MgcTicket:	_workUser.magicGacyaTicket -= aBtn.cost; break;
+		}
 	}
 	//	ボックスがいっぱいでプレゼントボックスに送られた物があるか
 	private bool gacya_is_present()

@@ -363,10 +363,10 @@ public partial class gameSystem
 		setClip2(x, y, Math.Max(0, x1 - x), Math.Max(0, y1 - y));
 	}
 
-	/// <summary>Clips to the box from (sx, sy) to (ex, ey); false, with nothing to end, when it is empty.</summary>
-	public bool mdClipOverBegin(int sx, int sy, int ex, int ey)
+	/// <summary>Clips to the w x h area at (x, y), as _drawWindowWall passes it; false, with nothing to end, when it is empty.</summary>
+	public bool mdClipOverBegin(int x, int y, int w, int h)
 	{
-		mdClipBegin(sx, sy, ex - sx, ey - sy);
+		mdClipBegin(x, y, w, h);
 		if (clip_w > 0 && clip_h > 0) return true;
 		mdClipEnd();
 		return false;

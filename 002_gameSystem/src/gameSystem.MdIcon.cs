@@ -271,7 +271,7 @@ public partial class gameSystem
 	/// <summary>The day number (0 based) of a login bonus stamp.</summary>
 	public void mdDrawLoginDay(int day, int x, int y)
 	{
-		mdStringDrawColor((day + 1).ToString(), x, y, 0, md_str_col);
+		mdStringDrawColor(day.ToString(), x, y, 0, md_str_col);
 	}
 
 	public void mdDrawLoginMonth(int month, int x, int y, bool big)

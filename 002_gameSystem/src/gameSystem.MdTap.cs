@@ -127,10 +127,9 @@ public partial class gameSystem
 			}
 			md_tap_label(ref tbl[i], x + w / 2, y + h / 2, fc);
 
-			if (tbl[i].trg_idx >= 0)
+			if (tbl[i].trg_idx >= 0 && isTap)
 			{
-				if (isTap) mdInputAreaReq(tbl[i].trg_idx, x, y, w, h);
-				else mdInputAreaReq(tbl[i].trg_idx, -1, -1, -1, -1);
+				mdInputAreaReq(tbl[i].trg_idx, x, y, w, h);
 			}
 		}
 	}

@@ -37,7 +37,16 @@ public partial class gameSystem
 				if (0 <= idx && idx < GSYS.cgi_present_list_tbl.Count)
 				{
 					Velroren.SndDrv.se_req_num(301);
-					GSYS.get_present(GSYS.cgi_present_list_tbl[idx].id);
+					GSYS.PRESENT p = GSYS.cgi_present_list_tbl[idx];
+					switch ((PresentType)p.type)
+					{
+					case PresentType.Coin: g._workUser.AddMedal(p.num); break;
+					case PresentType.Exp: g._workUser.AddExp(p.num); break;
+					case PresentType.MagicStone: g._workUser.AddMagicStone(p.num); break;
+					case PresentType.FreeGachaPoint: g._workUser.AddGacyaPoint(p.num); break;
+					}
+					g.user_local_save();
+					GSYS.get_present(p.id);
 					GSYS.cgi_present_list_tbl.RemoveAt(idx);
 					_scrollList.Init(_x, _y, 752, 360, 752, 120, GSYS.cgi_present_list_tbl.Count, _trg, _drawPresent);
 				}

@@ -119,10 +119,22 @@ public partial class gameSystem
 			_magicGirlImage = new CMagicGirlImage();
 			_magicGirlImage.Make(_workUser.PartyMemberMagicGirlId(_workUser.curParty, 0), false, KEY_DIR_26, 1218);
 		}
+		mdSpriteEntry(2, "menu/sys01", _sys01_ptn, 300);
+		mdSpriteEntry(3, "menu/sys02", _sys02_ptn, 399);
+		mdSpriteEntry(5, "menu/sys04", _sys04_ptn, 612);
+		mdSpriteEntry(7, "menu/sys06", _sys06_ptn, 642);
+		mdSpriteEntry(KEY_DIR_0, "menu/sys11", _sys11_ptn, 817);
+		mdSpriteEntry(KEY_DIR_5, "menu/sys16", _sys16_ptn, 928);
+		mdSpriteEntry(KEY_DIR_14, "menu/joutai_icon", _joutai_icon_ptn, 1166);
+		mdSpriteEntry(KEY_DIR_20, "menu/sprite1", _sprite1_ptn, 1000);
+		mdSpriteEntry(KEY_DIR_21, "menu/sprite2", _sprite2_ptn, 1075);
+		mdSpriteEntry(KEY_DIR_22, "menu/sprite3", _sprite3_ptn, 1095);
+		mdSpriteEntry(KEY_DIR_23, "menu/chat_icon", _chat_icon_ptn, 1124);
 		mdWidgetListInit();
 		_widgetList.Add(new CWidget(_widgetMenuCharBup, 760, 60, 376, 480, 0f));
 		_widgetList.Add(new CWidget(_widgetMenuParamWin, 0, -64, 1136, 64));
 		_widgetList.Add(new CWidget(_widgetMenuBttomBtn, 0, 640, 1136, 103));
+		_widgetList[2].InputTrg(KEY_DIR_26);
 		GoHomeWait = false;
 		GoHomeSub = null;
 		_mdMenuTitleReq = false;
@@ -147,7 +159,8 @@ public partial class gameSystem
 			_MW.phase = 1;
 		}
 		if (_menuFadeIn && mFadeCtrl.Run(false)) _menuFadeIn = false;
-		_menuList[_MW.type].Run();
+		//	待ち・エラー表示の間はメニューを止める
+		if (!_menuList[_MW.type].ErrorRun() && !_menuList[_MW.type].WaitRun()) _menuList[_MW.type].Run();
 
 		if (_mdMenuTitleReq)
 		{
@@ -167,7 +180,6 @@ public partial class gameSystem
 			_menuList[_MW.type].Init();
 			_mdMenuShortCut();
 		}
-		_MW.isBootDone = true;
 		return false;
 	}
 

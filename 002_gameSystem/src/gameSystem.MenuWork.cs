@@ -322,12 +322,13 @@ public partial class gameSystem
 			_worldList.Sort(_compareWorldOrder);
 		}
 
+		// aTrgKey counts from KEY_DIR_0: the input areas below it are the pad's, whose bits overlap.
 		private bool WorldSelectBegin(bool aIsSolo, int aTrgKey, bool aIsBack)
 		{
 			_playNum = aIsSolo ? EPlayNum.Solo : EPlayNum.Multi;
 			MakeWorldList();
 			if (_slideList == null) _slideList = new CSlideList();
-			_slideList.Init(CLayoutSetting.Gacya.ListBaseX, CLayoutSetting.Gacya.ListBaseY, CLayoutSetting.Gacya.ListBaseW, CLayoutSetting.Gacya.ListBaseH, CLayoutSetting.Gacya.ListGap, _worldList.Count, aTrgKey, _drawWorldList);
+			_slideList.Init(CLayoutSetting.Gacya.ListBaseX, CLayoutSetting.Gacya.ListBaseY, CLayoutSetting.Gacya.ListBaseW, CLayoutSetting.Gacya.ListBaseH, CLayoutSetting.Gacya.ListGap, _worldList.Count, KEY_DIR_0 + aTrgKey, _drawWorldList);
 			return _worldList.Count > 0 || !_checkWorld(_worldMode);
 		}
 		private void _drawWorldList(int aIdx, int aX, int aY)

@@ -66,10 +66,10 @@ public partial class gameSystem
 			IsMove = true;
 		}
 
-		// aTime: move time in seconds
-		public void MoveTime(float aTime)
+		// aTimeMs: move time in milliseconds
+		public void MoveTime(float aTimeMs)
 		{
-			mTime = aTime;
+			mTime = aTimeMs / 1000f;
 			mElapsed = 0f;
 			IsMove = true;
 		}

@@ -39,6 +39,14 @@ public partial class gameSystem
 			return magicGirlList.IsAccess(aIndex) && magicGirlList[aIndex].isBupTrans;
 		}
 
+		// the items the server holds (item_list): every known item, 0 where it holds none
+		public void ItemListSet(System.Collections.Generic.List<GSYS.CgiItem> aList)
+		{
+			itemList = new CKeyValueList<int, WorkItem>();
+			foreach (int id in PARAM_ITEM.Keys) itemList[id] = new WorkItem();
+			foreach (GSYS.CgiItem item in aList) if (IsItemID(item.id)) itemList[item.id].num = item.num;
+		}
+
 		// Awakens girl aIndex: pays the medals and items, and she becomes her awakeId.
 		public bool MagicGirlAwake(int aIndex)
 		{

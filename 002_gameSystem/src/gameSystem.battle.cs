@@ -15,7 +15,7 @@ public partial class gameSystem
     protected static CBattle mBattle;
     private System.Object mMessage;
 
-    protected static gameSystem g = Renvitor.Wk.game_system;
+    protected static gameSystem g => Renvitor.Wk.game_system;
 
     protected int MessageIParam { get; private set; }
     protected float[] MessageFParam { get; private set; }

@@ -37,6 +37,7 @@ public partial class gameSystem : MonoBehaviour {
 			// ガチャセーブ待ち
 			if(GSYS.cgi_end_chk() == 1 && GSYS.www_save_load_ctrl_flg == 0) {
 				data_download_now = false;
+				eve_pha = 3;
 			}
 			break;
 

@@ -27,7 +27,7 @@ public partial class gameSystem
 			_scrollList = null;
 		}
 		
-		protected static gameSystem		g = Renvitor.Wk.game_system;
+		protected static gameSystem		g => Renvitor.Wk.game_system;
 		
 		public bool IsPlayingAdv()
 		{
@@ -235,7 +235,7 @@ public partial class gameSystem
 			m_FaceImgList = null;
 		}
 
-		protected static gameSystem		g = Renvitor.Wk.game_system;
+		protected static gameSystem		g => Renvitor.Wk.game_system;
 		
 		public CScrollList ScrollList { get { return _scrollList; } }
 
@@ -363,7 +363,7 @@ public partial class gameSystem
 	// =============================================================================
 	private class CAdvPlay
 	{
-		private static gameSystem	g = Renvitor.Wk.game_system;
+		private static gameSystem	g => Renvitor.Wk.game_system;
 		private static GameLib		app = g.gameLibWork;
 		
 		private static int			_step;
@@ -845,7 +845,7 @@ public partial class gameSystem
 			RewardList		= null;
 		}
 		
-		protected static gameSystem		g = Renvitor.Wk.game_system;
+		protected static gameSystem		g => Renvitor.Wk.game_system;
 
 		public int		Result { get { return ( _scrollList != null ) ? _scrollList.Result : -1; } }
 

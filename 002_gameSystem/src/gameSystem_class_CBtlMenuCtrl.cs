@@ -185,7 +185,7 @@ public partial class gameSystem {
     }
 
     private partial class CBtlResult {
-        protected static gameSystem g = Renvitor.Wk.game_system;
+        protected static gameSystem g => Renvitor.Wk.game_system;
 
         public bool IsBreak { get; private set; }
         public bool IsTutoEnd{get;private set;}

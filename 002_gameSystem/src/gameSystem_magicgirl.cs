@@ -22,7 +22,7 @@ public partial class gameSystem {
 			bBtlCutIn = false;
 		}
 
-		private static gameSystem		g = Renvitor.Wk.game_system;
+		private static gameSystem		g => Renvitor.Wk.game_system;
 
 
 		// スプライト確定用のパターン定義

@@ -31,6 +31,7 @@ public sealed class GameServer : IDisposable
 		Port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
 		listener.Prefixes.Add(BaseUrl);
+		Player.url = BaseUrl;
 		listener.Start();
 		thread = new Thread(Loop) { IsBackground = true };
 		thread.Start();

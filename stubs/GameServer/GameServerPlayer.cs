@@ -76,6 +76,7 @@ public class GameServerPlayer
 
 	public const int StaminaSec = 300, RaidSec = 300, ActionMax = 100;
 	public int mid = 100001, level = 1, money, growth_pt, gacha_pt, wallet_charge, wallet_free, ether, quest_id;
+	public string url = string.Empty;	// this server's base URL (banner images are fetched from it)
 	public string nickname = string.Empty, save_data = string.Empty, save_key = string.Empty, continue_code = string.Empty;
 	public readonly Dictionary<int, int> items = new Dictionary<int, int>();
 	public readonly Dictionary<int, int> others = new Dictionary<int, int>();	// tickets, points, ... by PresentType
@@ -290,8 +291,9 @@ public class GameServerPlayer
 			money += num;
 			return WithUser();
 		case "use_gp":
-			if (num < 0 || growth_pt < num) return Err(-2);
-			growth_pt -= num;
+			// The game spends growth points from what its save holds.
+			if (num < 0) return Err(-2);
+			growth_pt = Math.Max(0, growth_pt - num);
 			return WithUser();
 		case "add_gp":
 			growth_pt += num;
@@ -337,7 +339,9 @@ public class GameServerPlayer
 			return presents.RemoveAll(p => p.id == I(req, "id")) > 0 ? Ok() : Err(-4);
 		case "login_bonus": {
 				Sheet s = S("LoginBonus");
-				if (last_login.Date != now.Date && s.rows.Count > 0) {
+				// The calendar comes only with the day's first call, today's day marked 2.
+				bool first = last_login.Date != now.Date && s.rows.Count > 0;
+				if (first) {
 					last_login = now;
 					login_days = login_days % s.rows.Count + 1;
 					string[] r = s.Find("days", login_days);
@@ -345,10 +349,10 @@ public class GameServerPlayer
 				}
 				d = Ok();
 				JsonData list = Arr();
-				foreach (string[] r in s.rows) {
+				foreach (string[] r in first ? s.rows : new List<string[]>()) {
 					JsonData e = Obj();
 					e["type"] = s.Int(r, "type"); e["unit_id"] = s.Int(r, "unit_id"); e["num"] = s.Int(r, "num");
-					e["days"] = s.Int(r, "days"); e["is_receive"] = s.Int(r, "days") <= login_days ? 1 : 0;
+					e["days"] = s.Int(r, "days"); e["is_receive"] = s.Int(r, "days") < login_days ? 1 : s.Int(r, "days") == login_days ? 2 : 0;
 					list.Add(e);
 				}
 				d["day_bonus"] = list;
@@ -527,7 +531,7 @@ public class GameServerPlayer
 				return List(g.rows.Where(r => !tutorial || g.Get(r, "type") == "MagicGirl").Select(r => {
 					JsonData e = Obj();
 					e["id"] = g.Int(r, "id"); e["name"] = g.Get(r, "name"); e["start_time"] = "2000-01-01T00:00:00"; e["end_time"] = "2099-12-31T23:59:59";
-					e["image_url"] = string.Empty; e["setumei_url"] = string.Empty; e["is_set"] = 1; e["set_num"] = 10; e["is_ticket"] = 0;
+					e["image_url"] = url + "banner/gacha_" + g.Get(r, "id") + ".png"; e["setumei_url"] = string.Empty; e["is_set"] = 1; e["set_num"] = 10; e["is_ticket"] = 0;
 					e["wallet_type"] = 0; e["event_id"] = 0; e["pay_wallet"] = g.Int(r, "price"); e["set_pay_wallet"] = g.Int(r, "price") * 10; e["is_countdown"] = 0;
 					return e;
 				}));
@@ -535,8 +539,8 @@ public class GameServerPlayer
 		case "gacha": {
 				Sheet g = S("GacyaParam");
 				string[] r = g.Find("id", I(req, "id"));
+				// The game pays for a draw from the stones, points and tickets its save holds.
 				if (r == null || num < 1) return Err(-4);
-				if (!UseStone(g.Int(r, "price") * num)) return Err(-2);
 				List<string> ids = g.All(r, "itemArray[]"), rates = g.All(r, "rateArray[]");
 				int[] w = rates.Select(x => int.TryParse(x, out int v) ? v : 0).ToArray();
 				JsonData list = Arr();

@@ -102,7 +102,10 @@ namespace UnityEngine
 	//   component TypeName        adds a component (found by type name in the loaded assemblies)
 	//   child Name                adds a child; the lines indented under it describe it
 	//   position x y z | scale x y z | size w h | layer Name | inactive | tag Name
-	//   field Type.field value    sets a component's field (number, bool, string, enum, Color r g b a, Vector3 x y z)
+	//   field Type.field value    sets a component's field (number, bool, string, enum, Color r g b a, Vector3 x y z,
+	//                             an array: its elements)
+	//   click Path Type.Method [n] the Button's onClick calls Method (with int n) of the component Type on the
+	//                             object at Path from the root ('.' the root)
 	// '#' starts a comment line. The root object is named after the file.
 	internal static class Prefab
 	{
@@ -110,6 +113,7 @@ namespace UnityEngine
 		{
 			GameObject root = new GameObject(name, false);
 			List<GameObject> stack = new List<GameObject> { root };
+			List<(UI.Button b, string[] w)> clicks = new List<(UI.Button, string[])>();
 			foreach (string raw in lines)
 			{
 				string line = raw.TrimEnd('\r');
@@ -147,8 +151,17 @@ namespace UnityEngine
 						if (fi == null) throw new ArgumentException("prefab " + name + ": no field " + f[0]);
 						fi.SetValue(comp, Parse(fi.FieldType, f.Length > 1 ? f[1] : ""));
 						break;
+					case "click": clicks.Add((g.GetComponent<UI.Button>(), rest.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))); break;
 					default: throw new ArgumentException("prefab " + name + ": unknown line " + line);
 				}
+			}
+			foreach (var (b, cw) in clicks)
+			{
+				Transform t = cw[0] == "." ? root.transform : root.transform.Find(cw[0]);
+				int dot = cw[1].LastIndexOf('.');
+				Component target = t?.gameObject.components.FirstOrDefault(x => x.GetType().Name == cw[1].Substring(0, dot));
+				if (b == null || target == null) throw new ArgumentException("prefab " + name + ": no button or target for click " + string.Join(" ", cw));
+				b.onClick.m_PersistentCalls.Add(new Events.PersistentCall { target = target, method = cw[1].Substring(dot + 1), arg = cw.Length > 2 ? cw[2] : null });
 			}
 			return root;
 		}
@@ -161,6 +174,7 @@ namespace UnityEngine
 			if (t == typeof(string)) return v.Length >= 2 && v[0] == '"' && v[v.Length - 1] == '"' ? v.Substring(1, v.Length - 2).Replace("\\n", "\n") : v;
 			if (t.IsEnum) return Enum.Parse(t, v);
 			if (t == typeof(Vector3)) return Vec(v);
+			if (t.IsArray) { string[] p = v.Split((char[])null, StringSplitOptions.RemoveEmptyEntries); Array a = Array.CreateInstance(t.GetElementType(), p.Length); for (int i = 0; i < p.Length; i++) a.SetValue(Parse(t.GetElementType(), p[i]), i); return a; }
 			if (t == typeof(Vector2)) return (Vector2)Vec(v);
 			if (t == typeof(Color)) { float[] n = Nums(v); return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f); }
 			if (typeof(Object).IsAssignableFrom(t)) return Resources.Load(v, t);
