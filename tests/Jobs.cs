@@ -13,7 +13,7 @@ static class Jobs
 
 	public static string NewSave(string name)
 	{
-		string save = Path.Combine(Path.GetTempPath(), "game-test-" + name);
+		string save = Path.Combine(Path.GetTempPath(), "game-test-" + name + "-" + Environment.ProcessId);
 		if (Directory.Exists(save)) Directory.Delete(save, true);
 		return save;
 	}

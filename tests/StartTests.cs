@@ -9,8 +9,7 @@ public class StartTests
 	[Fact]
 	public void Boot_checks_the_version_downloads_the_data_and_reaches_the_title()
 	{
-		string save = Path.Combine(Path.GetTempPath(), "game-start-test");
-		if (Directory.Exists(save)) Directory.Delete(save, true);
+		string save = Jobs.NewSave("start");
 		Host.Log = null;
 		using (Scene scene = new Scene(Jobs.Root(), save))
 		{

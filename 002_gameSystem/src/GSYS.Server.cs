@@ -142,9 +142,10 @@ public partial class GSYS {
 	public static int get_recover_sec_wait() { return cgi_recover.ret; }
 
 	//--------- コイン・ポイント・魔石 ---------
-	public static void use_coin(int coin) { cgi_req(cgi_coin, "use_coin", prm("num", coin), set_user); }
+	// コインもセーブの持つ分 (_workUser.medal) から払い・受け取り、サーバーにも知らせる
+	public static void use_coin(int coin) { cgi_req(cgi_coin, "use_coin", prm("num", coin), d => { set_user(d); Renvitor.Wk.game_system._workUser.AddMedal(-coin); }); }
 	public static int use_coin_wait() { return cgi_coin.ret; }
-	public static void add_coin(int coin) { cgi_req(cgi_coin, "add_coin", prm("num", coin), set_user); }
+	public static void add_coin(int coin) { cgi_req(cgi_coin, "add_coin", prm("num", coin), d => { set_user(d); Renvitor.Wk.game_system._workUser.AddMedal(coin); }); }
 	// 成長ポイントはセーブの持つ分 (_workUser.exp) から払い、サーバーにも知らせる
 	public static void use_gp(int gp) { cgi_req(new CGI(), "use_gp", prm("num", gp), d => { set_user(d); Renvitor.Wk.game_system._workUser.AddExp(-gp); }); }
 	public static void add_gp(int gp) { cgi_req(new CGI(), "add_gp", prm("num", gp), d => { set_user(d); Renvitor.Wk.game_system._workUser.AddExp(gp); }); }

@@ -743,7 +743,7 @@ public partial class gameSystem
         if (mode == -1 || mode == KEY_DIR_6)
         {
             PARAM_SHOP.Clear();
-            ParameterLoad<ParamShop>("ShopParam", false, (newObj) =>
+            ParameterLoad<ParamShop>("ShopParam", true, (newObj) =>
             {
                 PARAM_SHOP[newObj.id] = newObj;
             });

@@ -919,6 +919,7 @@ public partial class gameSystem
 								mBattle.LastAttacker = SerialNo;
 								var magicName = PARAM_ACTION.Safe( ActionID, ( act ) => { return act.name; }, string.Empty );
 								mBattle.MenuCtrl.StartActionDisp( SerialNo, magicName, false );
+								UseMpCost( PARAM_ACTION.Safe( ActionID, ( act ) => { return act.mp; }, 0 ) );
 								calcEffec(ActionID, ActionLv, TargetNo, false, 1);
 								yield return CCoroutine.Start( MagicExec(ActionID, false) );
 								entryDamage();

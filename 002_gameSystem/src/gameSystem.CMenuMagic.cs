@@ -611,6 +611,7 @@ public partial class gameSystem {
 				{
 					_composeMaterial[j] = 0;
 				}
+				_selectSave = null;
 			
 				// Progress is saved before the coin charge. With no cost, the coin wait is skipped
 				// through _composeWaitStep 1.

@@ -5,6 +5,7 @@ public partial class gameSystem
 		//	その他メニューの表示（Run の画面ごと）
 		public override void Draw()
 		{
+			if (CAdvPlay.IsDraw) return;	// シナリオ再生中はスクリプト画面だけ
 			g._backGround.Draw(DrawCnt, true);
 			if (_drawMode == 0)
 			{
@@ -23,7 +24,7 @@ public partial class gameSystem
 			switch (Phase)
 			{
 			case 1: g.mdTapDraw(ref _otherTop_tap, true); break;
-			case 2: g.mdTapDraw(ref _friendTop_tap, true); break;
+			case 2: g.mdTapDraw(ref _friendTop_tap, true); g.mdTapDraw(ref _otherBtnBack_tap, true); break;
 			case 3:
 			case 4:
 				g.mdWindowDraw(CLayoutSetting.FriendListFrmX, CLayoutSetting.FriendListFrmY, CLayoutSetting.FriendListFrmW, CLayoutSetting.FriendListFrmH, ref friendFrameParts);
@@ -36,8 +37,8 @@ public partial class gameSystem
 				}
 				g.mdTapDraw(ref _otherBtnBack_tap, true);
 				break;
-			case 11: g.mdTapDraw(ref _friendInvite_tap, true); break;
-			case 12: g.mdTapDraw(ref _catalogueTop_tap, true); break;
+			case 11: g.mdTapDraw(ref _friendInvite_tap, true); g.mdTapDraw(ref _otherBtnBack_tap, true); break;
+			case 12: g.mdTapDraw(ref _catalogueTop_tap, true); g.mdTapDraw(ref _otherBtnBack_tap, true); break;
 			case 14: _advTypeList.Draw(0, 0); g.mdTapDraw(ref _otherBtnBack_tap, true); break;
 			case 15: _advList.Draw(0, 0); g.mdTapDraw(ref _otherBtnBack_tap, true); break;
 			case 17:
@@ -61,8 +62,8 @@ public partial class gameSystem
 				g.mdStringDraw(m_strCode ?? string.Empty, 568, 320, 1);
 				g.mdTapDraw(ref _otherBtnBack_tap, true);
 				break;
-			case 27: g.mdTapDraw(ref _agreementTop_tap, true); break;
-			case 28: g.mdTapDraw(ref _profileTop_tap, true); break;
+			case 27: g.mdTapDraw(ref _agreementTop_tap, true); g.mdTapDraw(ref _otherBtnBack_tap, true); break;
+			case 28: g.mdTapDraw(ref _profileTop_tap, true); g.mdTapDraw(ref _otherBtnBack_tap, true); break;
 			case 37:
 				g.webViewBarDraw();
 				g.mdStringSize(KEY_DIR_10);
@@ -73,6 +74,7 @@ public partial class gameSystem
 			case 43:
 				g.mdFadeDraw(127);
 				DialogDraw(ref _otherOK_tap, true, ref m_iWinCount);
+				if (m_iBackPhase == KEY_DIR_22 && _volume_tap != null && m_iWinCount == DZ_WIN_ANIM_TIME) _drawVolume();
 				break;
 			case 45:
 				g.mdFadeDraw(127);
@@ -81,6 +83,17 @@ public partial class gameSystem
 			}
 			g.mFadeCtrl.Draw(false);
 			base.Draw();
+		}
+
+		//	表示設定：BGM・SE・VOICE の段階ボタン（選んでいる段階は赤）
+		private void _drawVolume()
+		{
+			string[] label = { Msg.MSG.msg_bgm, Msg.MSG.msg_se, Msg.MSG.msg_voice };
+			for (int i = 0; i < _volume_tap.Length; i++) _volume_tap[i].color = (m_aiSelectedVol[i / 6] == i % 6) ? unchecked((int)0xffe00000) : unchecked((int)0xff404040);
+			g.mdTapDraw(ref _volume_tap, true);
+			g.mdStringSize(KEY_DIR_10);
+			g.mdStringColor(-13172736);
+			for (int i = 0; i < label.Length; i++) g.mdStringDraw(label[i], 340, 204 + i * 64, 1);
 		}
 	}
 }

@@ -63,10 +63,8 @@ public partial class gameSystem
 				switch (Result)
 				{
 				case 10:
-					_scrollList.Init(192, 128, 752, 392, 752, 112, m_ShopStoneList.GetList().Count, KEY_DIR_10, _drawStoneList);
-					_scrollList.AddButton(new SButton(560, KEY_DIR_20, 134, 70, 751, "購入", KEY_DIR_8, 100, 100, -13172736));
-					g.kakin_req_tbl_get();
-					Phase = 2;
+					CServerBridge.UserDetailStart();		// 課金アイテム一覧（kakin_item）を取る
+					Phase = 17;
 					break;
 				case 11:
 				case 12:
@@ -77,6 +75,17 @@ public partial class gameSystem
 					Result = g._getMenuBottomBtnResult();
 					if (0 <= Result && Result != g._MW.type) Phase = 14;
 					break;
+				}
+				break;
+			case 17:	// 課金アイテム一覧を待って、課金の準備をして魔法石の一覧へ
+				if (CServerBridge.UserDetailWait())
+				{
+					g.kakin_req_tbl_get();
+					Binding.kakin_list_set(g.kakin_req_tbl, string.Empty);
+					Binding.kakin_init();
+					_scrollList.Init(192, 128, 752, 392, 752, 112, m_ShopStoneList.GetList().Count, KEY_DIR_10, _drawStoneList);
+					_scrollList.AddButton(new SButton(560, KEY_DIR_20, 134, 70, 751, "購入", KEY_DIR_8, 100, 100, -13172736));
+					Phase = 2;
 				}
 				break;
 			case 2:		// 魔法石の一覧：押したら課金（課金の結果を待つ）

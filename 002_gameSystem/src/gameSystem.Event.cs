@@ -289,7 +289,7 @@ public partial class gameSystem
 		if (line_eve_key)
 		{
 			//	セリフ表示中：タップで全文表示、全文ならタップで次へ
-			if (gameLibWork.joyTrg == 0) return;
+			if ((gameLibWork.joyTrg & _KEY_DIR_SELECT) == 0) return;
 			if (eve_msg_ctrl.now()) { eve_msg_ctrl.end(); return; }
 			line_eve_key = false;
 			eve_msg_next();

@@ -432,7 +432,7 @@ public partial class gameSystem
 		GSYS.cgi_gacha_bonus.ForEach(gacya_result_get);
 		gacya_pay(m_GacyaPay);
 		data_download_now = true;
-		GSYS.www_save_req();
+		CServerBridge.Save(false);
 	}
 
 	private void event_gacya_end()

@@ -107,9 +107,18 @@ public partial class gameSystem
 			Phase = m_iNextPhase;
 		}
 
-		//	表示設定（音量の段階 0～5）をすぐ反映する
+		private MdTapTbl[] _volume_tap;		// 音量の段階ボタン（BGM・SE・VOICE の 0～5、result = 行 * 6 + 段階）
+
+		//	表示設定（音量の段階 0～5）：押された段階にして、すぐ反映する
 		private void ExecOption()
 		{
+			if (_volume_tap == null)
+			{
+				_volume_tap = new MdTapTbl[18];
+				for (int i = 0; i < _volume_tap.Length; i++) _volume_tap[i] = new MdTapTbl(440 + i % 6 * 72, 180 + i / 6 * 64, 64, 48, 26 + i, i, (i % 6).ToString(), null, 22);
+			}
+			int r = g.mdTapCtrl(ref _volume_tap);
+			if (r >= 0) m_aiSelectedVol[r / 6] = r % 6;
 			for (int i = 0; i < m_afVolume.Length && i < m_aiSelectedVol.Length; i++)
 			{
 				m_afVolume[i] = m_aiSelectedVol[i] / 5f;
@@ -341,7 +350,6 @@ public partial class gameSystem
 		private void WorldSelectEnd()
 		{
 			if (_slideList != null) _slideList.Exit();
-			_slideList = null;
 		}
 		private void WorldSelectChange(EWorld aMode)
 		{

@@ -1,0 +1,159 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The battle: the opening's tutorial battle from the title, and a quest from the world menu (world >
+// stage > quest > party > helper) through its waves to the result with the server's rewards.
+[Collection("engine")]
+public class JobBattleTests
+{
+	const int Battle = 408, Result = 410, Menu = 403;
+
+	static gameSystem.CBattle Btl => (gameSystem.CBattle)typeof(gameSystem.CBtlBase).GetField("mBattle", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
+
+	// The scene object the SpriteStudio models are put under (until the start builds it).
+	static void SSCamera()
+	{
+		if (GameObject.Find("CameraSS2D") != null) return;
+		GameObject ss = new GameObject("CameraSS2D");
+		ss.AddComponent<Camera>();
+		new GameObject("View").transform.SetParent(ss.transform, false);
+	}
+
+	// The only errors allowed: the first-commit log of a girl's model bundle missing (no art ships).
+	static void AssertClean() => Assert.All(Host.Errors, e => Assert.StartsWith("Error =", e));
+
+	static void TapUntil(float x, float y, string text)
+	{
+		for (int i = 0; i < 300 && !Jobs.Shows(text); i++)
+		{
+			if (i % 60 == 0) Host.Tap(x, y);
+			Host.Frame();
+		}
+		Assert.True(Jobs.Shows(text), text + "\n" + Jobs.ScreenText());
+	}
+
+	// Taps the first magic (BtnCmd_1) and the normal attack (BtnCmd_0) while the battle lasts.
+	static bool Fight(gameSystem g, int cycles = 600)
+	{
+		bool win = false;
+		for (int i = 0; i < cycles && g.gameLibWork.gamPha == Battle; i++)
+		{
+			Host.Tap(648, 70); Host.Frames(5);
+			Host.Tap(528, 70); Host.Frames(5);
+			win |= Jobs.Shows("WIN");
+		}
+		return win;
+	}
+
+	// Waits on the result screen until its counted rewards stand, then taps on to the menu.
+	static void ResultToMenu(gameSystem g, int coin, int exp)
+	{
+		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Result; i++) Host.Frame();
+		for (int i = 0; i < 600 && !(Jobs.Shows(coin.ToString()) && Jobs.Shows(exp.ToString())); i++) Host.Frame();
+		Assert.True(Jobs.Shows("バトルリザルト") && Jobs.Shows(coin.ToString()) && Jobs.Shows(exp.ToString()), Jobs.ScreenText());
+		for (int i = 0; i < 20 && g.gameLibWork.gamPha != Menu; i++) { Host.Tap(568, 320); Host.Frames(30); }
+		Assert.Equal(Menu, g.gameLibWork.gamPha);
+	}
+
+	static gameSystem.CBtlCharParam Me => Btl.PlayerParam[0];
+
+	// Title > story op-1 (skipped) > the tutorial battle (world 1, stage 101, quest 1011, girl 101).
+	static Scene Opening(string name)
+	{
+		Scene scene = Jobs.Title(name);
+		SSCamera();
+		Host.Tap(568, 320); Host.Frames(120);
+		Assert.True(Jobs.Shows("ここは魔法の国。"), Jobs.ScreenText());
+		TapUntil(1040, 610, "スキップします");
+		TapUntil(420, 220, "敵が現れました。");
+		Assert.Equal(Battle, scene.game.gameLibWork.gamPha);
+		TapUntil(568, 320, "コマンドを押して、攻撃しましょう。");
+		Host.Tap(568, 320); Host.Frames(60);
+		return scene;
+	}
+
+	[Fact]
+	public void Opening_battle_runs_from_the_title_to_the_result_and_its_rewards()
+	{
+		using Scene scene = Opening("battle-opening");
+		gameSystem g = scene.game;
+		Assert.Equal(1011, Btl.Quest.paramQuest.id);
+		Assert.Equal(101, Me.Girl.id);
+		Assert.Equal(2, Btl.WaveMax);
+		Assert.Equal(2, Btl.EnemyParam.Length);
+		int mp = Me.Mp;
+		Assert.True(Jobs.Shows("フレイムショット"));
+		Assert.True(Fight(g));
+		Assert.Equal(1, Btl.Winner);
+		Assert.Equal(1, Btl.CurWave);
+		Assert.Equal(3, Btl.EnemyParam.Length);		// the second wave's EnemySet 2
+		Assert.True(Btl.EnemyParam.All(e => e.IsDead));
+		Assert.True(Me.Mp < mp);
+		// EnemySet 1 (levels 1, 1) and 2 (2, 2, 2): 8 levels, 10 coins and 5 growth points each.
+		ResultToMenu(g, 80, 40);
+		Assert.Equal(80, GSYS.cgi_user_detal.money);
+		Assert.Equal(40, GSYS.cgi_user_detal.growth_pt);
+		Assert.Equal(80, scene.server.Player.money);
+		AssertClean();
+	}
+
+	[Fact]
+	public void Quest_runs_from_the_world_menu_to_the_result_and_its_rewards()
+	{
+		using Scene scene = Jobs.Home("battle-quest");
+		SSCamera();
+		gameSystem g = scene.game;
+		if (Jobs.Shows("閉じる")) { Host.Tap(1042, 610); Host.Frames(60); }
+		for (int i = 0; i < 5 && !Jobs.Shows("はじまりの森"); i++)
+		{
+			Host.Tap(568, 200); Host.Frames(90);		// the login bonus
+			Host.Tap(521, 553); Host.Frames(120);		// 1人たたかう
+		}
+		int money = scene.server.Player.money, gp = scene.server.Player.growth_pt;
+		TapUntil(496, 392, "森の入口");
+		TapUntil(720, 480, "スライムの群れ");
+		TapUntil(720, 480, "クエストに行く");
+		TapUntil(500, 80, "ミズキ");
+		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Battle; i++)
+		{
+			if (i % 60 == 0 && g.gameLibWork.gamPha == Menu) Host.Tap(400, 400);		// helper ミズキ (girl 102)
+			Host.Frame();
+		}
+		Assert.Equal(Battle, g.gameLibWork.gamPha);
+		Assert.Equal(new[] { 101, 102 }, Btl.PlayerParam.Select(p => p.Girl.id));
+		Assert.True(Fight(g));
+		ResultToMenu(g, 80, 40);
+		Assert.Equal(money + 80, GSYS.cgi_user_detal.money);
+		Assert.Equal(gp + 40, GSYS.cgi_user_detal.growth_pt);
+		Assert.True(Jobs.Shows("スライムの群れ"));		// back on the stage's quests
+		AssertClean();
+	}
+
+	[Fact]
+	public void A_magic_the_girl_cannot_pay_for_is_refused()
+	{
+		using Scene scene = Opening("battle-mp");
+		var btn = GameObject.Find("BtnCmd_1").GetComponent<UnityEngine.UI.Button>();
+		typeof(gameSystem.CBtlCharParam).GetField("mMp", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Me, 5);
+		for (int i = 0; i < 600 && !Me.IsManualActive; i++) Host.Frame();
+		Host.Frames(2);
+		Assert.False(btn.interactable);
+		int hp = Btl.EnemyParam[0].Hp;
+		Host.Tap(648, 70); Host.Frames(120);
+		Assert.Equal(hp, Btl.EnemyParam[0].Hp);
+		Assert.True(Me.Mp <= 7);
+	}
+
+	[Fact]
+	public void A_party_that_does_nothing_falls_and_is_offered_the_continue()
+	{
+		using Scene scene = Opening("battle-lose");
+		for (int i = 0; i < 6000 && !Me.IsDead; i++) Host.Frame();
+		Assert.True(Me.IsDead);
+		Host.Frames(30);
+		Assert.True(Btl.MenuCtrl.IsContinueRun());
+		Assert.Contains(Btl.EnemyParam, e => !e.IsDead);
+	}
+}

@@ -1,0 +1,108 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The gacha: from home's bottom bar to the gacha list, a draw paid with the stones the save holds,
+// the draw's show and the result list, and what lands in the player's lists.
+[Collection("engine")]
+public class JobGachaTests
+{
+	// Taps the string the screen shows.
+	static bool Tap(string text)
+	{
+		string l = Host.Screen().FirstOrDefault(x => x.Contains("text=\"" + text + "\""));
+		if (l == null) return false;
+		string[] xy = l.Substring(l.IndexOf('(') + 1, l.IndexOf(')') - l.IndexOf('(') - 1).Split(',');
+		Host.Tap(float.Parse(xy[0]) + 4, float.Parse(xy[1]) - 4);
+		return true;
+	}
+
+	// Home with the given stones in the player's work data (as a save holds them), past the home's
+	// notices, then the bottom bar's gacha button.
+	static Scene Gacha(string name, int stones)
+	{
+		Scene scene = Jobs.Home(name);
+		for (int i = 0, idle = 0; i < 60 && idle < 5; i++) { idle = Tap("閉じる") || Tap("確認") ? 0 : idle + 1; Host.Frames(30); }
+		scene.game._workUser.magicStone = stones;
+		Host.Tap(627, 50);
+		Host.Frames(200);
+		return scene;
+	}
+
+	[Fact]
+	public void A_single_draw_shows_the_girl_puts_her_in_the_list_and_takes_the_stones()
+	{
+		using (Scene scene = Gacha("gacha", 60))
+		{
+			gameSystem g = scene.game;
+			int girls = g._workUser.MagicGirlCnt;
+			Assert.True(Jobs.Shows("ガチャ選択") && Jobs.Shows("60") && Jobs.Shows("5") && Jobs.Shows("50"), Jobs.ScreenText());
+
+			Host.Tap(674, 110);		// the single draw's button
+			Host.Frames(40);
+			Assert.True(Jobs.Shows("ガチャを引きますか？"), Jobs.ScreenText());
+			Tap("引く");
+			Host.Frames(200);
+			gameSystem.ParamGacyaResult got = Assert.Single(GSYS.cgi_gacha_result);
+			Assert.Equal(1, got.mode);
+			string girl = gameSystem.PARAM_MAGICGIRL[got.id].name;
+			Assert.True(Jobs.Shows(girl), Jobs.ScreenText());
+
+			Tap("全スキップ");
+			Host.Frames(60);
+			Assert.True(Jobs.Shows("ガチャ結果") && Jobs.Shows(girl), Jobs.ScreenText());
+			Assert.Equal(girls + 1, g._workUser.MagicGirlCnt);
+			Assert.Equal(got.id, g._workUser.MagicGirlId(girls));
+			Assert.Equal(55, g._workUser.magicStone);
+
+			Host.Tap(50, 600);		// back
+			Host.Frames(200);
+			Assert.True(Jobs.Shows("ガチャ選択") && Jobs.Shows("55"), Jobs.ScreenText());
+			g.user_local_load();
+			Assert.Equal(girls + 1, g._workUser.MagicGirlCnt);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void Ten_draws_of_the_magic_gacha_put_ten_spells_in_the_magic_list()
+	{
+		using (Scene scene = Gacha("gacha10", 50))
+		{
+			gameSystem g = scene.game;
+			int magics = g._workUser.MagicCnt;
+			Host.Tap(1100, 310);	// the list's right arrow: the magic gacha
+			Host.Frames(60);
+			Host.Tap(940, 110);		// the ten draws' button
+			Host.Frames(40);
+			Tap("引く");
+			Host.Frames(300);
+			Assert.Equal(10, GSYS.cgi_gacha_result.Count(r => r.mode == 2));
+			Assert.True(Jobs.Shows("ガチャ結果") && Jobs.Shows(GSYS.cgi_gacha_result[0].name), Jobs.ScreenText());
+			Assert.Equal(magics + 10, g._workUser.MagicCnt);
+			Assert.Equal(0, g._workUser.magicStone);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void A_draw_the_stones_do_not_cover_is_refused()
+	{
+		using (Scene scene = Gacha("gacha0", 4))
+		{
+			gameSystem g = scene.game;
+			int girls = g._workUser.MagicGirlCnt;
+			GSYS.cgi_gacha_result.Clear();
+			Host.Tap(674, 110);
+			Host.Frames(40);
+			Assert.True(Jobs.Shows("魔石が不足しています。") && Jobs.Shows("魔石：4"), Jobs.ScreenText());
+			Tap("キャンセル");
+			Host.Frames(40);
+			Assert.False(Jobs.Shows("魔石が不足しています。"));
+			Assert.Empty(GSYS.cgi_gacha_result);
+			Assert.Equal(girls, g._workUser.MagicGirlCnt);
+			Assert.Equal(4, g._workUser.magicStone);
+			Assert.Empty(Host.Errors);
+		}
+	}
+}

@@ -1,0 +1,118 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// The magic-girl menu from the home's girl button: the list, a girl's detail, awakening and the sphere board.
+[Collection("engine")]
+public class JobGirlTests
+{
+	// Taps what the screen listing prints under this name (or with this text) at its printed place.
+	static void Tap(string name, int frames)
+	{
+		Match m = Host.Screen().Select(l => Regex.Match(l, @"^(.*) \((-?\d+), (-?\d+)\)")).FirstOrDefault(x => x.Success && x.Groups[1].Value == name);
+		Assert.True(m != null, "no " + name + " on the screen:\n" + Jobs.ScreenText());
+		Host.Tap(int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value));
+		Host.Frames(frames);
+	}
+
+	static void Tap(int x, int y, int frames)
+	{
+		Host.Tap(x, y);
+		Host.Frames(frames);
+	}
+
+	static bool Shows(string line) => Host.Screen().Any(l => l.StartsWith(line));
+
+	// The home past the notice and the day's bonus, then its girl button: the girl menu's four buttons.
+	static Scene GirlMenu(string name, int level)
+	{
+		Scene scene = Jobs.Home(name);
+		gameSystem.WorkMagicGirl girl = scene.game._workUser.magicGirlList[0];
+		girl.level = level;
+		scene.game._workUser.magicGirlList[0] = girl;
+		scene.game._workUser.SetMedal(600);
+		scene.game._workUser.SetExp(10);
+		scene.server.Player.items[3] = 5;
+		scene.server.Player.items[1] = 12;
+		Tap(1042, 614, 200);
+		Tap(546, 221, 120);
+		Tap(380, 60, 90);
+		return scene;
+	}
+
+	// The awakening panel of the first girl, from the menu's 覚醒 button.
+	static void OpenAwake()
+	{
+		Tap(750, 400, 60);
+		Assert.True(Jobs.Shows("覚醒できる少女"), Jobs.ScreenText());
+		Tap(210, 430, 60);
+	}
+
+	[Fact]
+	public void The_list_shows_the_girl_her_detail_her_stats_and_awakening_turns_her_into_her_awakened_form()
+	{
+		using (Scene scene = GirlMenu("girls-walk", 40))
+		{
+			gameSystem g = scene.game;
+			Tap(560, 400, 60);
+			Assert.True(Jobs.Shows("魔法少女一覧") && Shows("chr_0101 ") && Jobs.Shows("Lv.40"), Jobs.ScreenText());
+			Tap(210, 430, 60);
+			Assert.True(new[] { "アカネ", "Lv.40 / 40  火属性", "HP 820", "MP 120", "MA 110", "MD 70" }.All(Jobs.Shows), Jobs.ScreenText());
+			Tap(30, 610, 30);
+			Tap(30, 610, 60);
+
+			OpenAwake();
+			Assert.True(Jobs.Shows("レベル上限解放: 40 → 60") && Jobs.Shows("覚醒する"), Jobs.ScreenText());
+			Tap("覚醒する", 200);
+			Assert.Equal(201, g._workUser.MagicGirlId(0));
+			Assert.Equal(101, g._workUser.magicGirlList[0].beforeId);
+			Assert.True(Jobs.Shows("アカネ・覚醒") && Jobs.Shows("この少女は覚醒できません！"), Jobs.ScreenText());
+			Assert.Equal(100, g._workUser.Medal);
+			Assert.Equal((0, 2), (g._workUser.itemList[3].num, g._workUser.itemList[1].num));
+			Assert.Equal((0, 2), (scene.server.Player.items[3], scene.server.Player.items[1]));
+			Tap(30, 610, 60);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void A_girl_below_her_top_level_is_not_awakened()
+	{
+		using (Scene scene = GirlMenu("girls-awake-refused", 1))
+		{
+			gameSystem g = scene.game;
+			OpenAwake();
+			Assert.True(Jobs.Shows("覚醒条件を満たしていません！"), Jobs.ScreenText());
+			Tap("覚醒する", 200);
+			Assert.Equal(101, g._workUser.MagicGirlId(0));
+			Assert.Equal(600, g._workUser.Medal);
+			Assert.Equal((5, 12), (scene.server.Player.items[3], scene.server.Player.items[1]));
+			Tap(30, 610, 60);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void Taking_a_sphere_spends_its_growth_points_and_raises_the_stat_it_names()
+	{
+		using (Scene scene = GirlMenu("girls-sphere", 1))
+		{
+			gameSystem g = scene.game;
+			Tap(560, 240, 60);
+			Tap(210, 430, 120);
+			Assert.True(Jobs.Shows("クォーツを取得して魔法少女を育成しよう！") && Jobs.Shows("1／40") && Jobs.Shows("110"), Jobs.ScreenText());
+			Tap("Sphere_1", 10);
+			Assert.True(Jobs.Shows("ＭＡアップ 10") && Jobs.Shows("－1"), Jobs.ScreenText());
+			Tap("BtnGet", 30);
+			Tap("BtnOK", 60);
+			gameSystem.WorkMagicGirl girl = g._workUser.magicGirlList[0];
+			Assert.Equal((10, 2, 9), (girl.maAdd, girl.level, g._workUser.exp));
+			Assert.Contains(1, girl.sphereList);
+			Assert.True(Jobs.Shows("2／40") && Jobs.Shows("120") && Jobs.Shows("9"), Jobs.ScreenText());
+			Tap("BtnBack", 60);
+			Assert.True(Jobs.Shows("Lv.2"), Jobs.ScreenText());
+			Assert.Empty(Host.Errors);
+		}
+	}
+}

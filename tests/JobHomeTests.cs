@@ -1,0 +1,137 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// The home screen past the opening: the first boot's notice, the day's login bonus, and the home's
+// buttons into the other menus.
+[Collection("engine")]
+public class JobHomeTests
+{
+	// Taps the text's origin as the screen listing prints it.
+	static void Tap(string text, int frames)
+	{
+		Match m = Host.Screen().Select(l => Regex.Match(l, @"\((-?\d+), (-?\d+)\) text=""" + Regex.Escape(text) + @"""")).FirstOrDefault(x => x.Success);
+		Assert.True(m != null, "no \"" + text + "\" on the screen:\n" + Jobs.ScreenText());
+		Host.Tap(int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value));
+		Host.Frames(frames);
+	}
+
+	static void Tap(int x, int y, int frames)
+	{
+		Host.Tap(x, y);
+		Host.Frames(frames);
+	}
+
+	static int MenuType(gameSystem g)
+	{
+		object mw = typeof(gameSystem).GetField("_MW", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(g);
+		return (int)mw.GetType().GetField("type").GetValue(mw);
+	}
+
+	// The home's own buttons (memories, presents, notice, the two ways into the world) where they
+	// come to rest.
+	static bool HomeButtonsShown() => Host.Screen().Any(l => l.StartsWith("sys11 (864, 350)"));
+
+	// Past the notice and today's bonus, at the home's base.
+	static Scene HomeBase(string name)
+	{
+		Scene scene = Jobs.Home(name);
+		Tap("閉じる", 200);
+		Tap("確認", 120);
+		return scene;
+	}
+
+	[Fact]
+	public void The_first_login_of_the_day_shows_the_bonus_and_OK_puts_it_in_the_presents()
+	{
+		using (Scene scene = Jobs.Home("home-bonus"))
+		{
+			Assert.True(Jobs.Shows("閉じる"), Jobs.ScreenText());
+			Tap("閉じる", 200);
+			Assert.True(Jobs.Shows("魔石 1 個を") && Jobs.Shows("プレゼントしちゃいますっ！"), Jobs.ScreenText());
+			Assert.True(new[] { "1", "2", "3", "4", "5" }.All(Jobs.Shows), Jobs.ScreenText());
+			Tap("確認", 120);
+
+			Assert.False(Jobs.Shows("確認"));
+			Assert.True(HomeButtonsShown() && Jobs.Shows("残存魔力") && Jobs.Shows("ユーザー名"), Jobs.ScreenText());
+			Assert.True(Host.Screen().Any(l => l.StartsWith("1 (875, 360)")), "present badge\n" + Jobs.ScreenText());
+			GameServerPlayer.Present p = Assert.Single(scene.server.Player.presents);
+			Assert.Equal((3, 1, "ログインボーナス"), (p.type, p.num, p.message));
+
+			Tap(874, 340, 90);		// the present box button
+			Tap("ログインボーナス", 60);
+			Assert.True(Jobs.Shows("プレゼントはありません"), Jobs.ScreenText());
+			Assert.Equal(1, scene.game._workUser.MagicStone);
+			Assert.Empty(scene.server.Player.presents);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void Each_home_button_opens_its_menu()
+	{
+		using (Scene scene = HomeBase("home-buttons"))
+		{
+			// The bottom bar: girls, magic, gacha, shop, other; then the world, solo and multi.
+			var buttons = new (int x, int y, int type, string shows)[] {
+				(380, 60, 2, null), (500, 60, 3, null), (620, 60, 4, "ガチャ選択"), (740, 60, 5, "ショップ"), (860, 60, 6, null),
+				(531, 543, 1, "はじまりの森"), (587, 313, 1, null),
+			};
+			foreach (var b in buttons)
+			{
+				Assert.True(HomeButtonsShown(), Jobs.ScreenText());
+				Tap(b.x, b.y, 90);
+				Assert.Equal(b.type, MenuType(scene.game));
+				Assert.False(HomeButtonsShown(), Jobs.ScreenText());
+				if (b.shows != null) Assert.True(Jobs.Shows(b.shows), Jobs.ScreenText());
+				scene.game.GoHome(0, 0);
+				Host.Frames(120);
+				Assert.Equal(0, MenuType(scene.game));
+			}
+			// The home's own screens: the memories record and the notice, each back to the home.
+			Tap(1009, 398, 90);
+			Assert.True(Jobs.Shows("メモリーズ・レコード") && Jobs.Shows("思い出 1"), Jobs.ScreenText());
+			Tap(30, 610, 120);
+			Assert.True(HomeButtonsShown(), Jobs.ScreenText());
+			Tap(982, 249, 90);
+			Tap("閉じる", 120);
+			Assert.True(HomeButtonsShown(), Jobs.ScreenText());
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void Coming_home_on_a_new_day_shows_that_days_bonus()
+	{
+		using (Scene scene = HomeBase("home-newday"))
+		{
+			gameSystem.ms_LastLogInDate = DateTime.Now.AddDays(-1);
+			scene.server.Player.last_login = DateTime.Now.AddDays(-1);
+			Tap(531, 543, 90);		// into the world
+			Tap(30, 610, 200);		// and back home
+			Assert.True(Jobs.Shows("金貨 1000 枚を"), Jobs.ScreenText());
+			Tap("確認", 120);
+			Assert.True(HomeButtonsShown() && Host.Screen().Any(l => l.StartsWith("2 (875, 360)")), Jobs.ScreenText());
+			Assert.Equal(2, scene.server.Player.presents.Count);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void A_failed_bonus_request_shows_the_error_and_offers_the_notice_again()
+	{
+		using (Scene scene = Jobs.Home("home-error"))
+		{
+			scene.server.Stop();
+			Tap("閉じる", 30);
+			Assert.True(Jobs.Shows("ログインボーナスの取得に失敗しました"), Jobs.ScreenText());
+			Tap(568, 320, 10);
+			Assert.False(Jobs.Shows("ログインボーナスの取得に失敗しました"));
+			Assert.True(Jobs.Shows("閉じる"), Jobs.ScreenText());
+			Assert.Empty(Host.Errors);
+		}
+	}
+}
