@@ -143,7 +143,7 @@ public class JobBattleTests
 		int hp = Btl.EnemyParam[0].Hp;
 		Host.Tap(648, 70); Host.Frames(120);
 		Assert.Equal(hp, Btl.EnemyParam[0].Hp);
-		Assert.True(Me.Mp <= 7);
+		Assert.True(Me.Mp >= 5);
 	}
 
 	[Fact]

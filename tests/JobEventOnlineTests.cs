@@ -42,6 +42,8 @@ public class JobEventOnlineTests
 		Assert.True(Tap("バトル前"), Jobs.ScreenText());
 		Host.Frames(60);
 		Assert.True(Jobs.Shows("ナレーション") && Jobs.Shows("はじまりの森。") && Jobs.Shows("木々の間から、魔物の気配がする。"), Jobs.ScreenText());
+		Assert.DoesNotContain(Host.Screen(), l => l.StartsWith("fill #000000") && l.EndsWith("(0, 640)"));	// faded in, nothing over the story
+		Assert.False(Jobs.Shows("シナリオ図鑑") || Jobs.Shows("スライムの群れ"), Jobs.ScreenText());
 		return scene;
 	}
 

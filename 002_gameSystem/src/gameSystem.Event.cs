@@ -385,6 +385,8 @@ public partial class gameSystem
 			line_eve_fade_col = (3 < p.Length) ? get_eve_col(p[3]) : 0;
 			line_eve_fade_timer = 0;
 			line_eve_fade = true;
+			//	画面全体も同じ色から明ける・同じ色へ暗くなる（c・e・m のスクリプトは暗い画面から始まる）
+			event_gacya_fade_start((line_eve_fade_col >> 16) & 0xff, (line_eve_fade_col >> 8) & 0xff, line_eve_fade_col & 0xff, (line_eve_fade_mode == 2) ? 255 : 0, line_eve_fade_max);
 			return true;
 		case "MSG_MODE":
 			m_iMsgMode = (1 < p.Length) ? int_Parse(p[1]) : 0;
