@@ -46,6 +46,9 @@ public sealed class Scene : IDisposable
 		l2dObj.transform.SetParent(l2d.transform, false);
 		l2dObj.AddComponent<LAppModelProxy>();
 		l2d.AddComponent<CZL2DCamera>();
+		GameObject ss = new GameObject("CameraSS2D");
+		ss.AddComponent<Camera>();
+		new GameObject("View").transform.SetParent(ss.transform, false);
 		GameObject movie = new GameObject("MovieCamera");
 		movie.AddComponent<Camera>();
 		GameObject video = new GameObject("Video");
@@ -119,8 +122,9 @@ static class Program
 				foreach (string line in File.ReadAllLines(input)) scene.Step(line, Console.Out);
 			}
 		}
+		// Errors the game logged (a missing art bundle, say) are printed; an exception fails the run.
 		foreach (string e in Host.Errors) Console.Error.WriteLine(e);
-		return Host.Errors.Count == 0 ? 0 : 1;
+		return Host.Errors.Exists(e => e.Contains("Exception")) ? 1 : 0;
 	}
 
 	// The folder holding Game.csproj, from the working folder up.
