@@ -8,19 +8,10 @@ using Xunit;
 [Collection("engine")]
 public class JobEventOnlineTests
 {
-	static bool Tap(string text)
-	{
-		string l = Host.Screen().FirstOrDefault(x => x.Contains("text=\"" + text + "\""));
-		if (l == null) return false;
-		string[] xy = l.Substring(l.IndexOf('(') + 1, l.IndexOf(')') - l.IndexOf('(') - 1).Split(',');
-		Host.Tap(float.Parse(xy[0]) + 4, float.Parse(xy[1]) - 4);
-		return true;
-	}
-
 	static Scene Home(string name)
 	{
 		Scene scene = Jobs.Home(name);
-		for (int i = 0, idle = 0; i < 60 && idle < 5; i++) { idle = Tap("閉じる") || Tap("確認") ? 0 : idle + 1; Host.Frames(30); }
+		Jobs.PastNotices();
 		return scene;
 	}
 
@@ -34,12 +25,12 @@ public class JobEventOnlineTests
 		scene.game._workUser.QuestClear(1011);
 		Step(865, 60, 90);		// bottom bar: その他
 		Step(790, 510, 60);		// 図鑑
-		Assert.True(Tap("シナリオ図鑑"), Jobs.ScreenText());
+		Assert.True(Jobs.TapText("シナリオ図鑑"), Jobs.ScreenText());
 		Host.Frames(60);
-		Assert.True(Tap("はじまりの森"), Jobs.ScreenText());
+		Assert.True(Jobs.TapText("はじまりの森"), Jobs.ScreenText());
 		Host.Frames(60);
 		Assert.True(Jobs.Shows("スライムの群れ"), Jobs.ScreenText());
-		Assert.True(Tap("バトル前"), Jobs.ScreenText());
+		Assert.True(Jobs.TapText("バトル前"), Jobs.ScreenText());
 		Host.Frames(60);
 		Assert.True(Jobs.Shows("ナレーション") && Jobs.Shows("はじまりの森。") && Jobs.Shows("木々の間から、魔物の気配がする。"), Jobs.ScreenText());
 		Assert.DoesNotContain(Host.Screen(), l => l.StartsWith("fill #000000") && l.EndsWith("(0, 640)"));	// faded in, nothing over the story
@@ -80,7 +71,7 @@ public class JobEventOnlineTests
 		{
 			Step(SkipX, SkipY, 30);
 			Assert.True(Jobs.Shows("スキップします") && Jobs.Shows("よろしいですか？"), Jobs.ScreenText());
-			Assert.True(Tap("いいえ"));
+			Assert.True(Jobs.TapText("いいえ"));
 			Host.Frames(30);
 			Assert.False(Jobs.Shows("スキップします"), Jobs.ScreenText());
 			Assert.True(Jobs.Shows("木々の間から、魔物の気配がする。"), Jobs.ScreenText());
@@ -96,7 +87,7 @@ public class JobEventOnlineTests
 		using (Scene scene = Story("event-yes"))
 		{
 			Step(SkipX, SkipY, 30);
-			Assert.True(Tap("はい"));
+			Assert.True(Jobs.TapText("はい"));
 			Host.Frames(90);
 			Assert.False(Jobs.Shows("木々の間から、魔物の気配がする。") || Jobs.Shows("スキップ"), Jobs.ScreenText());
 			Assert.True(Jobs.Shows("スライムの群れ") && Jobs.Shows("バトル前"), Jobs.ScreenText());

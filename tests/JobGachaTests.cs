@@ -7,22 +7,12 @@ using Xunit;
 [Collection("engine")]
 public class JobGachaTests
 {
-	// Taps the string the screen shows.
-	static bool Tap(string text)
-	{
-		string l = Host.Screen().FirstOrDefault(x => x.Contains("text=\"" + text + "\""));
-		if (l == null) return false;
-		string[] xy = l.Substring(l.IndexOf('(') + 1, l.IndexOf(')') - l.IndexOf('(') - 1).Split(',');
-		Host.Tap(float.Parse(xy[0]) + 4, float.Parse(xy[1]) - 4);
-		return true;
-	}
-
 	// Home with the given stones in the player's work data (as a save holds them), past the home's
 	// notices, then the bottom bar's gacha button.
 	static Scene Gacha(string name, int stones)
 	{
 		Scene scene = Jobs.Home(name);
-		for (int i = 0, idle = 0; i < 60 && idle < 5; i++) { idle = Tap("閉じる") || Tap("確認") ? 0 : idle + 1; Host.Frames(30); }
+		Jobs.PastNotices();
 		scene.game._workUser.magicStone = stones;
 		Host.Tap(627, 50);
 		Host.Frames(200);
@@ -41,14 +31,14 @@ public class JobGachaTests
 			Host.Tap(674, 110);		// the single draw's button
 			Host.Frames(40);
 			Assert.True(Jobs.Shows("ガチャを引きますか？"), Jobs.ScreenText());
-			Tap("引く");
+			Jobs.TapText("引く");
 			Host.Frames(200);
 			gameSystem.ParamGacyaResult got = Assert.Single(GSYS.cgi_gacha_result);
 			Assert.Equal(1, got.mode);
 			string girl = gameSystem.PARAM_MAGICGIRL[got.id].name;
 			Assert.True(Jobs.Shows(girl), Jobs.ScreenText());
 
-			Tap("全スキップ");
+			Jobs.TapText("全スキップ");
 			Host.Frames(60);
 			Assert.True(Jobs.Shows("ガチャ結果") && Jobs.Shows(girl), Jobs.ScreenText());
 			Assert.Equal(girls + 1, g._workUser.MagicGirlCnt);
@@ -75,7 +65,7 @@ public class JobGachaTests
 			Host.Frames(60);
 			Host.Tap(940, 110);		// the ten draws' button
 			Host.Frames(40);
-			Tap("引く");
+			Jobs.TapText("引く");
 			Host.Frames(300);
 			Assert.Equal(10, GSYS.cgi_gacha_result.Count(r => r.mode == 2));
 			Assert.True(Jobs.Shows("ガチャ結果") && Jobs.Shows(GSYS.cgi_gacha_result[0].name), Jobs.ScreenText());
@@ -96,7 +86,7 @@ public class JobGachaTests
 			Host.Tap(674, 110);
 			Host.Frames(40);
 			Assert.True(Jobs.Shows("魔石が不足しています。") && Jobs.Shows("魔石：4"), Jobs.ScreenText());
-			Tap("キャンセル");
+			Jobs.TapText("キャンセル");
 			Host.Frames(40);
 			Assert.False(Jobs.Shows("魔石が不足しています。"));
 			Assert.Empty(GSYS.cgi_gacha_result);

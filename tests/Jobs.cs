@@ -40,6 +40,22 @@ static class Jobs
 		return scene;
 	}
 
+	// Taps the string the screen shows, just inside its origin; false when it isn't there.
+	public static bool TapText(string text)
+	{
+		string l = Host.Screen().FirstOrDefault(x => x.Contains("text=\"" + text + "\""));
+		if (l == null) return false;
+		string[] xy = l.Substring(l.IndexOf('(') + 1, l.IndexOf(')') - l.IndexOf('(') - 1).Split(',');
+		Host.Tap(float.Parse(xy[0]) + 4, float.Parse(xy[1]) - 4);
+		return true;
+	}
+
+	// Past the home's notice page and the day's login bonus, to its buttons.
+	public static void PastNotices()
+	{
+		for (int i = 0, idle = 0; i < 60 && idle < 5; i++) { idle = TapText("閉じる") || TapText("確認") ? 0 : idle + 1; Host.Frames(30); }
+	}
+
 	public static bool Shows(string text) => Host.Screen().Any(l => l.Contains("text=\"" + text + "\""));
 
 	public static string ScreenText() => string.Join("\n", Host.Screen());
