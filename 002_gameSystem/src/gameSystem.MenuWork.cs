@@ -291,19 +291,6 @@ public partial class gameSystem
 
 	partial class CMenuWorld : CMenuBase
 	{
-		//	募集設定の窓のボタン（_want_set_tap の並び。タップの戻り値は 12 + この値）
-		private enum EWantUI
-		{
-			Every,
-			Friend,
-			PWChkBox,
-			LimitChkBox,
-			Password,
-			RankLimit,
-			AttrDecide,
-			AttrPrev,
-		}
-
 		//	ボックス（魔法少女・魔法）がいっぱいか
 		public static bool IsBoxOver()
 		{
