@@ -156,7 +156,7 @@ namespace UnityEngine
 		// ---- the frame loop ----
 		// One frame: finishes the fetches of earlier frames, advances Time by 1/Application.targetFrameRate
 		// (30 if unset), delivers the next queued input, then Start, Update, coroutines, LateUpdate,
-		// OnPostRender, OnGUI and the destroys.
+		// OnPostRender, the destroys, OnGUI and the destroys it asked for.
 		public static void Frame()
 		{
 			Fetch.Settle();
@@ -174,8 +174,14 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour b in Live()) if (b.started) Call(b, "LateUpdate", null);
 			foreach (MonoBehaviour b in Live()) if (b.GetComponent<Camera>() is Camera cam && cam.enabled) Call(b, "OnPostRender", null);
+			// As in Unity, what the frame destroyed is gone before rendering, so before OnGUI too.
+			DestroyQueued();
 			GUI.scale = new Vector2(1, 1); GUI.pivot = Vector2.zero;
 			foreach (MonoBehaviour b in Live()) if (b.started) Call(b, "OnGUI", null);
+			DestroyQueued();
+		}
+		static void DestroyQueued()
+		{
 			foreach (var d in timedDestroy.Where(d => d.at <= Time.time).ToList()) { timedDestroy.Remove(d); QueueDestroy(d.obj); }
 			foreach (Object o in toDestroy.ToArray()) DestroyNow(o);
 			toDestroy.Clear();
