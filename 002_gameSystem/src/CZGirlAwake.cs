@@ -3,8 +3,7 @@ using UnityEngine;
 public class CZGirlAwake
 {
     /// <summary>
-    /// Captured once when the class is first touched, so every instance shares the game system that
-    /// existed at that moment.
+    /// Read on each use, so every instance sees the current game system.
     /// </summary>
     private static gameSystem g => Renvitor.Wk.game_system;
     //!< シングルトン用

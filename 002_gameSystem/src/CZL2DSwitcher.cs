@@ -24,8 +24,7 @@ public class CZL2DSwitcher
     #region シングルトン
     private static CZL2DSwitcher    m_Instance = null;
     /// <summary>
-    /// This is read once when the class is first used, so every instance shares the gameSystem that
-    /// existed at that moment.
+    /// This is read on each use, so every instance sees the current gameSystem.
     /// </summary>
     private static gameSystem g => Renvitor.Wk.game_system;
 

@@ -229,7 +229,7 @@ public class CZSpellList : MonoBehaviour
 				{
 					if( ptr.Key == gameSystem.MagickAttr.Nothing )
 						continue;
-					// Element attributes map to slots 0..4 by value minus one; Non is skipped
+					// Element attributes map to slots 0..4 by value minus one; Nothing is skipped
 					// because it would index -1. Each spell owns DZ_ELM_BASE_NUM consecutive slots
 					// in m_aiSpellList.
 					int pos = (int)(ptr.Key)-1;

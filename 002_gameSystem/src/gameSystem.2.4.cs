@@ -46,7 +46,7 @@ public partial class gameSystem
             };
 
         /// <summary>
-        /// This is a static link to the shared game system, read once when the class is first used.
+        /// This is a static link to the shared game system, read on each use.
         /// </summary>
         protected static gameSystem g => Renvitor.Wk.game_system;
 

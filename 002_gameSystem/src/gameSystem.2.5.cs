@@ -361,7 +361,7 @@ public partial class gameSystem
                 bResult = !g._workUser.MagicIsEquip(aIndex);
             }
 
-            // In user catalogue mode, spells without parameters or that cannot be equipped are
+            // In equip mode, spells without parameters or that cannot be equipped are
             // never selectable.
             if (m_iMode == (int)EZ_LIST_MODE.Equip && this.m_SortCtrl != null)
             {

@@ -1216,8 +1216,7 @@ public partial class gameSystem {
 		private bool _isFadeOut;
 
 		/// <summary>
-		/// The game system reference is stored once, when the type is first used. If the global
-		/// changes later, this field does not follow it.
+		/// The game system reference is read on each use, so it follows the global.
 		/// </summary>
 		private static gameSystem g => Renvitor.Wk.game_system;
 
@@ -1312,8 +1311,7 @@ public partial class gameSystem {
     public partial class CDragCtrl
     {
         /// <summary>
-        /// The game system reference is stored once, when the type is first used, and is shared by
-        /// every drag controller.
+        /// The game system reference is read on each use, and is shared by every drag controller.
         /// </summary>
         protected static gameSystem g => Renvitor.Wk.game_system;
 

@@ -265,7 +265,7 @@ public partial class gameSystem
           if (!Enum.IsDefined(typeof(MagickAttr), arg0) || aAction.attr == (MagickAttr)arg0)
           {
             bool checkAct = true;
-            // arg1 1 limits the counter to magic or MP attacks, 2 to normal attacks, and any other
+            // arg1 1 limits the counter to HP or MP attacks, 2 to normal attacks, and any other
             // value allows all actions.
             if (arg1 == 1)
               checkAct = (aAction.type == ActionType.HpAttack || aAction.type == ActionType.MpAttack);
