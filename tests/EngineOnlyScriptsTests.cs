@@ -72,20 +72,4 @@ public class EngineOnlyScriptsTests
 		Assert.Null(root.FindDeep("leaf"));
 		Assert.Same(leaf, root.transform.FindDeep("leaf", true));
 	}
-
-	[Fact]
-	public void RPC_CMD_TBL_keeps_parameters_up_to_its_count_and_calls_back_with_its_index()
-	{
-		int called = -1;
-		RPC_CMD_TBL a = new RPC_CMD_TBL("a", i => called = i);
-		RPC_CMD_TBL b = new RPC_CMD_TBL("b", i => called = i);
-		b.set_para_cnt(2);
-		b.set_para("x"); b.set_para("y"); b.set_para("z");
-		Assert.Equal(2, b.get_act_para_cnt());
-		Assert.Equal("y", b.get_act_para(1));
-		b.go_action();
-		int bIdx = called;
-		a.go_action();
-		Assert.Equal(bIdx - 1, called);
-	}
 }

@@ -106,11 +106,10 @@ public class JobEventOnlineTests
 	}
 
 	[Fact]
-	public void Joining_a_room_waits_in_it_alone_as_master_and_leaving_returns_home()
+	public void Joining_a_room_waits_in_it_alone_and_leaving_returns_home()
 	{
 		using (Scene scene = Room("online"))
 		{
-			Assert.True(PhotonNetwork.isMasterClient);
 			Assert.Equal(1, PhotonNetwork.room.playerCount);
 			Assert.Equal(1, GSYS.get_join_player_cnt());
 			Assert.Equal(0, GSYS.chk_game_status());

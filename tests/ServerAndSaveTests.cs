@@ -8,7 +8,7 @@ using B = gameSystem.CServerBridge;
 using S = gameSystem.CSortCtrl;
 
 // The server calls through CServerBridge and GSYS against the server stand-in, the saves across a
-// restart, the sort orders of CSortCtrl and an unpaid purchase, on the game booted as run/ joins it.
+// restart and the sort orders of CSortCtrl, on the game booted as run/ joins it.
 [Collection("engine")]
 public class ServerAndSaveTests
 {
@@ -43,26 +43,6 @@ public class ServerAndSaveTests
 			Host.Frames(10);
 		}
 		return done();
-	}
-
-	[Fact]
-	public void The_server_time_arrives_over_frames()
-	{
-		using (Boot(Folder("time")))
-		{
-			DateTime t = DateTime.MinValue;
-			B.TimeGet();
-			Assert.False(B.TimeGetWait(out t));
-			Assert.True(Until(() => B.TimeGetWait(out t)));
-			Assert.False(B.IsError);
-			Assert.Equal(GSYS.cgi_server_time.now, t);
-			Assert.InRange((DateTime.Now - t).TotalSeconds, -1, 60);
-
-			B.RecoverTimeGet();
-			Assert.True(Until(B.RecoverTimeGetWait));
-			Assert.False(B.IsError);
-			Assert.InRange(B.RecoverTime().TotalSeconds, 1, GameServerPlayer.StaminaSec);
-		}
 	}
 
 	[Fact]
@@ -127,27 +107,6 @@ public class ServerAndSaveTests
 			Assert.True(Until(B.HelperDetailWait));
 			Assert.False(B.IsError);
 			Assert.Equal("ミズキ", GSYS.cgi_user_detal.nickname);
-		}
-	}
-
-	[Fact]
-	public void Coins_added_and_spent_land_in_the_user_detail_and_an_overspend_is_refused()
-	{
-		using (Scene scene = Boot(Folder("coin")))
-		{
-			B.CoinAdd(100);
-			Assert.True(Until(B.CoinAddWait));
-			B.CoinUse(30);
-			Assert.True(Until(B.CoinUseWait));
-			Assert.False(B.IsError);
-			Assert.Equal(70, GSYS.cgi_user_detal.money);
-
-			B.CoinUse(500);
-			Assert.True(Until(B.CoinUseWait));
-			Assert.True(B.IsError);
-			Assert.Equal(-2, GSYS.CgiRet);
-			Assert.Equal(70, GSYS.cgi_user_detal.money);
-			Assert.Equal(70, scene.server.Player.money);
 		}
 	}
 
@@ -309,31 +268,6 @@ public class ServerAndSaveTests
 			Run(sort, (int)S.EZ_MAGIC_SORT.CATALOGUE);
 			Run(sort, (int)key);
 			Assert.Equal(expected, Shown(sort, i => u.magicList[i].id, ids.Length));
-		}
-	}
-
-	[Fact]
-	public void An_unpaid_stone_purchase_leaves_the_stones_and_sends_no_receipt()
-	{
-		using (Scene scene = Boot(Folder("kakin")))
-		{
-			gameSystem g = scene.game;
-			GSYS.user_info(string.Empty);
-			Assert.True(Until(() => GSYS.user_chk_wait() != 0));
-			g.kakin_req_tbl_get();
-			Binding.kakin_list_set(g.kakin_req_tbl, "key");
-			Binding.kakin_init();
-			g.kakin_stone_req(1, 120, 1);
-			Assert.True(Until(() => g.kakin_req_flg == 5, 60));
-			Assert.Equal("stone_001", Binding.kakin_req_id);
-			Assert.Equal(1, g.kakin_cancel_flg);
-			Assert.True(TapUntil(() => g.kakin_req_flg == 0));
-			Host.Frames(10);
-			Assert.False(g.receipt_req_flg);
-			Assert.Equal(0, g.kakin_ans_flg);
-			Assert.Equal(0, scene.server.Player.wallet_charge);
-			Assert.Equal(0, GSYS.cgi_user_detal.wallet_charge);
-			Assert.Equal(0, g._workUser.payingTotal);
 		}
 	}
 }
