@@ -1,10 +1,11 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // A story replayed from the scenario catalogue (Other > 図鑑 > シナリオ図鑑) for a quest the player
-// has cleared: its lines and speakers, taps, the log, skip; and the online room joined from the
-// home's multiplayer button on the Photon stand-in, and left.
+// has cleared: its lines and speakers, taps, the log, skip; and online, from the home's
+// multiplayer button, joins (at random, by password) that find no room on the Photon stand-in.
 [Collection("engine")]
 public class JobEventOnlineTests
 {
@@ -95,45 +96,66 @@ public class JobEventOnlineTests
 		}
 	}
 
-	// Home's multiplayer button, then the multi top's join button: a room on the stand-in.
-	static Scene Room(string name)
+	// Home's multiplayer button: the multi top.
+	static Scene Multi(string name)
 	{
 		Scene scene = Home(name);
 		Step(640, 300, 90);
-		Step(700, 370, 30);
-		Assert.True(PhotonNetwork.inRoom, Jobs.ScreenText());
 		return scene;
 	}
 
-	[Fact]
-	public void Joining_a_room_waits_in_it_alone_as_master_and_leaving_returns_home()
-	{
-		using (Scene scene = Room("online"))
-		{
-			Assert.True(PhotonNetwork.isMasterClient);
-			Assert.Equal(1, PhotonNetwork.room.playerCount);
-			Assert.Equal(1, GSYS.get_join_player_cnt());
-			Assert.Equal(0, GSYS.chk_game_status());
-			Assert.True(Jobs.Shows("バトル開始待ち..."), Jobs.ScreenText());
+	const string Notice = "何らかの問題により、接続が解除されました";
 
-			Step(40, 620, 60);		// back
+	// The notice's OK, where the listing places it.
+	static void CloseNotice()
+	{
+		string ok = Host.Screen().First(l => l.StartsWith("BtnOK ("));
+		string[] xy = ok.Substring(ok.IndexOf('(') + 1, ok.IndexOf(')') - ok.IndexOf('(') - 1).Split(',');
+		Step(float.Parse(xy[0]), float.Parse(xy[1]), 60);
+	}
+
+	[Fact]
+	public void A_join_at_random_that_finds_no_room_gets_the_games_notice_and_goes_home()
+	{
+		using (Scene scene = Multi("online-none"))
+		{
+			Step(700, 370, 30);		// 来た: a room at random
 			Assert.False(PhotonNetwork.inRoom);
-			Assert.Equal(0, GSYS.get_join_player_cnt());
+			Assert.True(Jobs.Shows(Notice), Jobs.ScreenText());
 			Assert.Equal(403, scene.game.gameLibWork.gamPha);
-			Assert.False(Jobs.Shows("バトル開始待ち..."), Jobs.ScreenText());
+
+			CloseNotice();
+			Assert.False(Jobs.Shows(Notice), Jobs.ScreenText());
+			Assert.Equal(0, GSYS.get_join_player_cnt());
 			Assert.Empty(Host.Errors);
 		}
 	}
 
 	[Fact]
-	public void The_rooms_start_property_is_read_back_and_starts_the_battle()
+	public void The_password_dialog_is_drawn_about_its_buttons_and_joins_the_typed_room_once()
 	{
-		using (Scene scene = Room("online-start"))
+		using (Scene scene = Multi("online-password"))
 		{
-			PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "start", 1 } });
-			Host.Frames(2);
-			Assert.Equal(1, GSYS.chk_game_status());
-			Assert.True(Jobs.Shows("バトル開始"), Jobs.ScreenText());
+			Step(832, 370, 30);		// 合言葉
+			string[] screen = Host.Screen();
+			int top = Array.FindIndex(screen, l => l.StartsWith("fill #0000007f")), title = Array.FindIndex(screen, l => l.Contains("パスワードを入力して下さい"));
+			int[] frame = screen.Skip(top + 1).Take(title - top - 1).Select(l => int.Parse(l.Split('(', ',')[1])).ToArray();
+			foreach (string button in new[] { "いいえ", "はい" })
+			{
+				int x = int.Parse(screen.First(l => l.Contains("text=\"" + button + "\"")).Split('(', ',')[1]);
+				Assert.InRange(x, frame.Min(), frame.Max());
+			}
+
+			Step(490, 355, 2);		// パスワードを設定する
+			Host.Tap(600, 285);		// the field
+			for (int i = 0; i < 4; i++) Host.Key(KeyCode.Backspace);
+			Host.Type("1234");
+			Host.Frames(10);
+			Assert.True(Jobs.TapText("はい"), Jobs.ScreenText());
+			Host.Frames(30);
+			Assert.Equal("1234", GSYS.join_room_name);
+			Assert.False(PhotonNetwork.inRoom);
+			Assert.True(Jobs.Shows(Notice), Jobs.ScreenText());
 			Assert.Empty(Host.Errors);
 		}
 	}

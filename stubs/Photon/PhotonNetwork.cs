@@ -1,7 +1,9 @@
-// Stand-in for Photon Unity Networking's PhotonNetwork, on this machine alone. Connecting,
-// creating and joining rooms (by name or at random) succeed at once, with the local player alone
-// in the room and its master client. The callbacks (OnConnectedToMaster, OnJoinedLobby,
-// OnCreatedRoom, OnJoinedRoom, OnLeftRoom, OnDisconnectedFromPhoton,
+// Stand-in for Photon Unity Networking's PhotonNetwork, on this machine alone. Connecting and
+// creating a room succeed at once, with the local player alone in the room and its master client.
+// Joining a room (by name or at random) fails, as nobody else is there to have made one: Photon's
+// OnPhotonJoinRoomFailed / OnPhotonRandomJoinFailed come with its error code and message. The
+// callbacks (OnConnectedToMaster, OnJoinedLobby, OnCreatedRoom, OnJoinedRoom, OnLeftRoom,
+// OnDisconnectedFromPhoton, OnPhotonJoinRoomFailed, OnPhotonRandomJoinFailed,
 // OnPhotonCustomRoomPropertiesChanged, OnPhotonPlayerPropertiesChanged) reach every active
 // MonoBehaviour that defines them on the next frame, as Photon's messages do.
 using System;
@@ -63,18 +65,29 @@ public static class PhotonNetwork
 
 	public static bool CreateRoom(string roomName, RoomOptions roomOptions = null)
 	{
-		return Enter(roomName, roomOptions ?? new RoomOptions(), true);
+		return Enter(roomName, roomOptions ?? new RoomOptions());
 	}
 
+	// Photon's ErrorCode.GameDoesNotExist.
 	public static bool JoinRoom(string roomName)
 	{
-		return Enter(roomName, new RoomOptions(), false);
+		return Fail("OnPhotonJoinRoomFailed", 32758, "Game does not exist");
 	}
 
-	// The room found holds the properties asked for.
+	// Photon's ErrorCode.NoRandomMatchFound.
 	public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties = null, byte expectedMaxPlayers = 0)
 	{
-		return Enter(null, new RoomOptions { maxPlayers = expectedMaxPlayers, customRoomProperties = expectedCustomRoomProperties }, false);
+		return Fail("OnPhotonRandomJoinFailed", 32760, "No match found");
+	}
+
+	// The operation is sent (true) when connected and not in a room; its failure comes as the callback.
+	private static bool Fail(string callback, short code, string message)
+	{
+		if (!connected || room != null) {
+			return false;
+		}
+		Send(callback, new object[] { code, message });
+		return true;
 	}
 
 	public static bool LeaveRoom()
@@ -88,16 +101,14 @@ public static class PhotonNetwork
 		return true;
 	}
 
-	private static bool Enter(string roomName, RoomOptions options, bool create)
+	private static bool Enter(string roomName, RoomOptions options)
 	{
 		if (!connected || room != null) {
 			return false;
 		}
 		room = new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString("N") : roomName, options, player);
 		connectionStateDetailed = ClientState.Joined;
-		if (create) {
-			Send("OnCreatedRoom", null);
-		}
+		Send("OnCreatedRoom", null);
 		Send("OnJoinedRoom", null);
 		return true;
 	}

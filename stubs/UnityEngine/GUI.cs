@@ -43,7 +43,8 @@ namespace UnityEngine
 
 		public static string TextField(Rect position, string text, int maxLength, GUIStyle style)
 		{
-			text = (text ?? "") + Input.inputString;
+			text = text ?? "";
+			foreach (char c in Input.inputString) text = c != '\b' ? text + c : text.Length > 0 ? text.Substring(0, text.Length - 1) : text;
 			return text.Length > maxLength ? text.Substring(0, maxLength) : text;
 		}
 	}

@@ -16,6 +16,7 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None = 0,
+		Backspace = 8,
 		A = 97, B = 98, H = 104, L = 108, M = 109, P = 112, R = 114, X = 120, Y = 121,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
 		Menu = 319,
@@ -58,7 +59,8 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) => current.held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => current.down.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => current.up.Contains(key);
-		public static string inputString => current.typed;
+		// As in Unity, a Backspace pressed this frame comes as '\b'.
+		public static string inputString => current.typed + (current.down.Contains(KeyCode.Backspace) ? "\b" : "");
 
 		// Axes read the arrow keys: a name ending in X (or "Horizontal") is left/right, else up/down.
 		public static float GetAxisRaw(string axisName)
