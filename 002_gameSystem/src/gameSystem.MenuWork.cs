@@ -297,10 +297,10 @@ public partial class gameSystem
 			return g._workUser.MagicGirlCnt >= g._workUser.magicGirlBox || g._workUser.MagicCnt >= g._workUser.magicBox;
 		}
 
-		//	マルチで世界を選ぶ段階
+		//	マルチで世界を選ぶ段階: the step the world menu is at
 		private int GetStepWantWorld()
 		{
-			return 1;
+			return _step;
 		}
 
 		//	今のモードで行ける世界の一覧
