@@ -54,12 +54,21 @@ public class JobGachaTests
 		}
 	}
 
+	// After a single draw, so the ten draws' result builds the movie camera the first result destroyed.
 	[Fact]
-	public void Ten_draws_of_the_magic_gacha_put_ten_spells_in_the_magic_list()
+	public void Ten_draws_of_the_magic_gacha_after_a_single_draw_put_ten_spells_in_the_magic_list()
 	{
-		using (Scene scene = Gacha("gacha10", 50))
+		using (Scene scene = Gacha("gacha10", 55))
 		{
 			gameSystem g = scene.game;
+			Host.Tap(674, 110);
+			Host.Frames(40);
+			Jobs.TapText("引く");
+			Host.Frames(200);
+			Jobs.TapText("全スキップ");
+			Host.Frames(60);
+			Host.Tap(50, 600);
+			Host.Frames(200);
 			int magics = g._workUser.MagicCnt;
 			Host.Tap(1100, 310);	// the list's right arrow: the magic gacha
 			Host.Frames(60);
