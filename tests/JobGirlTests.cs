@@ -110,6 +110,8 @@ public class JobGirlTests
 			Assert.Equal((10, 2, 9), (girl.maAdd, girl.level, g._workUser.exp));
 			Assert.Contains(1, girl.sphereList);
 			Assert.True(Jobs.Shows("2／40") && Jobs.Shows("120") && Jobs.Shows("9"), Jobs.ScreenText());
+			Tap("Sphere_1", 10);	// taken: not offered again
+			Assert.True(Jobs.Shows(Msg.MSG.SPHERE_ERROR_ALREADY_TAKE), Jobs.ScreenText());
 			Tap("BtnBack", 60);
 			Assert.True(Jobs.Shows("Lv.2"), Jobs.ScreenText());
 			Assert.Empty(Host.Errors);
