@@ -79,6 +79,28 @@ public class JobShopOtherTests
 		}
 	}
 
+	// Only this test's own call to the billing stand-in approves the purchase.
+	[Fact]
+	public void An_approved_purchase_sends_its_price_with_the_receipt_and_credits_the_pack()
+	{
+		using (Scene scene = Jobs.Home("shop-paid"))
+		{
+			gameSystem g = scene.game;
+			PastNotices();
+			Tap(ShopX, BottomY, 120);
+			Tap(600, 380);		// 魔法石を買う
+			GoogleIAB.TestOnlyApproveNextPurchase();
+			TapText("購入");	// the first pack: 魔法石1個, 120 円
+			Assert.Equal(120, g.kakin_add_price);
+			Host.Frames(10);
+			Assert.Equal(1, scene.server.Player.wallet_charge);
+			Assert.Equal(1, GSYS.cgi_user_detal.wallet_charge);	// the paid stones the gacha spends
+			Tap(568, 320);		// close the store's dialog
+			Assert.Equal(120, g._workUser.payingTotal);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
 	[Fact]
 	public void Volumes_set_in_the_other_menu_are_there_after_a_restart()
 	{

@@ -98,7 +98,7 @@ public partial class gameSystem
 						int mode = System.Array.IndexOf(g.kakin_req_tbl, m_ShopStoneList.GetList()[idx].productId);
 						if (mode >= 0)
 						{
-							g.kakin_mode_req(mode);
+							g.kakin_stone_req(mode + 1, m_ShopStoneList.GetList()[idx].price, m_ShopStoneList.GetList()[idx].amount);
 							Phase = 16;
 						}
 					}

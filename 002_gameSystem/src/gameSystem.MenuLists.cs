@@ -222,7 +222,7 @@ public partial class gameSystem
 				if (0 <= idx && idx < _list.Count && g.kakin_req_tbl != null)
 				{
 					int mode = Array.IndexOf(g.kakin_req_tbl, _list[idx].productId);
-					if (mode >= 0) g.kakin_mode_req(mode);
+					if (mode >= 0) g.kakin_stone_req(mode + 1, _list[idx].price, _list[idx].amount);
 				}
 				return true;
 			}
