@@ -154,6 +154,40 @@ public class JobShopOtherTests
 		}
 	}
 
+	// Each search dialog says what happened: nothing typed, an id nobody has, a friend's id (then a request).
+	[Fact]
+	public void A_friend_search_says_what_it_found_and_sends_a_request()
+	{
+		using (Scene scene = Jobs.Home("other-search"))
+		{
+			GameServerPlayer.Friend mizuki = scene.server.Player.friends[1];
+			PastNotices();
+			Tap(OtherX, BottomY, 120);
+			Tap(600, 510);		// フレンド
+			TapText("フレンドリスト");
+			Assert.True(Jobs.Shows(Msg.MSG.BTM_OTHER_FRIEND_LIST) && !Jobs.Shows(Msg.MSG.BTM_OTHER_FRIEND_YET), Jobs.ScreenText());
+			Tap(40, 610, 30);
+			TapText("フレンド検索");
+			Assert.True(Jobs.Shows(Msg.MSG.msg_ask_search1), Jobs.ScreenText());
+			TapText("はい");
+			Assert.True(Jobs.Shows(Msg.MSG.msg_error_no_input), Jobs.ScreenText());
+			TapText("確認");
+			TapText("フレンド検索");
+			Host.Type("123");
+			TapText("はい");
+			Assert.True(Jobs.Shows("ID 123 のユーザー が見つかりませんでした"), Jobs.ScreenText());
+			TapText("確認");
+			TapText("フレンド検索");
+			Host.Type(mizuki.disp_id);
+			TapText("はい");
+			Assert.True(Jobs.Shows("ID " + mizuki.disp_id + " のユーザー が見つかりました！") && Jobs.Shows(mizuki.name) && Jobs.Shows(Msg.MSG.msg_friend_request_ask), Jobs.ScreenText());
+			TapText("はい");
+			Assert.True(Jobs.Shows(Msg.MSG.msg_friend_request_result), Jobs.ScreenText());
+			Assert.Equal(1, mizuki.status);		// requested
+			Assert.Empty(Host.Errors);
+		}
+	}
+
 	[Fact]
 	public void A_web_page_opens_in_the_web_view_with_its_address_and_closes()
 	{

@@ -33,7 +33,7 @@ public partial class gameSystem
 				{
 					g.mdStringSize(KEY_DIR_12);
 					g.mdStringColor(-1);
-					g.mdStringDraw(Msg.MSG.BTM_OTHER_FRIEND_YET, 568, 320, 1);
+					g.mdStringDraw(Phase == 3 ? Msg.MSG.BTM_OTHER_FRIEND_LIST : Msg.MSG.BTM_OTHER_FRIEND_YET, 568, 320, 1);
 				}
 				g.mdTapDraw(ref _otherBtnBack_tap, true);
 				break;
@@ -75,14 +75,57 @@ public partial class gameSystem
 				g.mdFadeDraw(127);
 				DialogDraw(ref _otherOK_tap, true, ref m_iWinCount);
 				if (m_iBackPhase == KEY_DIR_22 && _volume_tap != null && m_iWinCount == DZ_WIN_ANIM_TIME) _drawVolume();
+				else if (m_iWinCount == DZ_WIN_ANIM_TIME) _drawDialogText(_okText());
 				break;
 			case 45:
 				g.mdFadeDraw(127);
 				DialogDraw(ref _otherYesNo_tap, true, ref m_iWinCount);
+				if (m_iWinCount == DZ_WIN_ANIM_TIME) _drawDialogText(_yesNoText());
 				break;
 			}
 			g.mFadeCtrl.Draw(false);
 			base.Draw();
+		}
+
+		//	確認（OK）ダイアログの文：フレンドの解消・承認・拒否の結果、検索の失敗、申請の完了
+		private string[] _okText()
+		{
+			string name = (m_SelectedFriend != null) ? m_SelectedFriend.name : string.Empty;
+			switch (m_iBackPhase)
+			{
+			case 3: return new[] { name + Msg.MSG.msg_ask_remove_friend3_1, Msg.MSG.msg_ask_remove_friend3_2 };
+			case 5: return new[] { name + Msg.MSG.msg_ask_agree_friend3_1, Msg.MSG.msg_ask_agree_friend3_2 };
+			case 6: return new[] { name + Msg.MSG.msg_ask_reject_friend3_1, Msg.MSG.msg_ask_reject_friend3_2 };
+			case 8:		// 検索：入力なし、または見つからない
+				if (string.IsNullOrEmpty(m_strInput)) return new[] { Msg.MSG.msg_error_no_input };
+				return new[] { Msg.MSG.msg_friend_search_result_1 + m_strInput + Msg.MSG.msg_friend_search_result_2 + Msg.MSG.msg_friend_search_not_found };
+			case 10: return new[] { Msg.MSG.msg_friend_request_result };
+			}
+			return new string[0];
+		}
+
+		//	はい／いいえダイアログの文：フレンド検索の入力、解消・承認・拒否、見つかった相手への申請、改名、セリフ
+		private string[] _yesNoText()
+		{
+			string name = (m_SelectedFriend != null) ? m_SelectedFriend.name : string.Empty;
+			switch (m_iBackPhase)
+			{
+			case 2: return new[] { Msg.MSG.msg_ask_search1, Msg.MSG.msg_ask_search2 + GSYS.get_disp_id() };
+			case 3: return new[] { name + Msg.MSG.msg_ask_remove_friend1_1, Msg.MSG.msg_ask_remove_friend1_2, Msg.MSG.msg_ask_remove_friend2 };
+			case 5: return new[] { name + Msg.MSG.msg_ask_agree_friend1_1, Msg.MSG.msg_ask_agree_friend1_2, Msg.MSG.msg_ask_agree_friend2 };
+			case 6: return new[] { name + Msg.MSG.msg_ask_reject_friend1_1, Msg.MSG.msg_ask_reject_friend1_2, Msg.MSG.msg_ask_reject_friend2 };
+			case 7: return new[] { Msg.MSG.msg_friend_search_result_1 + m_strInput + Msg.MSG.msg_friend_search_result_2 + Msg.MSG.msg_friend_search_found, m_strCode ?? string.Empty, Msg.MSG.msg_friend_request_ask };
+			case 29: return new[] { Msg.MSG.msg_ask_new_name1 };
+			case 31: return new[] { g._workUser.name + Msg.MSG.msg_ask_get_serifu1 };
+			}
+			return new string[0];
+		}
+
+		private void _drawDialogText(string[] aLines)
+		{
+			g.mdStringSize(KEY_DIR_8);
+			g.mdStringColor(-13172736);
+			for (int i = 0; i < aLines.Length; i++) g.mdStringDraw(aLines[i], 568, 224 + i * 40, 1);
 		}
 
 		//	表示設定：BGM・SE・VOICE の段階ボタン（選んでいる段階は赤）
