@@ -95,6 +95,7 @@ public class JobShopOtherTests
 			Host.Frames(10);
 			Assert.Equal(1, scene.server.Player.wallet_charge);
 			Assert.Equal(1, GSYS.cgi_user_detal.wallet_charge);	// the paid stones the gacha spends
+			Assert.True(Jobs.Shows(Msg.MSG.msg_bought_maseki), Jobs.ScreenText());
 			Tap(568, 320);		// close the store's dialog
 			Assert.Equal(120, g._workUser.payingTotal);
 			Assert.Empty(Host.Errors);

@@ -23,11 +23,11 @@ public partial class gameSystem
 		mdStringDraw(msg[game_timer / 20 % 3], 568, 300, 1);
 	}
 
-	// In the dialog: the purchase failed (tap to close).
+	// In the dialog: the purchase ended, bought or not, or failed (tap to close).
 	private void kakin_err_disp(GameLib app, int code)
 	{
 		mdStringSize(KEY_DIR_12);
 		mdStringColor(-1);
-		mdStringDraw(Msg.MSG.cgi_default_err, 568, 300, 1);
+		mdStringDraw(kakin_ans_flg == 1 ? Msg.MSG.msg_bought_maseki : Msg.MSG.cgi_default_err, 568, 300, 1);
 	}
 }
