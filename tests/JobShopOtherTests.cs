@@ -79,6 +79,29 @@ public class JobShopOtherTests
 		}
 	}
 
+	// Only this test's own call to the billing stand-in approves the purchase.
+	[Fact]
+	public void An_approved_purchase_sends_its_price_with_the_receipt_and_credits_the_pack()
+	{
+		using (Scene scene = Jobs.Home("shop-paid"))
+		{
+			gameSystem g = scene.game;
+			PastNotices();
+			Tap(ShopX, BottomY, 120);
+			Tap(600, 380);		// 魔法石を買う
+			GoogleIAB.TestOnlyApproveNextPurchase();
+			TapText("購入");	// the first pack: 魔法石1個, 120 円
+			Assert.Equal(120, g.kakin_add_price);
+			Host.Frames(10);
+			Assert.Equal(1, scene.server.Player.wallet_charge);
+			Assert.Equal(1, GSYS.cgi_user_detal.wallet_charge);	// the paid stones the gacha spends
+			Assert.True(Jobs.Shows(Msg.MSG.msg_bought_maseki), Jobs.ScreenText());
+			Tap(568, 320);		// close the store's dialog
+			Assert.Equal(120, g._workUser.payingTotal);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
 	[Fact]
 	public void Volumes_set_in_the_other_menu_are_there_after_a_restart()
 	{
@@ -128,6 +151,40 @@ public class JobShopOtherTests
 			Host.Frames(30);
 			Assert.True(Jobs.Shows(scene.server.Player.friends[0].name) && Jobs.Shows(scene.server.Player.friends[1].name), Jobs.ScreenText());
 			Assert.False(Jobs.Shows(scene.server.Player.friends[2].name));
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	// Each search dialog says what happened: nothing typed, an id nobody has, a friend's id (then a request).
+	[Fact]
+	public void A_friend_search_says_what_it_found_and_sends_a_request()
+	{
+		using (Scene scene = Jobs.Home("other-search"))
+		{
+			GameServerPlayer.Friend mizuki = scene.server.Player.friends[1];
+			PastNotices();
+			Tap(OtherX, BottomY, 120);
+			Tap(600, 510);		// フレンド
+			TapText("フレンドリスト");
+			Assert.True(Jobs.Shows(Msg.MSG.BTM_OTHER_FRIEND_LIST) && !Jobs.Shows(Msg.MSG.BTM_OTHER_FRIEND_YET), Jobs.ScreenText());
+			Tap(40, 610, 30);
+			TapText("フレンド検索");
+			Assert.True(Jobs.Shows(Msg.MSG.msg_ask_search1), Jobs.ScreenText());
+			TapText("はい");
+			Assert.True(Jobs.Shows(Msg.MSG.msg_error_no_input), Jobs.ScreenText());
+			TapText("確認");
+			TapText("フレンド検索");
+			Host.Type("123");
+			TapText("はい");
+			Assert.True(Jobs.Shows("ID 123 のユーザー が見つかりませんでした"), Jobs.ScreenText());
+			TapText("確認");
+			TapText("フレンド検索");
+			Host.Type(mizuki.disp_id);
+			TapText("はい");
+			Assert.True(Jobs.Shows("ID " + mizuki.disp_id + " のユーザー が見つかりました！") && Jobs.Shows(mizuki.name) && Jobs.Shows(Msg.MSG.msg_friend_request_ask), Jobs.ScreenText());
+			TapText("はい");
+			Assert.True(Jobs.Shows(Msg.MSG.msg_friend_request_result), Jobs.ScreenText());
+			Assert.Equal(1, mizuki.status);		// requested
 			Assert.Empty(Host.Errors);
 		}
 	}
