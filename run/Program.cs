@@ -12,13 +12,14 @@ public sealed class Scene : IDisposable
 	public readonly gameSystem game;
 
 	// root: the project's folder (Resources/ and stubs/GameServer/data/ are read from it);
-	// dataPath: where the game saves (persistentDataPath and PlayerPrefs).
+	// dataPath: where the game saves (persistentDataPath and PlayerPrefs); the server keeps its player
+	// in its folder "server" there.
 	public Scene(string root, string dataPath)
 	{
 		Host.Reset();
 		Host.ResourcesRoot = Path.Combine(root, "Resources");
 		Host.SetDataPath(dataPath);
-		server = new GameServer(Path.Combine(root, "stubs", "GameServer", "data"));
+		server = new GameServer(Path.Combine(root, "stubs", "GameServer", "data"), Path.Combine(dataPath, "server"));
 		server.Start();
 		GSYS.base_url = server.BaseUrl;
 		GSYS.base_download_urlw = server.BaseUrl + "assets/";

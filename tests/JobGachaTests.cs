@@ -7,13 +7,14 @@ using Xunit;
 [Collection("engine")]
 public class JobGachaTests
 {
-	// Home with the given stones in the player's work data (as a save holds them), past the home's
-	// notices, then the bottom bar's gacha button.
-	static Scene Gacha(string name, int stones)
+	// Home with the given stones in the player's work data (as a save holds them) and the server's
+	// free stones, past the home's notices, then the bottom bar's gacha button.
+	static Scene Gacha(string name, int stones, int serverStones)
 	{
 		Scene scene = Jobs.Home(name);
 		Jobs.PastNotices();
 		scene.game._workUser.magicStone = stones;
+		scene.server.Player.wallet_free = serverStones;
 		Host.Tap(627, 50);
 		Host.Frames(200);
 		return scene;
@@ -22,7 +23,7 @@ public class JobGachaTests
 	[Fact]
 	public void A_single_draw_shows_the_girl_puts_her_in_the_list_and_takes_the_stones()
 	{
-		using (Scene scene = Gacha("gacha", 60))
+		using (Scene scene = Gacha("gacha", 60, 60))
 		{
 			gameSystem g = scene.game;
 			int girls = g._workUser.MagicGirlCnt;
@@ -57,7 +58,7 @@ public class JobGachaTests
 	[Fact]
 	public void Ten_draws_of_the_magic_gacha_put_ten_spells_in_the_magic_list()
 	{
-		using (Scene scene = Gacha("gacha10", 50))
+		using (Scene scene = Gacha("gacha10", 50, 50))
 		{
 			gameSystem g = scene.game;
 			int magics = g._workUser.MagicCnt;
@@ -78,7 +79,7 @@ public class JobGachaTests
 	[Fact]
 	public void A_draw_the_stones_do_not_cover_is_refused()
 	{
-		using (Scene scene = Gacha("gacha0", 4))
+		using (Scene scene = Gacha("gacha0", 4, 4))
 		{
 			gameSystem g = scene.game;
 			int girls = g._workUser.MagicGirlCnt;

@@ -33,8 +33,11 @@ public class JobGirlTests
 		scene.game._workUser.magicGirlList[0] = girl;
 		scene.game._workUser.SetMedal(600);
 		scene.game._workUser.SetExp(10);
+		scene.server.Player.money = 600;
+		scene.server.Player.growth_pt = 10;
 		scene.server.Player.items[3] = 5;
 		scene.server.Player.items[1] = 12;
+		gameSystem.CServerBridge.Save(false);
 		Tap(1042, 614, 200);
 		Tap(546, 221, 120);
 		Tap(380, 60, 90);

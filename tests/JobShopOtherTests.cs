@@ -104,7 +104,7 @@ public class JobShopOtherTests
 			for (int i = 0; i < 600 && g.gameLibWork.gamPha != 403; i++) Host.Frame();
 			Host.Frames(120);
 			Assert.Equal(new[] { 0.4f, 0f, 1f }, g._workUser.volume);
-			PastNotices();
+			Jobs.PastNotices();		// the server keeps the day's login bonus as given: no calendar this time
 			Tap(OtherX, BottomY, 120);
 			Tap(600, 220);
 			string screen = Jobs.ScreenText();

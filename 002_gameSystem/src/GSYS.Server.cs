@@ -142,14 +142,19 @@ public partial class GSYS {
 	public static int get_recover_sec_wait() { return cgi_recover.ret; }
 
 	//--------- コイン・ポイント・魔石 ---------
+	// サーバーが払い・受け取りを認めたら、セーブの持つ分も変えて、この端末のセーブ (user.json) に書く
+	static Action<JsonData> to_save(Action<gameSystem> change) {
+		return d => { set_user(d); change(Renvitor.Wk.game_system); Renvitor.Wk.game_system.user_local_save(); };
+	}
 	// コインもセーブの持つ分 (_workUser.medal) から払い・受け取り、サーバーにも知らせる
-	public static void use_coin(int coin) { cgi_req(cgi_coin, "use_coin", prm("num", coin), d => { set_user(d); Renvitor.Wk.game_system._workUser.AddMedal(-coin); }); }
+	public static void use_coin(int coin) { cgi_req(cgi_coin, "use_coin", prm("num", coin), to_save(g => g._workUser.AddMedal(-coin))); }
 	public static int use_coin_wait() { return cgi_coin.ret; }
-	public static void add_coin(int coin) { cgi_req(cgi_coin, "add_coin", prm("num", coin), d => { set_user(d); Renvitor.Wk.game_system._workUser.AddMedal(coin); }); }
+	public static void add_coin(int coin) { cgi_req(cgi_coin, "add_coin", prm("num", coin), to_save(g => g._workUser.AddMedal(coin))); }
 	// 成長ポイントはセーブの持つ分 (_workUser.exp) から払い、サーバーにも知らせる
-	public static void use_gp(int gp) { cgi_req(new CGI(), "use_gp", prm("num", gp), d => { set_user(d); Renvitor.Wk.game_system._workUser.AddExp(-gp); }); }
-	public static void add_gp(int gp) { cgi_req(new CGI(), "add_gp", prm("num", gp), d => { set_user(d); Renvitor.Wk.game_system._workUser.AddExp(gp); }); }
-	public static void maseki_use(int num) { cgi_req(cgi_stone, "use_stone", prm("num", num), set_user); }
+	public static void use_gp(int gp) { cgi_req(new CGI(), "use_gp", prm("num", gp), to_save(g => g._workUser.AddExp(-gp))); }
+	public static void add_gp(int gp) { cgi_req(new CGI(), "add_gp", prm("num", gp), to_save(g => g._workUser.AddExp(gp))); }
+	// 魔法石もセーブの持つ分 (_workUser.magicStone) から払い、サーバーにも知らせる
+	public static void maseki_use(int num) { cgi_req(cgi_stone, "use_stone", prm("num", num), to_save(g => g._workUser.AddMagicStone(-num))); }
 	public static int recover_power_cgi_wait() { return cgi_stone.ret; }
 	public static int extend_box_wait() { return cgi_stone.ret; }
 
@@ -286,7 +291,8 @@ public partial class GSYS {
 			"escape", new JsonData(ws0 + "," + ws1 + "," + ws2 + "," + ws3 + "," + ws4),
 			"member", new JsonData(m0 + "," + m1 + "," + m2 + "," + m3)), d => {
 			btl_result = to<RESULT>(d["btl_result"]);
-			set_user(d);
+			// 得たコインと成長ポイントはセーブの持つ分にも入る
+			to_save(g => { g._workUser.AddMedal(btl_result.money); g._workUser.AddExp(btl_result.growth_pt); })(d);
 		});
 	}
 

@@ -22,7 +22,7 @@ public partial class gameSystem
 		// 少女
 		public const int TutorialMagicGirlId = 999;	// the tutorial-only girl, left out of the catalogues
 		public const int StarterMagicGirlId = 101;	// the girl a new player starts with, leader of party 1
-		public const int FreeMagicMax = 2;
+		public const int FreeMagicMax = 3;	// two slots and the one a stone sphere opens (isFreeMagicExt, slot 2)
 		public const int AbilityMax = 4;
 		public const int GirlParamMax = 9999;
 		public const int AwakeItemLengthMax = 5;

@@ -199,11 +199,13 @@ public partial class gameSystem
 			r.name = ac.name; r.zoku = mdAttrString(ac.attr); r.setumei = ac.desc; r.mp = ac.mp; r.rareType = ac.rare;
 		}
 	}
-	//	引いたボタンの払い方で、代金を持ち物から引く（有償・無償の魔法石はサーバーが引く）
+	//	引いたボタンの払い方で、代金を持ち物から引く（サーバーも同じ代金を自分の財布から引き、足りなければ引かせない）
 	private void gacya_pay(GachaBtn aBtn)
 	{
 		switch (aBtn.kind)
 		{
+		case GachaBtn.Kind.ChargeStone:
+		case GachaBtn.Kind.FreeStone:
 		case GachaBtn.Kind.MgcStone:	_workUser.AddMagicStone(-aBtn.cost); break;
 		case GachaBtn.Kind.FreePoint:	_workUser.AddGacyaPoint(-aBtn.cost); break;
 		case GachaBtn.Kind.GirlTicket:	_workUser.girlGacyaTicket -= aBtn.cost; break;

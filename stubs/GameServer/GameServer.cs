@@ -1,6 +1,7 @@
 // Stand-in for the game's server: an HTTP server on 127.0.0.1 at a port chosen when it starts.
 // POST /api/NAME with a JSON body is answered by GameServerPlayer as JSON; any other GET is a file
-// under the data folder (the version info and the CSV master data).
+// under the data folder (the version info and the CSV master data). The player is kept in
+// player.json in the player folder, written after each call.
 using System;
 using System.IO;
 using System.Net;
@@ -18,10 +19,10 @@ public sealed class GameServer : IDisposable
 	public int Port { get; private set; }
 	public string BaseUrl { get { return "http://127.0.0.1:" + Port + "/"; } }
 
-	public GameServer(string dataDir)
+	public GameServer(string dataDir, string playerDir)
 	{
 		DataDir = Path.GetFullPath(dataDir);
-		Player = new GameServerPlayer(DataDir);
+		Player = new GameServerPlayer(DataDir, playerDir);
 	}
 
 	public void Start()
@@ -81,6 +82,7 @@ public sealed class GameServer : IDisposable
 			JsonData res;
 			lock (Player) {
 				res = Player.Handle(path.Substring(5), req);
+				Player.Save();
 			}
 			if (res != null) {
 				body = Encoding.UTF8.GetBytes(res.ToJson());

@@ -1,8 +1,9 @@
-// Stand-in for the game's server: the one player's state, kept in memory, and the answers to the
-// game's calls. The lists come from the shipped CSV master data (data/csv/<newest version>/); the
-// helpers are the magic girls of MagicGirlParam. A call it refuses answers a negative "result":
-// -2 not enough (coins, points, stones), -3 unknown product or receipt, -4 no such entry,
-// -5 already done, -6 bad input.
+// Stand-in for the game's server: the one player's state, kept across runs in player.json in the
+// folder the start gives (Load, Save), and the answers to the game's calls. The lists and the
+// banners come from the shipped CSV data (data/csv/<newest version>/); the helpers are the magic
+// girls of MagicGirlParam. A call it refuses answers a negative "result": -2 not enough (coins,
+// points, stones, items, level), -3 unknown product or receipt, -4 no such entry, -5 already
+// done, -6 bad input.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,6 +64,11 @@ public class GameServerPlayer
 		public string name, disp_id;
 	}
 
+	public class Girl
+	{
+		public int id, level;
+	}
+
 	public class Present
 	{
 		public int id, type, unit_id, num;
@@ -80,6 +86,8 @@ public class GameServerPlayer
 	public string nickname = string.Empty, save_data = string.Empty, save_key = string.Empty, continue_code = string.Empty;
 	public readonly Dictionary<int, int> items = new Dictionary<int, int>();
 	public readonly Dictionary<int, int> others = new Dictionary<int, int>();	// tickets, points, ... by PresentType
+	public readonly List<Girl> girls = new List<Girl>();		// as the game's last save sent them
+	public readonly List<int> magics = new List<int>();
 	public readonly List<Present> presents = new List<Present>();
 	public readonly List<Friend> friends = new List<Friend>();
 	public readonly string[] words = new string[12];
@@ -87,13 +95,15 @@ public class GameServerPlayer
 	public DateTime last_login = DateTime.MinValue;
 	public int login_days;
 	readonly DateTime epoch = DateTime.Now;
-	readonly Random rnd = new Random(1);
+	public Random rnd = new Random();	// seeded by the clock, as a running server's; a test may set its own
 	int present_id;
 	readonly Dictionary<string, Sheet> sheets = new Dictionary<string, Sheet>();
-	readonly string csvDir;
+	readonly string csvDir, file;
 
-	public GameServerPlayer(string dataDir)
+	// dataDir: the shipped data; playerDir: where player.json is kept (none there: a new player).
+	public GameServerPlayer(string dataDir, string playerDir)
 	{
+		file = Path.Combine(playerDir, "player.json");
 		string root = Path.Combine(dataDir, "csv");
 		csvDir = Directory.Exists(root) ? Directory.GetDirectories(root).OrderBy(d => d, StringComparer.Ordinal).LastOrDefault() ?? root : root;
 		for (int i = 0; i < words.Length; i++) {
@@ -105,6 +115,73 @@ public class GameServerPlayer
 			f.disp_id = f.mid.ToString("D9");
 			friends.Add(f);
 		}
+		Load();
+	}
+
+	static JsonData Map(Dictionary<int, int> m)
+	{
+		JsonData d = Obj();
+		foreach (KeyValuePair<int, int> p in m) {
+			d[p.Key.ToString()] = p.Value;
+		}
+		return d;
+	}
+
+	// Writes the player to player.json (after each call).
+	public void Save()
+	{
+		JsonData d = Obj(), g = Arr(), m = Arr(), pr = Arr(), w = Arr(), rc = Arr(), fr = Obj();
+		d["mid"] = mid; d["level"] = level; d["nickname"] = nickname; d["money"] = money; d["growth_pt"] = growth_pt;
+		d["gacha_pt"] = gacha_pt; d["wallet_charge"] = wallet_charge; d["wallet_free"] = wallet_free; d["ether"] = ether;
+		d["items"] = Map(items); d["others"] = Map(others);
+		foreach (Girl x in girls) {
+			JsonData e = Obj();
+			e["id"] = x.id; e["level"] = x.level;
+			g.Add(e);
+		}
+		d["girls"] = g;
+		foreach (int x in magics) m.Add(x);
+		d["magics"] = m;
+		foreach (Present p in presents) {
+			JsonData e = Obj();
+			e["id"] = p.id; e["type"] = p.type; e["unit_id"] = p.unit_id; e["num"] = p.num; e["send_date"] = Date(p.send_date); e["message"] = p.message;
+			pr.Add(e);
+		}
+		d["presents"] = pr;
+		d["present_id"] = present_id;
+		foreach (Friend f in friends.Where(f => f.status != 0)) fr[f.mid.ToString()] = f.status;
+		d["friends"] = fr;
+		foreach (string x in words) w.Add(x);
+		d["words"] = w;
+		foreach (string x in received) rc.Add(x);
+		d["received"] = rc;
+		d["last_login"] = Date(last_login); d["login_days"] = login_days; d["continue_code"] = continue_code;
+		JsonWriter jw = new JsonWriter { PrettyPrint = true };
+		d.ToJson(jw);
+		Directory.CreateDirectory(Path.GetDirectoryName(file));
+		File.WriteAllText(file, jw.ToString());
+	}
+
+	void Load()
+	{
+		if (!File.Exists(file)) {
+			return;
+		}
+		JsonData d = JsonMapper.ToObject(File.ReadAllText(file));
+		mid = I(d, "mid"); level = I(d, "level"); nickname = Str(d, "nickname"); money = I(d, "money"); growth_pt = I(d, "growth_pt");
+		gacha_pt = I(d, "gacha_pt"); wallet_charge = I(d, "wallet_charge"); wallet_free = I(d, "wallet_free"); ether = I(d, "ether");
+		foreach (string k in d["items"].Keys) items[int.Parse(k)] = I(d["items"], k);
+		foreach (string k in d["others"].Keys) others[int.Parse(k)] = I(d["others"], k);
+		foreach (JsonData e in d["girls"]) girls.Add(new Girl { id = I(e, "id"), level = I(e, "level") });
+		foreach (JsonData e in d["magics"]) magics.Add((int)e);
+		foreach (JsonData e in d["presents"]) {
+			presents.Add(new Present { id = I(e, "id"), type = I(e, "type"), unit_id = I(e, "unit_id"), num = I(e, "num"), send_date = DateTime.Parse(Str(e, "send_date")), message = Str(e, "message") });
+		}
+		present_id = I(d, "present_id");
+		foreach (Friend f in friends) f.status = I(d["friends"], f.mid.ToString());
+		for (int i = 0; i < words.Length && i < d["words"].Count; i++) words[i] = (string)d["words"][i];
+		foreach (JsonData e in d["received"]) received.Add((string)e);
+		last_login = DateTime.Parse(Str(d, "last_login")); login_days = I(d, "login_days"); continue_code = Str(d, "continue_code");
 	}
 
 	Sheet S(string name)
@@ -291,9 +368,8 @@ public class GameServerPlayer
 			money += num;
 			return WithUser();
 		case "use_gp":
-			// The game spends growth points from what its save holds.
-			if (num < 0) return Err(-2);
-			growth_pt = Math.Max(0, growth_pt - num);
+			if (num < 0 || growth_pt < num) return Err(-2);
+			growth_pt -= num;
 			return WithUser();
 		case "add_gp":
 			growth_pt += num;
@@ -307,9 +383,16 @@ public class GameServerPlayer
 				wallet_charge += shop.Int(row, "amount");
 				return WithUser();
 			}
-		case "save":
-			save_data = Str(req, "data");
-			return Ok();
+		case "save": {
+				// The game's save: its girls (with their levels) and magics are the player's.
+				save_data = Str(req, "data");
+				JsonData u = JsonMapper.ToObject(save_data);
+				girls.Clear();
+				foreach (JsonData e in u["magicGirlList"]) girls.Add(new Girl { id = I(e, "id"), level = I(e, "level") });
+				magics.Clear();
+				foreach (JsonData e in u["magicList"]) magics.Add(I(e, "id"));
+				return Ok();
+			}
 		case "save_data":
 			save_key = Str(req, "data");
 			return Ok();
@@ -371,8 +454,18 @@ public class GameServerPlayer
 				Give(Array.IndexOf(rewardTypes, s.Get(r, "type")), s.Int(r, "rewardId"), s.Int(r, "num"));
 				return WithUser();
 			}
-		case "banner_list":
-			return List(new JsonData[0]);
+		case "banner_list": {
+				// The banners of BannerParam (GSYS.BANNER's fields); their images and pages are on this server.
+				Sheet b = S("BannerParam");
+				return List(b.rows.Select(r => {
+					JsonData e = Obj();
+					e["id"] = b.Int(r, "id"); e["title"] = b.Get(r, "title"); e["banner_url"] = url + b.Get(r, "banner_url");
+					e["show_flg"] = b.Int(r, "show_flg"); e["jmp_url"] = b.Get(r, "jmp_url").Length > 0 ? url + b.Get(r, "jmp_url") : string.Empty;
+					e["pri"] = b.Int(r, "pri"); e["start_time"] = b.Get(r, "start_time"); e["end_time"] = b.Get(r, "end_time");
+					e["type"] = b.Int(r, "type"); e["world_id"] = b.Int(r, "world_id"); e["stage_id"] = b.Int(r, "stage_id"); e["quest_id"] = b.Int(r, "quest_id");
+					return e;
+				}));
+			}
 		case "world_list": {
 				Sheet w = S("WorldParam"), st = S("StageParam");
 				bool multi = I(req, "kind") == 3;
@@ -532,15 +625,24 @@ public class GameServerPlayer
 					JsonData e = Obj();
 					e["id"] = g.Int(r, "id"); e["name"] = g.Get(r, "name"); e["start_time"] = "2000-01-01T00:00:00"; e["end_time"] = "2099-12-31T23:59:59";
 					e["image_url"] = url + "banner/gacha_" + g.Get(r, "id") + ".png"; e["setumei_url"] = string.Empty; e["is_set"] = 1; e["set_num"] = 10; e["is_ticket"] = 0;
-					e["wallet_type"] = 0; e["event_id"] = 0; e["pay_wallet"] = g.Int(r, "price"); e["set_pay_wallet"] = g.Int(r, "price") * 10; e["is_countdown"] = 0;
+					e["wallet_type"] = g.Int(r, "wallet_type"); e["event_id"] = g.Int(r, "event_id"); e["pay_wallet"] = g.Int(r, "price"); e["set_pay_wallet"] = g.Int(r, "price") * 10; e["is_countdown"] = 0;
 					return e;
 				}));
 			}
 		case "gacha": {
 				Sheet g = S("GacyaParam");
 				string[] r = g.Find("id", I(req, "id"));
-				// The game pays for a draw from the stones, points and tickets its save holds.
 				if (r == null || num < 1) return Err(-4);
+				// The draws' price from the wallet of the gacha's wallet_type (as gacha_list tells it):
+				// 0 free stones then paid ones, 1 gacha points, 2 paid stones, 3 free stones, 4 event gacha points.
+				int cost = g.Int(r, "price") * num;
+				switch (g.Int(r, "wallet_type")) {
+				case 0: if (!UseStone(cost)) return Err(-2); break;
+				case 1: if (gacha_pt < cost) return Err(-2); gacha_pt -= cost; break;
+				case 2: if (wallet_charge < cost) return Err(-2); wallet_charge -= cost; break;
+				case 3: if (wallet_free < cost) return Err(-2); wallet_free -= cost; break;
+				case 4: if (!others.ContainsKey(14) || others[14] < cost) return Err(-2); others[14] -= cost; break;
+				}
 				List<string> ids = g.All(r, "itemArray[]"), rates = g.All(r, "rateArray[]");
 				int[] w = rates.Select(x => int.TryParse(x, out int v) ? v : 0).ToArray();
 				JsonData list = Arr();
@@ -560,11 +662,24 @@ public class GameServerPlayer
 				return d;
 			}
 		case "girl_awake": {
+				// The girl awakened is one of the player's at her top level whose awakening takes these items.
 				JsonData ids = req["item_id"], nums = req["item_num"];
+				Sheet mg = S("MagicGirlParam");
+				Girl girl = girls.FirstOrDefault(x => {
+					string[] gr = mg.Find("id", x.id);
+					return gr != null && mg.Int(gr, "awakeId") != 0 && x.level >= mg.Int(gr, "levelMax")
+						&& mg.All(gr, "awakeItemId[]").Where(v => v.Length > 0).SequenceEqual(ids.Cast<JsonData>().Select(v => v.ToString()));
+				});
+				int medal = I(req, "medal");
+				if (girl == null || medal < 0 || money < medal) return Err(-2);
 				for (int i = 0; i < ids.Count; i++) {
-					int id = (int)ids[i];
-					if (items.ContainsKey(id)) items[id] = Math.Max(0, items[id] - (int)nums[i]);
+					if (!items.ContainsKey((int)ids[i]) || items[(int)ids[i]] < (int)nums[i]) return Err(-2);
 				}
+				for (int i = 0; i < ids.Count; i++) {
+					items[(int)ids[i]] -= (int)nums[i];
+				}
+				money -= medal;
+				girl.id = mg.Int(mg.Find("id", girl.id), "awakeId");
 				return WithUser();
 			}
 		case "item_list":
