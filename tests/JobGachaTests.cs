@@ -77,6 +77,28 @@ public class JobGachaTests
 	}
 
 	[Fact]
+	public void A_draw_the_server_refuses_for_short_stones_gives_nothing_and_takes_nothing()
+	{
+		using (Scene scene = Gacha("gacha-server-poor", 60, 4))
+		{
+			gameSystem g = scene.game;
+			int girls = g._workUser.MagicGirlCnt;
+			GSYS.cgi_gacha_result.Clear();
+			Host.Tap(674, 110);
+			Host.Frames(40);
+			Assert.True(Jobs.Shows("（消費 無償魔石：4, 有償魔石：1）"), Jobs.ScreenText());
+			Jobs.TapText("引く");
+			Host.Frames(200);
+			Assert.True(Jobs.Shows("ガチャ選択") && Jobs.Shows("60") && !Jobs.Shows("ガチャ結果"), Jobs.ScreenText());
+			Assert.Empty(GSYS.cgi_gacha_result);
+			Assert.Equal(girls, g._workUser.MagicGirlCnt);
+			Assert.Equal(60, g._workUser.magicStone);
+			Assert.Equal(4, scene.server.Player.wallet_free);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
 	public void A_draw_the_stones_do_not_cover_is_refused()
 	{
 		using (Scene scene = Gacha("gacha0", 4, 4))

@@ -97,6 +97,44 @@ public class JobGirlTests
 	}
 
 	[Fact]
+	public void Awakening_the_server_refuses_for_short_coins_leaves_her_as_she_was()
+	{
+		using (Scene scene = GirlMenu("girls-awake-poor", 40))
+		{
+			gameSystem g = scene.game;
+			scene.server.Player.money = 499;
+			OpenAwake();
+			Tap("覚醒する", 200);
+			Assert.Equal(101, g._workUser.MagicGirlId(0));
+			Assert.Equal(600, g._workUser.Medal);
+			Assert.True(Jobs.Shows("アカネ") && Jobs.Shows("レベル上限解放: 40 → 60") && !Jobs.Shows("アカネ・覚醒"), Jobs.ScreenText());
+			Assert.Equal((499, 5, 12), (scene.server.Player.money, scene.server.Player.items[3], scene.server.Player.items[1]));
+			Tap(30, 610, 60);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void A_sphere_the_server_refuses_for_short_growth_points_is_not_taken()
+	{
+		using (Scene scene = GirlMenu("girls-sphere-poor", 1))
+		{
+			gameSystem g = scene.game;
+			scene.server.Player.growth_pt = 0;
+			Tap(560, 240, 60);
+			Tap(210, 430, 120);
+			Tap("Sphere_1", 10);
+			Tap("BtnGet", 30);
+			Tap("BtnOK", 60);
+			gameSystem.WorkMagicGirl girl = g._workUser.magicGirlList[0];
+			Assert.Equal((0, 1, 10), (girl.maAdd, girl.level, g._workUser.exp));
+			Assert.Empty(girl.sphereList);
+			Assert.True(Jobs.Shows("1／40") && Jobs.Shows("110") && !Jobs.Shows("はい"), Jobs.ScreenText());
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
 	public void Taking_a_sphere_spends_its_growth_points_and_raises_the_stat_it_names()
 	{
 		using (Scene scene = GirlMenu("girls-sphere", 1))
