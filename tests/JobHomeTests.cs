@@ -121,6 +121,18 @@ public class JobHomeTests
 	}
 
 	[Fact]
+	public void The_home_shows_the_servers_banner_and_a_tap_on_it_goes_to_its_quest()
+	{
+		using (Scene scene = HomeBase("home-banner"))
+		{
+			Assert.Contains(Host.Screen(), l => l.EndsWith("/banner/quest_1011.png") && l.Contains("(886, 578)"));
+			Tap(1000, 510, 300);		// the banner: quest スライムの群れ, world はじまりの森, stage 森の入口
+			Assert.True(Jobs.Shows("森の入口") && Jobs.Shows("スライムの群れ") && Jobs.Shows("森の見張り"), Jobs.ScreenText());
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
 	public void A_failed_bonus_request_shows_the_error_and_offers_the_notice_again()
 	{
 		using (Scene scene = Jobs.Home("home-error"))
