@@ -7,13 +7,14 @@ using Xunit;
 [Collection("engine")]
 public class JobGachaTests
 {
-	// Home with the given stones in the player's work data (as a save holds them), past the home's
-	// notices, then the bottom bar's gacha button.
-	static Scene Gacha(string name, int stones)
+	// Home with the given stones in the player's work data (as a save holds them) and the server's
+	// free stones, past the home's notices, then the bottom bar's gacha button.
+	static Scene Gacha(string name, int stones, int serverStones)
 	{
 		Scene scene = Jobs.Home(name);
 		Jobs.PastNotices();
 		scene.game._workUser.magicStone = stones;
+		scene.server.Player.wallet_free = serverStones;
 		Host.Tap(627, 50);
 		Host.Frames(200);
 		return scene;
@@ -22,7 +23,7 @@ public class JobGachaTests
 	[Fact]
 	public void A_single_draw_shows_the_girl_puts_her_in_the_list_and_takes_the_stones()
 	{
-		using (Scene scene = Gacha("gacha", 60))
+		using (Scene scene = Gacha("gacha", 60, 60))
 		{
 			gameSystem g = scene.game;
 			int girls = g._workUser.MagicGirlCnt;
@@ -58,7 +59,7 @@ public class JobGachaTests
 	[Fact]
 	public void Ten_draws_of_the_magic_gacha_after_a_single_draw_put_ten_spells_in_the_magic_list()
 	{
-		using (Scene scene = Gacha("gacha10", 55))
+		using (Scene scene = Gacha("gacha10", 55, 55))
 		{
 			gameSystem g = scene.game;
 			Host.Tap(674, 110);
@@ -85,9 +86,31 @@ public class JobGachaTests
 	}
 
 	[Fact]
+	public void A_draw_the_server_refuses_for_short_stones_gives_nothing_and_takes_nothing()
+	{
+		using (Scene scene = Gacha("gacha-server-poor", 60, 4))
+		{
+			gameSystem g = scene.game;
+			int girls = g._workUser.MagicGirlCnt;
+			GSYS.cgi_gacha_result.Clear();
+			Host.Tap(674, 110);
+			Host.Frames(40);
+			Assert.True(Jobs.Shows("（消費 無償魔石：4, 有償魔石：1）"), Jobs.ScreenText());
+			Jobs.TapText("引く");
+			Host.Frames(200);
+			Assert.True(Jobs.Shows("ガチャ選択") && Jobs.Shows("60") && !Jobs.Shows("ガチャ結果"), Jobs.ScreenText());
+			Assert.Empty(GSYS.cgi_gacha_result);
+			Assert.Equal(girls, g._workUser.MagicGirlCnt);
+			Assert.Equal(60, g._workUser.magicStone);
+			Assert.Equal(4, scene.server.Player.wallet_free);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
 	public void A_draw_the_stones_do_not_cover_is_refused()
 	{
-		using (Scene scene = Gacha("gacha0", 4))
+		using (Scene scene = Gacha("gacha0", 4, 4))
 		{
 			gameSystem g = scene.game;
 			int girls = g._workUser.MagicGirlCnt;
