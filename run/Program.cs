@@ -31,7 +31,9 @@ public sealed class Scene : IDisposable
 		new GameObject("TouchParticle").AddComponent<Env.ParticleScript>();
 		new GameObject("ErrWinCamera").AddComponent<Camera>();
 		new GameObject("ErrWinCanvas").AddComponent<Canvas>();
-		new GameObject("BtmCamera").AddComponent<Camera>();
+		// The bottom belt's camera sees only its canvas (UI), none of the game's draw layers, which it
+		// would cover once the battle puts it back at its depth (24, CZTaskBtlUI).
+		new GameObject("BtmCamera").AddComponent<Camera>().cullingMask = 0;
 		GameObject btm = new GameObject("BtmCanvas");
 		btm.AddComponent<Canvas>();
 		GameObject home = new GameObject("BtnHome");

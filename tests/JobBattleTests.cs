@@ -75,28 +75,41 @@ public class JobBattleTests
 	}
 
 	[Fact]
-	public void Opening_battle_runs_from_the_title_to_the_result_and_its_rewards()
+	public void Opening_battle_runs_from_the_title_through_op2_to_home_and_a_restart_goes_home()
 	{
-		using Scene scene = Opening("battle-opening");
-		gameSystem g = scene.game;
-		Assert.Equal(1011, Btl.Quest.paramQuest.id);
-		Assert.Equal(101, Me.Girl.id);
-		Assert.Equal(2, Btl.WaveMax);
-		Assert.Equal(2, Btl.EnemyParam.Length);
-		int mp = Me.Mp;
-		Assert.True(Jobs.Shows("フレイムショット"));
-		Assert.True(Fight(g));
-		Assert.Equal(1, Btl.Winner);
-		Assert.Equal(1, Btl.CurWave);
-		Assert.Equal(3, Btl.EnemyParam.Length);		// the second wave's EnemySet 2
-		Assert.True(Btl.EnemyParam.All(e => e.IsDead));
-		Assert.True(Me.Mp < mp);
-		// EnemySet 1 (levels 1, 1) and 2 (2, 2, 2): 8 levels, 10 coins and 5 growth points each.
-		ResultToMenu(g, 80, 40);
-		Assert.Equal(80, GSYS.cgi_user_detal.money);
-		Assert.Equal(40, GSYS.cgi_user_detal.growth_pt);
-		Assert.Equal(80, scene.server.Player.money);
-		AssertClean();
+		using (Scene scene = Opening("battle-opening"))
+		{
+			gameSystem g = scene.game;
+			Assert.Equal(1011, Btl.Quest.paramQuest.id);
+			Assert.Equal(101, Me.Girl.id);
+			Assert.Equal(2, Btl.WaveMax);
+			Assert.Equal(2, Btl.EnemyParam.Length);
+			int mp = Me.Mp;
+			Assert.True(Jobs.Shows("フレイムショット"));
+			Assert.True(Fight(g));
+			Assert.Equal(1, Btl.Winner);
+			Assert.Equal(1, Btl.CurWave);
+			Assert.Equal(3, Btl.EnemyParam.Length);		// the second wave's EnemySet 2
+			Assert.True(Btl.EnemyParam.All(e => e.IsDead));
+			Assert.True(Me.Mp < mp);
+			// The opening's battle (CBattle.IsTutorial, IsOPBattle) ends without a result into story op-2.
+			for (int i = 0; i < 900 && !Jobs.Shows("はじめての戦いを乗り越えました。"); i++) Host.Frame();
+			Assert.Contains(Host.Screen(), l => l.StartsWith("はじめての戦いを乗り越えました。 (48, 148)"));
+			Assert.NotEqual(Result, g.gameLibWork.gamPha);
+			TapUntil(568, 320, "ここはガチャです。");		// op-3, then home and the first gacha's tutorial
+			Assert.Equal(Menu, g.gameLibWork.gamPha);
+			g.user_local_load();
+			Assert.Equal(gameSystem.GameClearFlg.OP_BAT_01, g._workUser.clearFlg & gameSystem.GameClearFlg.OP_BAT_01);
+			AssertClean();
+		}
+		// Started again on that save: the title, then home, not the tutorial battle.
+		using (Scene scene = Jobs.Title("battle-opening", true))
+		{
+			gameSystem g = scene.game;
+			TapUntil(568, 320, "ここはガチャです。");
+			Assert.Equal(Menu, g.gameLibWork.gamPha);
+			AssertClean();
+		}
 	}
 
 	[Fact]

@@ -18,10 +18,11 @@ static class Jobs
 		return save;
 	}
 
-	public static Scene Title(string name)
+	// again: on the save an earlier Title(name) left.
+	public static Scene Title(string name, bool again = false)
 	{
 		Host.Log = null;
-		Scene scene = new Scene(Root(), NewSave(name));
+		Scene scene = new Scene(Root(), again ? Path.Combine(Path.GetTempPath(), "game-test-" + name + "-" + Environment.ProcessId) : NewSave(name));
 		Host.Frames(2400);
 		return scene;
 	}

@@ -158,7 +158,9 @@ public partial class GSYS {
 	}
 
 	//--------- セーブ ---------
+	// The game's save: kept on this device (user.json, read back at start) and sent to the server.
 	public static void www_save_req() {
+		Renvitor.Wk.game_system.user_local_save();
 		www_save_load_ctrl_flg = 1;
 		string json = gameSystem.JsonMapper2.ToJson(Renvitor.Wk.game_system._workUser);
 		cgi_req(new CGI(), "save", prm("data", json), null);

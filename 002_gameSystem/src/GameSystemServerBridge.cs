@@ -135,7 +135,6 @@ public partial class gameSystem
 
 		public static void Save(bool aIsLocal = false)
 		{
-			g.user_local_save();
 			GSYS.www_save_req();
 		}
 		public static void LoadStart(bool aIsLocal = false)

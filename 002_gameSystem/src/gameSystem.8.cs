@@ -674,6 +674,8 @@ public partial class gameSystem
 			if( mdBattleGetMagicGirlCnt() > 0 ) //	レイドバトルなどフレンドヘルプで上げられないケース対策
 			{
 				mBattle			= new gameSystem.CBattle();
+				//	起動直後のチュートリアル（BATTLE）から来たらOPバトル
+				mBattle.IsTutorial = mBattle.IsOPBattle = ( _tutorialClearCheckTableIdx != -1 && _tutorialClearCheckTable[ _tutorialClearCheckTableIdx ].type.Equals( "BATTLE" ) );
 				
 				battle_cgi_wait		= 0;
 				mBattle.Init(app, aIsOnline, _battleWorkQuest );
