@@ -3,8 +3,9 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The battle: the opening's tutorial battle from the title, and a quest from the world menu (world >
-// stage > quest > party > helper) through its waves to the result with the server's rewards.
+// The battle: the opening's tutorial battle from the title through the stories after it to home, and
+// a quest from the world menu (world > stage > quest > party > helper) through its waves to the
+// result with the server's rewards, the stamina it costs and the helper's friend request.
 [Collection("engine")]
 public class JobBattleTests
 {
@@ -47,13 +48,18 @@ public class JobBattleTests
 		return win;
 	}
 
-	// Waits on the result screen until its counted rewards stand, then taps on to the menu.
+	// Waits on the result screen until its counted rewards stand and the first result's tutorial
+	// (t-119) speaks, then taps on to the helper's friend request, asks (申請) and ends (終了) to the menu.
 	static void ResultToMenu(gameSystem g, int coin, int exp)
 	{
 		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Result; i++) Host.Frame();
 		for (int i = 0; i < 600 && !(Jobs.Shows(coin.ToString()) && Jobs.Shows(exp.ToString())); i++) Host.Frame();
 		Assert.True(Jobs.Shows("バトルリザルト") && Jobs.Shows(coin.ToString()) && Jobs.Shows(exp.ToString()), Jobs.ScreenText());
-		for (int i = 0; i < 20 && g.gameLibWork.gamPha != Menu; i++) { Host.Tap(568, 320); Host.Frames(30); }
+		for (int i = 0; i < 300 && !Jobs.Shows("バトルに勝つと、コインと成長ポイントが手に入ります。"); i++) Host.Frame();
+		Assert.True(Jobs.Shows("バトルに勝つと、コインと成長ポイントが手に入ります。"), Jobs.ScreenText());
+		TapUntil(568, 320, "フレンド申請");
+		TapUntil(845, 442, "申請中");
+		for (int i = 0; i < 20 && g.gameLibWork.gamPha != Menu; i++) { Host.Tap(1051, 42); Host.Frames(30); }
 		Assert.Equal(Menu, g.gameLibWork.gamPha);
 	}
 
@@ -125,6 +131,8 @@ public class JobBattleTests
 			Host.Tap(521, 553); Host.Frames(120);		// 1人たたかう
 		}
 		int money = scene.server.Player.money, gp = scene.server.Player.growth_pt;
+		int medal = g._workUser.medal, exp = g._workUser.exp, stamina = g._workUser.stamina, action = scene.server.Player.action_pt;
+		g._workUser.clearFlg &= ~gameSystem.GameClearFlg.TUTO_FIRST_BATTLE_RESULT;		// the player's first result
 		TapUntil(496, 392, "森の入口");
 		TapUntil(720, 480, "スライムの群れ");
 		TapUntil(720, 480, "クエストに行く");
@@ -136,12 +144,36 @@ public class JobBattleTests
 		}
 		Assert.Equal(Battle, g.gameLibWork.gamPha);
 		Assert.Equal(new[] { 101, 102 }, Btl.PlayerParam.Select(p => p.Girl.id));
+		// Quest 1011 costs 5 stamina, in the save and on the server.
+		Assert.Equal(stamina - 5, g._workUser.stamina);
+		Assert.Equal(action - 5, scene.server.Player.action_pt);
 		Assert.True(Fight(g));
 		ResultToMenu(g, 80, 40);
 		Assert.Equal(money + 80, GSYS.cgi_user_detal.money);
 		Assert.Equal(gp + 40, GSYS.cgi_user_detal.growth_pt);
+		Assert.Equal(1, scene.server.Player.friends.Single(f => f.unit_id == 102).status);		// the helper asked
 		Assert.True(Jobs.Shows("スライムの群れ"));		// back on the stage's quests
+		g.user_local_load();
+		Assert.Equal((medal + 80, exp + 40, stamina - 5), (g._workUser.medal, g._workUser.exp, g._workUser.stamina));
 		AssertClean();
+	}
+
+	[Fact]
+	public void A_quest_with_too_little_stamina_shows_the_message_and_does_not_start()
+	{
+		using Scene scene = Jobs.Home("battle-stamina");
+		gameSystem g = scene.game;
+		Jobs.PastNotices();
+		g._workUser.stamina = 3;
+		TapUntil(521, 553, "はじまりの森");		// 1人たたかう
+		TapUntil(496, 392, "森の入口");
+		TapUntil(720, 480, Msg.MSG.QUEST_NO_STAMINA);
+		Host.Frames(60);
+		Assert.False(Jobs.Shows("クエストに行く"));
+		Host.Tap(322, 216); Host.Frames(60);		// キャンセル: back on the quests
+		Assert.False(Jobs.Shows(Msg.MSG.QUEST_NO_STAMINA), Jobs.ScreenText());
+		Assert.True(Jobs.Shows("スライムの群れ"));
+		Assert.Equal((3, Menu), (g._workUser.stamina, g.gameLibWork.gamPha));
 	}
 
 	[Fact]

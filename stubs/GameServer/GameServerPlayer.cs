@@ -75,6 +75,7 @@ public class GameServerPlayer
 		"MagicGachaTicket", "EventPoint", "DreamBook", "_Reseved_10_", "MagicGirl", "Magic", "SuperMagic", "EvGacyaPt", "Item", "Live2D" };
 
 	public const int StaminaSec = 300, RaidSec = 300, ActionMax = 100;
+	public int action_pt = ActionMax;	// stamina: a quest's cost is spent when its waves are asked for
 	public int mid = 100001, level = 1, money, growth_pt, gacha_pt, wallet_charge, wallet_free, ether, quest_id;
 	public string url = string.Empty;	// this server's base URL (banner images are fetched from it)
 	public string nickname = string.Empty, save_data = string.Empty, save_key = string.Empty, continue_code = string.Empty;
@@ -157,7 +158,7 @@ public class GameServerPlayer
 	{
 		JsonData u = Obj();
 		u["mid"] = mid; u["disp_id"] = mid.ToString("D9"); u["nickname"] = nickname; u["level"] = level;
-		u["action_pt"] = ActionMax; u["action_max"] = ActionMax; u["money"] = money; u["gacha_pt"] = gacha_pt;
+		u["action_pt"] = action_pt; u["action_max"] = ActionMax; u["money"] = money; u["gacha_pt"] = gacha_pt;
 		u["growth_pt"] = growth_pt; u["wallet_charge"] = wallet_charge; u["wallet_free"] = wallet_free;
 		u["friend_cnt"] = friends.Count(f => f.status == 2); u["friend_max"] = friends.Count;
 		return u;
@@ -398,6 +399,8 @@ public class GameServerPlayer
 				string[] qr = q.Find("id", I(req, "quest_id"));
 				if (qr == null) return Err(-4);
 				quest_id = I(req, "quest_id");
+				// The game checks and spends its own stamina on a sortie; the opening's battle asks with no helper (-1) and costs none.
+				if (I(req, "smid") >= 0) action_pt = Math.Max(0, action_pt - q.Int(qr, "stamina"));
 				JsonData waves = Arr();
 				foreach (string sid in q.All(qr, "enemySetArray[]").Take(Math.Max(q.Int(qr, "waveNum"), 1))) {
 					string[] er = es.Find("id", int.TryParse(sid, out num) ? num : 0);
