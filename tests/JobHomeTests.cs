@@ -61,10 +61,17 @@ public class JobHomeTests
 			GameServerPlayer.Present p = Assert.Single(scene.server.Player.presents);
 			Assert.Equal((3, 1, "ログインボーナス"), (p.type, p.num, p.message));
 
+			// The bonus of days 3 (item 3) and 4 (a girl gacha ticket) as presents too.
+			scene.server.Player.presents.Add(new GameServerPlayer.Present { id = 901, type = 15, unit_id = 3, num = 1, send_date = DateTime.Now, message = "3日目" });
+			scene.server.Player.presents.Add(new GameServerPlayer.Present { id = 902, type = 6, num = 1, send_date = DateTime.Now, message = "4日目" });
+
 			Tap(874, 340, 90);		// the present box button
 			Tap("ログインボーナス", 60);
+			Tap("3日目", 60);
+			Tap("4日目", 60);
 			Assert.True(Jobs.Shows("プレゼントはありません"), Jobs.ScreenText());
-			Assert.Equal(1, scene.game._workUser.MagicStone);
+			scene.game.user_local_load();
+			Assert.Equal((1, 1, 1), (scene.game._workUser.MagicStone, scene.game._workUser.girlGacyaTicket, scene.game._workUser.itemList[3].num));
 			Assert.Empty(scene.server.Player.presents);
 			Assert.Empty(Host.Errors);
 		}

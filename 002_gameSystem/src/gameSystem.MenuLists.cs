@@ -44,6 +44,16 @@ public partial class gameSystem
 					case PresentType.Exp: g._workUser.AddExp(p.num); break;
 					case PresentType.MagicStone: g._workUser.AddMagicStone(p.num); break;
 					case PresentType.FreeGachaPoint: g._workUser.AddGacyaPoint(p.num); break;
+					case PresentType.Ether: g._workUser.staminaItem += p.num; break;
+					case PresentType.GirlGachaTicket: g._workUser.girlGacyaTicket += p.num; break;
+					case PresentType.MagicGachaTicket: g._workUser.magicGacyaTicket += p.num; break;
+					case PresentType.DreamBook: g._workUser.dreamBookCnt += p.num; break;
+					case PresentType.Item: g._workUser.ItemAdd(p.unit_id, p.num); break;
+					case PresentType.MagicGirl: g._workUser.MagicGirlAdd(p.unit_id, 0, DateTime.Now); break;
+					case PresentType.Magic: g._workUser.MagicAdd(p.unit_id, 0, DateTime.Now); break;
+					case PresentType.SuperMagic: g._workUser.SuperMagicAdd(p.unit_id, 0, DateTime.Now); break;
+					case PresentType.Live2D: g._workUser.AddL2D(p.unit_id); break;
+					case PresentType.EvGacyaPt: if (g._workUser.evGacyaPtArray.IsAccess(p.evGacyaPtType - 1)) g._workUser.evGacyaPtArray[p.evGacyaPtType - 1] += p.evGacyaPt; break;
 					}
 					g.user_local_save();
 					GSYS.get_present(p.id);
