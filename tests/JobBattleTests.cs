@@ -3,8 +3,9 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The battle: the opening's tutorial battle from the title, and a quest from the world menu (world >
-// stage > quest > party > helper) through its waves to the result with the server's rewards.
+// The battle: the opening's tutorial battle from the title through the stories after it to home, and
+// a quest from the world menu (world > stage > quest > party > helper) through its waves to the
+// result with the server's rewards, the stamina it costs and the helper's friend request.
 [Collection("engine")]
 public class JobBattleTests
 {
@@ -47,13 +48,18 @@ public class JobBattleTests
 		return win;
 	}
 
-	// Waits on the result screen until its counted rewards stand, then taps on to the menu.
+	// Waits on the result screen until its counted rewards stand and the first result's tutorial
+	// (t-119) speaks, then taps on to the helper's friend request, asks (申請) and ends (終了) to the menu.
 	static void ResultToMenu(gameSystem g, int coin, int exp)
 	{
 		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Result; i++) Host.Frame();
 		for (int i = 0; i < 600 && !(Jobs.Shows(coin.ToString()) && Jobs.Shows(exp.ToString())); i++) Host.Frame();
 		Assert.True(Jobs.Shows("バトルリザルト") && Jobs.Shows(coin.ToString()) && Jobs.Shows(exp.ToString()), Jobs.ScreenText());
-		for (int i = 0; i < 20 && g.gameLibWork.gamPha != Menu; i++) { Host.Tap(568, 320); Host.Frames(30); }
+		for (int i = 0; i < 300 && !Jobs.Shows("バトルに勝つと、コインと成長ポイントが手に入ります。"); i++) Host.Frame();
+		Assert.True(Jobs.Shows("バトルに勝つと、コインと成長ポイントが手に入ります。"), Jobs.ScreenText());
+		TapUntil(568, 320, "フレンド申請");
+		TapUntil(845, 442, "申請中");
+		for (int i = 0; i < 20 && g.gameLibWork.gamPha != Menu; i++) { Host.Tap(1051, 42); Host.Frames(30); }
 		Assert.Equal(Menu, g.gameLibWork.gamPha);
 	}
 
@@ -75,28 +81,41 @@ public class JobBattleTests
 	}
 
 	[Fact]
-	public void Opening_battle_runs_from_the_title_to_the_result_and_its_rewards()
+	public void Opening_battle_runs_from_the_title_through_op2_to_home_and_a_restart_goes_home()
 	{
-		using Scene scene = Opening("battle-opening");
-		gameSystem g = scene.game;
-		Assert.Equal(1011, Btl.Quest.paramQuest.id);
-		Assert.Equal(101, Me.Girl.id);
-		Assert.Equal(2, Btl.WaveMax);
-		Assert.Equal(2, Btl.EnemyParam.Length);
-		int mp = Me.Mp;
-		Assert.True(Jobs.Shows("フレイムショット"));
-		Assert.True(Fight(g));
-		Assert.Equal(1, Btl.Winner);
-		Assert.Equal(1, Btl.CurWave);
-		Assert.Equal(3, Btl.EnemyParam.Length);		// the second wave's EnemySet 2
-		Assert.True(Btl.EnemyParam.All(e => e.IsDead));
-		Assert.True(Me.Mp < mp);
-		// EnemySet 1 (levels 1, 1) and 2 (2, 2, 2): 8 levels, 10 coins and 5 growth points each.
-		ResultToMenu(g, 80, 40);
-		Assert.Equal(80, GSYS.cgi_user_detal.money);
-		Assert.Equal(40, GSYS.cgi_user_detal.growth_pt);
-		Assert.Equal(80, scene.server.Player.money);
-		AssertClean();
+		using (Scene scene = Opening("battle-opening"))
+		{
+			gameSystem g = scene.game;
+			Assert.Equal(1011, Btl.Quest.paramQuest.id);
+			Assert.Equal(101, Me.Girl.id);
+			Assert.Equal(2, Btl.WaveMax);
+			Assert.Equal(2, Btl.EnemyParam.Length);
+			int mp = Me.Mp;
+			Assert.True(Jobs.Shows("フレイムショット"));
+			Assert.True(Fight(g));
+			Assert.Equal(1, Btl.Winner);
+			Assert.Equal(1, Btl.CurWave);
+			Assert.Equal(3, Btl.EnemyParam.Length);		// the second wave's EnemySet 2
+			Assert.True(Btl.EnemyParam.All(e => e.IsDead));
+			Assert.True(Me.Mp < mp);
+			// The opening's battle (CBattle.IsTutorial, IsOPBattle) ends without a result into story op-2.
+			for (int i = 0; i < 900 && !Jobs.Shows("はじめての戦いを乗り越えました。"); i++) Host.Frame();
+			Assert.Contains(Host.Screen(), l => l.StartsWith("はじめての戦いを乗り越えました。 (48, 148)"));
+			Assert.NotEqual(Result, g.gameLibWork.gamPha);
+			TapUntil(568, 320, "ここはガチャです。");		// op-3, then home and the first gacha's tutorial
+			Assert.Equal(Menu, g.gameLibWork.gamPha);
+			g.user_local_load();
+			Assert.Equal(gameSystem.GameClearFlg.OP_BAT_01, g._workUser.clearFlg & gameSystem.GameClearFlg.OP_BAT_01);
+			AssertClean();
+		}
+		// Started again on that save: the title, then home, not the tutorial battle.
+		using (Scene scene = Jobs.Title("battle-opening", true))
+		{
+			gameSystem g = scene.game;
+			TapUntil(568, 320, "ここはガチャです。");
+			Assert.Equal(Menu, g.gameLibWork.gamPha);
+			AssertClean();
+		}
 	}
 
 	[Fact]
@@ -112,6 +131,8 @@ public class JobBattleTests
 			Host.Tap(521, 553); Host.Frames(120);		// 1人たたかう
 		}
 		int money = scene.server.Player.money, gp = scene.server.Player.growth_pt;
+		int medal = g._workUser.medal, exp = g._workUser.exp, stamina = g._workUser.stamina, action = scene.server.Player.action_pt;
+		g._workUser.clearFlg &= ~gameSystem.GameClearFlg.TUTO_FIRST_BATTLE_RESULT;		// the player's first result
 		TapUntil(496, 392, "森の入口");
 		TapUntil(720, 480, "スライムの群れ");
 		TapUntil(720, 480, "クエストに行く");
@@ -123,12 +144,36 @@ public class JobBattleTests
 		}
 		Assert.Equal(Battle, g.gameLibWork.gamPha);
 		Assert.Equal(new[] { 101, 102 }, Btl.PlayerParam.Select(p => p.Girl.id));
+		// Quest 1011 costs 5 stamina, in the save and on the server.
+		Assert.Equal(stamina - 5, g._workUser.stamina);
+		Assert.Equal(action - 5, scene.server.Player.action_pt);
 		Assert.True(Fight(g));
 		ResultToMenu(g, 80, 40);
 		Assert.Equal(money + 80, GSYS.cgi_user_detal.money);
 		Assert.Equal(gp + 40, GSYS.cgi_user_detal.growth_pt);
+		Assert.Equal(1, scene.server.Player.friends.Single(f => f.unit_id == 102).status);		// the helper asked
 		Assert.True(Jobs.Shows("スライムの群れ"));		// back on the stage's quests
+		g.user_local_load();
+		Assert.Equal((medal + 80, exp + 40, stamina - 5), (g._workUser.medal, g._workUser.exp, g._workUser.stamina));
 		AssertClean();
+	}
+
+	[Fact]
+	public void A_quest_with_too_little_stamina_shows_the_message_and_does_not_start()
+	{
+		using Scene scene = Jobs.Home("battle-stamina");
+		gameSystem g = scene.game;
+		Jobs.PastNotices();
+		g._workUser.stamina = 3;
+		TapUntil(521, 553, "はじまりの森");		// 1人たたかう
+		TapUntil(496, 392, "森の入口");
+		TapUntil(720, 480, Msg.MSG.QUEST_NO_STAMINA);
+		Host.Frames(60);
+		Assert.False(Jobs.Shows("クエストに行く"));
+		Host.Tap(322, 216); Host.Frames(60);		// キャンセル: back on the quests
+		Assert.False(Jobs.Shows(Msg.MSG.QUEST_NO_STAMINA), Jobs.ScreenText());
+		Assert.True(Jobs.Shows("スライムの群れ"));
+		Assert.Equal((3, Menu), (g._workUser.stamina, g.gameLibWork.gamPha));
 	}
 
 	[Fact]

@@ -674,6 +674,8 @@ public partial class gameSystem
 			if( mdBattleGetMagicGirlCnt() > 0 ) //	レイドバトルなどフレンドヘルプで上げられないケース対策
 			{
 				mBattle			= new gameSystem.CBattle();
+				//	起動直後のチュートリアル（BATTLE）から来たらOPバトル
+				mBattle.IsTutorial = mBattle.IsOPBattle = ( _tutorialClearCheckTableIdx != -1 && _tutorialClearCheckTable[ _tutorialClearCheckTableIdx ].type.Equals( "BATTLE" ) );
 				
 				battle_cgi_wait		= 0;
 				mBattle.Init(app, aIsOnline, _battleWorkQuest );
@@ -878,6 +880,9 @@ public partial class gameSystem
 			{
 				reward.AddCoin( GSYS.btl_result.money );
 				reward.AddExp( GSYS.btl_result.growth_pt );
+				//	結果に出すコインと成長ポイントを、サーバーと同じくセーブにも足す
+				_workUser.AddMedal( GSYS.btl_result.money );
+				_workUser.AddExp( GSYS.btl_result.growth_pt );
 
 				// Records the clear; only the first clear adds first_drop.
 				bool isFirst	= mdWorkQuestClear( _mdBtlRet.worldId, _mdBtlRet.stageId, _mdBtlRet.questId, _mdBtlRet.girlId );
