@@ -880,9 +880,6 @@ public partial class gameSystem
 			{
 				reward.AddCoin( GSYS.btl_result.money );
 				reward.AddExp( GSYS.btl_result.growth_pt );
-				//	結果に出すコインと成長ポイントを、サーバーと同じくセーブにも足す
-				_workUser.AddMedal( GSYS.btl_result.money );
-				_workUser.AddExp( GSYS.btl_result.growth_pt );
 
 				// Records the clear; only the first clear adds first_drop.
 				bool isFirst	= mdWorkQuestClear( _mdBtlRet.worldId, _mdBtlRet.stageId, _mdBtlRet.questId, _mdBtlRet.girlId );

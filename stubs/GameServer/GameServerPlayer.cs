@@ -133,7 +133,7 @@ public class GameServerPlayer
 	{
 		JsonData d = Obj(), g = Arr(), m = Arr(), pr = Arr(), w = Arr(), rc = Arr(), fr = Obj();
 		d["mid"] = mid; d["level"] = level; d["nickname"] = nickname; d["money"] = money; d["growth_pt"] = growth_pt;
-		d["gacha_pt"] = gacha_pt; d["wallet_charge"] = wallet_charge; d["wallet_free"] = wallet_free; d["ether"] = ether;
+		d["gacha_pt"] = gacha_pt; d["wallet_charge"] = wallet_charge; d["wallet_free"] = wallet_free; d["ether"] = ether; d["action_pt"] = action_pt;
 		d["items"] = Map(items); d["others"] = Map(others);
 		foreach (Girl x in girls) {
 			JsonData e = Obj();
@@ -170,7 +170,7 @@ public class GameServerPlayer
 		}
 		JsonData d = JsonMapper.ToObject(File.ReadAllText(file));
 		mid = I(d, "mid"); level = I(d, "level"); nickname = Str(d, "nickname"); money = I(d, "money"); growth_pt = I(d, "growth_pt");
-		gacha_pt = I(d, "gacha_pt"); wallet_charge = I(d, "wallet_charge"); wallet_free = I(d, "wallet_free"); ether = I(d, "ether");
+		gacha_pt = I(d, "gacha_pt"); wallet_charge = I(d, "wallet_charge"); wallet_free = I(d, "wallet_free"); ether = I(d, "ether"); action_pt = I(d, "action_pt");
 		foreach (string k in d["items"].Keys) items[int.Parse(k)] = I(d["items"], k);
 		foreach (string k in d["others"].Keys) others[int.Parse(k)] = I(d["others"], k);
 		foreach (JsonData e in d["girls"]) girls.Add(new Girl { id = I(e, "id"), level = I(e, "level") });
