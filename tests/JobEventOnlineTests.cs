@@ -1,11 +1,13 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // A story replayed from the scenario catalogue (Other > 図鑑 > シナリオ図鑑) for a quest the player
 // has cleared: its lines and speakers, taps, the log, skip; and online, from the home's
-// multiplayer button, joins (at random, by password) that find no room on the Photon stand-in.
+// multiplayer button, joins (at random, by password) that find no room on the Photon stand-in,
+// and a room recruited by the player, its battle and its result.
 [Collection("engine")]
 public class JobEventOnlineTests
 {
@@ -104,29 +106,27 @@ public class JobEventOnlineTests
 		return scene;
 	}
 
-	const string Notice = "何らかの問題により、接続が解除されました";
-
-	// The notice's OK, where the listing places it.
-	static void CloseNotice()
+	// The game's own error line, and a tap that closes it.
+	static void ErrorShownAndClosed(string message)
 	{
-		string ok = Host.Screen().First(l => l.StartsWith("BtnOK ("));
-		string[] xy = ok.Substring(ok.IndexOf('(') + 1, ok.IndexOf(')') - ok.IndexOf('(') - 1).Split(',');
-		Step(float.Parse(xy[0]), float.Parse(xy[1]), 60);
+		Assert.True(Jobs.Shows(message), Jobs.ScreenText());
+		Step(568, 320, 60);
+		Assert.False(Jobs.Shows(message), Jobs.ScreenText());
 	}
 
 	[Fact]
-	public void A_join_at_random_that_finds_no_room_gets_the_games_notice_and_goes_home()
+	public void A_join_at_random_that_finds_no_room_says_nobody_is_recruiting_and_goes_home()
 	{
 		using (Scene scene = Multi("online-none"))
 		{
-			Step(700, 370, 30);		// 来た: a room at random
+			Step(832, 370, 30);		// 合言葉, no password set
+			Assert.True(Jobs.TapText("はい"), Jobs.ScreenText());
+			Host.Frames(30);
 			Assert.False(PhotonNetwork.inRoom);
-			Assert.True(Jobs.Shows(Notice), Jobs.ScreenText());
-			Assert.Equal(403, scene.game.gameLibWork.gamPha);
-
-			CloseNotice();
-			Assert.False(Jobs.Shows(Notice), Jobs.ScreenText());
+			ErrorShownAndClosed("募集しているユーザーがいません");
+			Host.Frames(60);
 			Assert.Equal(0, GSYS.get_join_player_cnt());
+			Assert.True(Jobs.Shows("残存魔力") && !Jobs.Shows("バトル開始待ち..."), Jobs.ScreenText());
 			Assert.Empty(Host.Errors);
 		}
 	}
@@ -155,8 +155,46 @@ public class JobEventOnlineTests
 			Host.Frames(30);
 			Assert.Equal("1234", GSYS.join_room_name);
 			Assert.False(PhotonNetwork.inRoom);
-			Assert.True(Jobs.Shows(Notice), Jobs.ScreenText());
+			ErrorShownAndClosed("参加に失敗しました");
 			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void A_room_recruited_with_a_password_runs_its_battle_and_the_server_gets_the_result_with_the_rooms_id()
+	{
+		using (Scene scene = Multi("online-host"))
+		{
+			if (GameObject.Find("CameraSS2D") == null) new GameObject("View").transform.SetParent(new GameObject("CameraSS2D").transform, false);
+			gameSystem g = scene.game;
+			Step(700, 370, 60);		// 募集する: the worlds for many
+			Assert.True(Jobs.TapText("みんなの森"), Jobs.ScreenText());
+			Host.Frames(120);
+			Step(720, 480, 120);	// the stage みんなの森の入口
+			Step(720, 480, 120);	// the quest スライムの群れ
+			Step(1020, 500, 30);	// 募集条件 設定
+			Step(495, 363, 2);		// パスワード 設定する
+			Host.Tap(600, 275);
+			for (int i = 0; i < 4; i++) Host.Key(KeyCode.Backspace);
+			Host.Type("1234");
+			Host.Frames(10);
+			Assert.True(Jobs.TapText("募集開始（条件あり）"), Jobs.ScreenText());
+			Host.Frames(30);
+			Assert.True(PhotonNetwork.isMasterClient);
+			Assert.Equal(GSYS.photon_my_id, PhotonNetwork.room.name);
+			Assert.Equal("1234", PhotonNetwork.room.customProperties["pass"]);
+
+			Assert.True(Jobs.TapText("クエストに行く"), Jobs.ScreenText());
+			for (int i = 0; i < 600 && g.gameLibWork.gamPha != 408; i++) Host.Frame();
+			var btl = (gameSystem.CBattle)typeof(gameSystem.CBtlBase).GetField("mBattle", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
+			Assert.True(btl.IsOnline);
+			Assert.Equal(1011, btl.Quest.paramQuest.id);
+			for (int i = 0; i < 1500 && g.gameLibWork.gamPha == 408; i++) { Step(648, 70, 5); Step(528, 70, 5); }
+			for (int i = 0; i < 600 && g.gameLibWork.gamPha != 410; i++) Host.Frame();
+			Assert.Equal(int.Parse(GSYS.photon_my_id), scene.server.Player.room_id);
+			Host.Frames(300);
+			Assert.True(Jobs.Shows("バトルリザルト"), Jobs.ScreenText());
+			Assert.All(Host.Errors, e => Assert.StartsWith("Error =", e));
 		}
 	}
 }

@@ -18,7 +18,7 @@ public partial class GSYS {
 	static string[] photon_user_name = new string[4];
 	static int photon_my_slot = -1;
 	static int photon_leave_req;
-	static int photon_game_status;			// 0 待機, 1 開始, -1 部屋が無くなった
+	static int photon_game_status;			// 0 待機, 1 開始, -1 部屋が無くなった, -2 部屋に入れなかった
 	static int photon_err_mode = -1;
 	int photon_pause_flg;
 
@@ -76,7 +76,7 @@ public partial class GSYS {
 		photon_game_status = 0;
 	}
 
-	// 参加: 番号の部屋 (0 ならどれか) に入り、枠 1 に入る
+	// 参加: 番号の部屋 (0 ならどれか) に入る。入れたら (OnJoinedRoom) 枠 1 に入る
 	public static void join_room(int user_no) {
 		photon_connect();
 		join_room_name = user_no.ToString();
@@ -88,9 +88,31 @@ public partial class GSYS {
 			}
 		}
 		photon_slot_clear();
-		photon_slot_set(1, string.Empty, Renvitor.Wk.game_system._workUser.name);
 		photon_leave_req = 0;
 		photon_game_status = 0;
+	}
+
+	// 部屋に入った: 部屋の番号はその部屋のもの (どれかに入ったときも)。参加なら枠 1
+	void OnJoinedRoom() {
+		join_room_name = PhotonNetwork.room.name;
+		if (photon_my_slot < 0) {
+			photon_slot_set(1, string.Empty, Renvitor.Wk.game_system._workUser.name);
+		}
+	}
+
+	// 入れなかった (番号の部屋が無い、募集している部屋が無い)
+	void OnPhotonJoinRoomFailed() {
+		photon_game_status = -2;
+	}
+	void OnPhotonRandomJoinFailed() {
+		photon_game_status = -2;
+	}
+
+	// 募集した人がクエストに行く: 部屋に開始の印を置く (photon_wait_ctrl が皆で読む)
+	public static void photon_game_go() {
+		if (PhotonNetwork.inRoom) {
+			PhotonNetwork.room.SetCustomProperties(new PHashtable { { "start", 1 } });
+		}
 	}
 
 	public static void photon_room_leave_req() {

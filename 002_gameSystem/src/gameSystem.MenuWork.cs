@@ -297,10 +297,10 @@ public partial class gameSystem
 			return g._workUser.MagicGirlCnt >= g._workUser.magicGirlBox || g._workUser.MagicCnt >= g._workUser.magicBox;
 		}
 
-		//	マルチで世界を選ぶ段階: the step the world menu is at
+		//	マルチで世界を選ぶ段階 (募集する世界)
 		private int GetStepWantWorld()
 		{
-			return _step;
+			return StepMultiWantWorld;
 		}
 
 		//	今のモードで行ける世界の一覧

@@ -76,6 +76,7 @@ public class GameServerPlayer
 
 	public const int StaminaSec = 300, RaidSec = 300, ActionMax = 100;
 	public int mid = 100001, level = 1, money, growth_pt, gacha_pt, wallet_charge, wallet_free, ether, quest_id;
+	public int room_id;		// the room of the last battle_result (0 for a battle alone)
 	public string url = string.Empty;	// this server's base URL (banner images are fetched from it)
 	public string nickname = string.Empty, save_data = string.Empty, save_key = string.Empty, continue_code = string.Empty;
 	public readonly Dictionary<int, int> items = new Dictionary<int, int>();
@@ -435,6 +436,7 @@ public class GameServerPlayer
 				Sheet q = S("QuestParam"), es = S("EnemySet");
 				string[] qr = q.Find("id", quest_id);
 				if (qr == null) return Err(-4);
+				room_id = I(req, "room_id");
 				int lv = q.All(qr, "enemySetArray[]").Select(id => es.Find("id", int.TryParse(id, out num) ? num : 0))
 					.Where(r => r != null).Sum(r => es.All(r, "level[]").Sum(x => int.TryParse(x, out num) ? num : 0));
 				money += lv * 10;
