@@ -6,8 +6,8 @@ using Xunit;
 
 // A story replayed from the scenario catalogue (Other > 図鑑 > シナリオ図鑑) for a quest the player
 // has cleared: its lines and speakers, taps, the log, skip; and online, from the home's
-// multiplayer button, joins (at random, by password) that find no room on the Photon stand-in,
-// and a room recruited by the player, its battle and its result.
+// multiplayer button, joins (at random, by password) that find no room on the Photon stand-in, one
+// that finds a room a test made, and a room recruited by the player, its battle and its result.
 [Collection("engine")]
 public class JobEventOnlineTests
 {
@@ -156,6 +156,27 @@ public class JobEventOnlineTests
 			Assert.Equal("1234", GSYS.join_room_name);
 			Assert.False(PhotonNetwork.inRoom);
 			ErrorShownAndClosed("参加に失敗しました");
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void A_join_at_random_enters_the_room_another_player_made_once_under_its_name_and_leaves_it()
+	{
+		using (Scene scene = Multi("online-join"))
+		{
+			PhotonNetwork.TestOnlyMakeRoom("100777");
+			Step(832, 370, 30);		// 合言葉, no password set
+			Assert.True(Jobs.TapText("はい"), Jobs.ScreenText());
+			Host.Frames(30);
+			Assert.True(PhotonNetwork.inRoom && !PhotonNetwork.isMasterClient);
+			Assert.Equal(2, PhotonNetwork.room.playerCount);
+			Assert.Equal("100777", GSYS.join_room_name);
+			Assert.Contains(Host.Screen(), l => l.Contains("バトル開始待ち"));
+
+			Step(40, 620, 60);		// back
+			Assert.False(PhotonNetwork.inRoom);
+			Assert.Equal(0, GSYS.get_join_player_cnt());
 			Assert.Empty(Host.Errors);
 		}
 	}

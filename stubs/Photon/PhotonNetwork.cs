@@ -1,7 +1,8 @@
 // Stand-in for Photon Unity Networking's PhotonNetwork, on this machine alone. Connecting and
 // creating a room succeed at once, with the local player alone in the room and its master client.
 // Joining a room (by name or at random) fails, as nobody else is there to have made one: Photon's
-// OnPhotonJoinRoomFailed / OnPhotonRandomJoinFailed come with its error code and message. The
+// OnPhotonJoinRoomFailed / OnPhotonRandomJoinFailed come with its error code and message. Only a
+// test's own call (TestOnlyMakeRoom) makes a room as another player, which the next join enters. The
 // callbacks (OnConnectedToMaster, OnJoinedLobby, OnCreatedRoom, OnJoinedRoom, OnLeftRoom,
 // OnDisconnectedFromPhoton, OnPhotonJoinRoomFailed, OnPhotonRandomJoinFailed,
 // OnPhotonCustomRoomPropertiesChanged, OnPhotonPlayerPropertiesChanged) reach every active
@@ -71,13 +72,34 @@ public static class PhotonNetwork
 	// Photon's ErrorCode.GameDoesNotExist.
 	public static bool JoinRoom(string roomName)
 	{
-		return Fail("OnPhotonJoinRoomFailed", 32758, "Game does not exist");
+		return (otherRoom != null && otherRoom.name == roomName) ? Join() : Fail("OnPhotonJoinRoomFailed", 32758, "Game does not exist");
 	}
 
 	// Photon's ErrorCode.NoRandomMatchFound.
 	public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties = null, byte expectedMaxPlayers = 0)
 	{
-		return Fail("OnPhotonRandomJoinFailed", 32760, "No match found");
+		return (otherRoom != null) ? Join() : Fail("OnPhotonRandomJoinFailed", 32760, "No match found");
+	}
+
+	// A test's own call: a room that another player (ID 2) has made, its master; the next join at
+	// random, or by its name, enters it.
+	private static Room otherRoom;
+	public static void TestOnlyMakeRoom(string roomName)
+	{
+		otherRoom = new Room(roomName, new RoomOptions { maxPlayers = 4 }, new PhotonPlayer(2));
+	}
+
+	private static bool Join()
+	{
+		if (!connected || room != null) {
+			return false;
+		}
+		room = otherRoom;
+		otherRoom = null;
+		room.Add(player);
+		connectionStateDetailed = ClientState.Joined;
+		Send("OnJoinedRoom", null);
+		return true;
 	}
 
 	// The operation is sent (true) when connected and not in a room; its failure comes as the callback.

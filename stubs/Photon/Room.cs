@@ -1,6 +1,7 @@
 // Stand-in for Photon Unity Networking's Room, RoomOptions and PhotonPlayer: the room this machine
-// is in and its players (only the local one). Properties set are kept here and reported through
-// OnPhotonCustomRoomPropertiesChanged / OnPhotonPlayerPropertiesChanged; a null value removes a key.
+// is in and its players (the local one, and the maker of a room a test made). Properties set are
+// kept here and reported through OnPhotonCustomRoomPropertiesChanged /
+// OnPhotonPlayerPropertiesChanged; a null value removes a key.
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
 
@@ -36,6 +37,11 @@ public class Room
 	public int playerCount
 	{
 		get { return players.Count; }
+	}
+
+	internal void Add(PhotonPlayer player)
+	{
+		players.Add(player);
 	}
 
 	public void SetCustomProperties(Hashtable propertiesToSet)
