@@ -87,6 +87,7 @@ public class JobShopOtherTests
 		{
 			gameSystem g = scene.game;
 			PastNotices();
+			int stones = g._workUser.magicStone;
 			Tap(ShopX, BottomY, 120);
 			Tap(600, 380);		// 魔法石を買う
 			GoogleIAB.TestOnlyApproveNextPurchase();
@@ -98,6 +99,9 @@ public class JobShopOtherTests
 			Assert.True(Jobs.Shows(Msg.MSG.msg_bought_maseki), Jobs.ScreenText());
 			Tap(568, 320);		// close the store's dialog
 			Assert.Equal(120, g._workUser.payingTotal);
+			Assert.Equal(stones + 1, g._workUser.magicStone);
+			g.user_local_load();
+			Assert.Equal(stones + 1, g._workUser.magicStone);
 			Assert.Empty(Host.Errors);
 		}
 	}

@@ -158,8 +158,9 @@ public partial class GSYS {
 	public static int recover_power_cgi_wait() { return cgi_stone.ret; }
 	public static int extend_box_wait() { return cgi_stone.ret; }
 
+	// 買った魔法石は、サーバーが認めたらセーブの持つ分にも入る (kakin_stone_req が決めた数)
 	public static void chk_kakin_ok_string(string receipt, int price) {
-		cgi_req(new CGI(), "kakin", prm("receipt", receipt ?? string.Empty, "price", price), set_user);
+		cgi_req(new CGI(), "kakin", prm("receipt", receipt ?? string.Empty, "price", price), to_save(g => g._workUser.AddMagicStone(g.kakin_add_amount)));
 	}
 
 	//--------- セーブ ---------
