@@ -213,6 +213,7 @@ public class JobEventOnlineTests
 			for (int i = 0; i < 1500 && g.gameLibWork.gamPha == 408; i++) { Step(648, 70, 5); Step(528, 70, 5); }
 			for (int i = 0; i < 600 && g.gameLibWork.gamPha != 410; i++) Host.Frame();
 			Assert.Equal(int.Parse(GSYS.photon_my_id), scene.server.Player.room_id);
+			Assert.Equal(GSYS.photon_my_id, GSYS.get_online_mids());	// the room's members, as the result sent them
 			Host.Frames(300);
 			Assert.True(Jobs.Shows("バトルリザルト"), Jobs.ScreenText());
 			Assert.All(Host.Errors, e => Assert.StartsWith("Error =", e));

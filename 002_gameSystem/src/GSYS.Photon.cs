@@ -52,11 +52,12 @@ public partial class GSYS {
 		photon_my_slot = slot;
 	}
 
+	// 待ちを終える: 部屋を出る。面子は残す (バトルの結果が送る; 次の募集・参加が空ける)
 	public static void photon_wait_init() {
 		if (PhotonNetwork.inRoom) {
 			PhotonNetwork.LeaveRoom();
 		}
-		photon_slot_clear();
+		photon_my_slot = -1;
 		photon_leave_req = 0;
 		photon_game_status = 0;
 		goHome_flg = 0;
