@@ -200,5 +200,14 @@ public class JobBattleTests
 		Host.Frames(30);
 		Assert.True(Btl.MenuCtrl.IsContinueRun());
 		Assert.Contains(Btl.EnemyParam, e => !e.IsDead);
+
+		// One stone (the save's and the server's) buys the continue: both spend it.
+		scene.game._workUser.magicStone = 1;
+		scene.server.Player.wallet_free = 1;
+		Assert.True(Jobs.TapText("コンティニュー"), Jobs.ScreenText());
+		Host.Frames(30);
+		Assert.False(Btl.MenuCtrl.IsContinueRun());
+		Assert.Equal(0, scene.server.Player.wallet_free);
+		Assert.Equal(0, scene.game._workUser.magicStone);
 	}
 }

@@ -331,7 +331,7 @@ public partial class gameSystem
 			{
 				return false;
 			}
-			g._workUser.AddMagicStone(-1);
+			GSYS.maseki_use(1);	// the server takes it, then the save (as every stone spent)
 			Result = EResult.Continue;
 			_continueStep = EZ_CONTINUE_STEP._MBtlContinue_Idle;
 			return true;
