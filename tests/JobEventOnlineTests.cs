@@ -205,8 +205,11 @@ public class JobEventOnlineTests
 			Assert.Equal(GSYS.photon_my_id, PhotonNetwork.room.name);
 			Assert.Equal("1234", PhotonNetwork.room.customProperties["pass"]);
 
+			int stamina = g._workUser.stamina;
 			Assert.True(Jobs.TapText("クエストに行く"), Jobs.ScreenText());
 			for (int i = 0; i < 600 && g.gameLibWork.gamPha != 408; i++) Host.Frame();
+			Assert.Equal(stamina - gameSystem.PARAM_QUEST[1011].stamina, g._workUser.stamina);
+			Assert.Equal(g._workUser.stamina, scene.server.Player.action_pt);
 			var btl = (gameSystem.CBattle)typeof(gameSystem.CBtlBase).GetField("mBattle", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
 			Assert.True(btl.IsOnline);
 			Assert.Equal(1011, btl.Quest.paramQuest.id);
