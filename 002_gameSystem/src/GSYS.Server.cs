@@ -204,6 +204,7 @@ public partial class GSYS {
 			spc_cgi_day_bonus = to<List<DAYBONUS>>(d["spc_day_bonus"]);
 			cgi_day_bonus_cnt = cgi_day_bonus.Count;
 			spc_cgi_day_bonus_cnt = spc_cgi_day_bonus.Count;
+			set_user_or_none(d);	// ログインで自分の mid と表示 ID を知る
 		});
 	}
 	public static int cgi_login_wait() { return cgi_login.ret; }

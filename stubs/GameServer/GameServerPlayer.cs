@@ -442,6 +442,7 @@ public class GameServerPlayer
 				}
 				d["day_bonus"] = list;
 				d["spc_day_bonus"] = Arr();
+				d["user"] = User(); d["my_mid"] = mid;
 				return d;
 			}
 		case "event_reward":
