@@ -2,7 +2,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	//	魔法少女メニューの入口（一覧・覚醒・成長盤・装備を選ぶ）
+	//	魔法少女メニューの入口（一覧・覚醒・成長盤・装備・固有魔法強化を選ぶ）
 	partial class CMenuMagicGirl : CMenuBase
 	{
 		private MdTapTbl[] _top_tap = new MdTapTbl[] {
@@ -10,6 +10,7 @@ public partial class gameSystem
 			new MdTapTbl(EZ_MENU_TYPE.MAIN, 736, 230, 23, 11, 864),	// 覚醒
 			new MdTapTbl(EZ_MENU_TYPE.MAIN, 544, 390, 24, 12, 865),	// 成長盤
 			new MdTapTbl(EZ_MENU_TYPE.MAIN, 736, 390, 25, 13, 866),	// 装備
+			new MdTapTbl(EZ_MENU_TYPE.MAIN, 928, 230, 26, 14, 869),	// 固有魔法強化
 		};
 
 		public override void Init()
@@ -50,6 +51,14 @@ public partial class gameSystem
 				case 11: AwakeBegin(); break;
 				case 12: SphereBegin(); break;
 				case 13: EquipBegin(); break;
+				case 14:
+					if (CMenuTutorial.Init(GameClearFlg.TUTO_MENU_GIRL_COMPOSE))
+					{
+						CMenuTutorial.Start(0, true);
+						CSortCtrl.ResetGirlSort();
+					}
+					ComposeBegin();
+					break;
 				default:
 					//	下のメニューボタンで別のメニューへ（次のフレームに切り替え）
 					Result = g._getMenuBottomBtnResult();
@@ -57,13 +66,7 @@ public partial class gameSystem
 					break;
 				}
 				break;
-			case 2:		// 融合の素材選び（戻るで入口へ）
-				if (!MagicGirlRun(1) && g.mdTapCtrl(ref _back_tap) == KEY_DIR_7)
-				{
-					MagicGirlEnd(true);
-					Phase = 1;
-				}
-				break;
+			case 2: if (ComposeRun()) ComposeEnd(); break;
 			case 4: if (ListRun()) ListEnd(); break;
 			case 5: if (AwakeRun()) AwakeEnd(); break;
 			case 6: if (SphereRun()) SphereEnd(); break;
@@ -93,10 +96,7 @@ public partial class gameSystem
 			g.mdWidgetListDraw(true);
 			switch (Phase)
 			{
-			case 2:
-				MagicGirlDraw(0, 0);
-				g.mdTapDraw(ref _back_tap);
-				break;
+			case 2: ComposeDraw(); break;
 			case 4: ListDraw(); break;
 			case 5: AwakeDraw(); break;
 			case 6: SphereDraw(); break;

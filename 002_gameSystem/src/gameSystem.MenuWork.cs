@@ -50,15 +50,20 @@ public partial class gameSystem
 		private int m_eForceTuto;				// 強制するチュートリアル 1:融合 2:成長盤
 		private bool m_bBoardAlive;
 
-		//	魔法少女の融合：素材を選ぶ一覧を出す
+		//	固有魔法強化：まず強化元の少女を選ぶ一覧を出す
 		private void ComposeBegin()
 		{
 			_composeMaterial = new int[CGameSetting.MagicGirlSelectMax];
-			MagicGirlBegin(96, 128, CGameSetting.MagicGirlSelectMax, DetailMode.LontTap, true, CMagicGirlList.EZ_LIST_MODE.Compose);
-			_magicGirlList.SetSelectMarkType(CMagicGirlList.SELECT_MARK_TYPE.Number | CMagicGirlList.SELECT_MARK_TYPE.CheckMark);
-			_step = 0;
-			_drawMode = 1;
+			_composeGirl = 0;
+			ComposeBaseList();
+			_drawMode = 3;
 			Phase = 2;
+			g.GoHomeSub = delegate
+				{
+					if (_girlDetail != null) _girlDetail.Close();
+					ComposeEnd();
+				};
+			g._backGround.ChangeNormal(CBackGround.BG_GIRL);
 		}
 		private MdTapTbl[] _list_tap = {
 			new MdTapTbl(CLayoutSetting.BtnBackX, CLayoutSetting.BtnBackY, 31, 19, string.Empty, 759, 32, -1),
