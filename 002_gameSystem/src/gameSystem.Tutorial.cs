@@ -192,6 +192,7 @@ public partial class gameSystem
 		};
 		public static bool IsRun;
 		static GameClearFlg _cur = GameClearFlg.Nil;
+		static GameClearFlg _shown = GameClearFlg.Nil;
 		static ECmd _cmd = ECmd.NONE;
 		static string[] _cmdArg;
 		static bool _cmdDone = true;
@@ -217,7 +218,7 @@ public partial class gameSystem
 		//	まだ終わっていなければ、次に流すチュートリアルにする
 		public static bool Init(GameClearFlg aFlg)
 		{
-			if (aFlg == GameClearFlg.Nil || IsClear(aFlg) || IsRun) return false;
+			if (aFlg == GameClearFlg.Nil || IsClear(aFlg) || IsRun || aFlg == _shown) return false;
 			_cur = aFlg;
 			return true;
 		}
@@ -228,7 +229,9 @@ public partial class gameSystem
 			if (no < 0) return;
 			g.event_tutorial_init("TUTO_MENU_" + no);
 			g.event_tutorial_start("TUTO_MENU_" + no, aIdx);
-			g.tutorialClearFlg = _cur;
+			//	初めてのガチャは引いた時にクリアになる（CMenuGacya）。それまではこの画面で一度だけ流す
+			if (_cur != GameClearFlg.TUTO_MENU_1ST_GACYA) g.tutorialClearFlg = _cur;
+			else _shown = _cur;
 			IsRun = true;
 			_cmdDone = true;
 		}
@@ -255,6 +258,7 @@ public partial class gameSystem
 		public static void Clear()
 		{
 			_cur = GameClearFlg.Nil;
+			_shown = GameClearFlg.Nil;
 			_cmd = ECmd.NONE;
 			_cmdArg = null;
 			_cmdDone = true;

@@ -627,10 +627,11 @@ public class GameServerPlayer
 		case "gacha_list": {
 				Sheet g = S("GacyaParam");
 				bool tutorial = req.ContainsKey("tutorial") && (bool)req["tutorial"];
-				return List(g.rows.Where(r => !tutorial || g.Get(r, "type") == "MagicGirl").Select(r => {
+				// A new player's list is the tutorial gacha alone (its draw costs nothing, one at a time); the others otherwise.
+				return List(g.rows.Where(r => (g.Int(r, "tutorial") == 1) == tutorial).Select(r => {
 					JsonData e = Obj();
 					e["id"] = g.Int(r, "id"); e["name"] = g.Get(r, "name"); e["start_time"] = "2000-01-01T00:00:00"; e["end_time"] = "2099-12-31T23:59:59";
-					e["image_url"] = url + "banner/gacha_" + g.Get(r, "id") + ".png"; e["setumei_url"] = string.Empty; e["is_set"] = 1; e["set_num"] = 10; e["is_ticket"] = 0;
+					e["image_url"] = url + "banner/gacha_" + g.Get(r, "id") + ".png"; e["setumei_url"] = string.Empty; e["is_set"] = tutorial ? 0 : 1; e["set_num"] = 10; e["is_ticket"] = 0;
 					e["wallet_type"] = g.Int(r, "wallet_type"); e["event_id"] = g.Int(r, "event_id"); e["pay_wallet"] = g.Int(r, "price"); e["set_pay_wallet"] = g.Int(r, "price") * 10; e["is_countdown"] = 0;
 					return e;
 				}));
