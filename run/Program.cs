@@ -30,8 +30,18 @@ public sealed class Scene : IDisposable
 		new GameObject("Directional light").AddComponent<Light>();
 		new GameObject("Notification").AddComponent<CZLocalNotification>();
 		new GameObject("TouchParticle").AddComponent<Env.ParticleScript>();
-		new GameObject("ErrWinCamera").AddComponent<Camera>();
-		new GameObject("ErrWinCanvas").AddComponent<Canvas>();
+		// The error window's camera draws only the ErrorWin layer (CErrorWindow.OpenAsk puts its window
+		// there), over the game's draw cameras (depth layer x 10, up to 310). Its canvas is drawn by it
+		// (the constructor binds them), 100 in front of it, its middle the screen's, a unit a pixel.
+		Camera errCam = new GameObject("ErrWinCamera").AddComponent<Camera>();
+		errCam.orthographic = true;
+		errCam.orthographicSize = Screen.height / 2;
+		errCam.cullingMask = 1 << LayerMask.NameToLayer("ErrorWin");
+		errCam.clearFlags = CameraClearFlags.Depth;
+		errCam.depth = 320;
+		GameObject errCanvas = new GameObject("ErrWinCanvas");
+		errCanvas.AddComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
+		errCanvas.transform.position = new Vector3(0, 0, 100);
 		// The bottom belt's camera sees only its canvas (UI), none of the game's draw layers, which it
 		// would cover once the battle puts it back at its depth (24, CZTaskBtlUI).
 		new GameObject("BtmCamera").AddComponent<Camera>().cullingMask = 0;

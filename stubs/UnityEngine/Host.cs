@@ -275,8 +275,11 @@ namespace UnityEngine
 			{
 				Canvas canvas = g.GetComponentInParent<Canvas>();
 				if (canvas != null && !canvas.enabled) return null;
-				Camera cam = canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay ? canvas.worldCamera ?? CameraFor(g.layer) : null;
-				Item it = new Item { obj = g, ui = canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay, order = canvas?.sortingOrder ?? 0, camDepth = cam?.depth ?? 0 };
+				// A nested canvas draws as its root canvas does: in its render mode, by its camera.
+				Canvas root = canvas;
+				for (Transform t = canvas?.transform.parent; t != null; t = t.parent) root = t.GetComponent<Canvas>() ?? root;
+				Camera cam = root != null && root.renderMode != RenderMode.ScreenSpaceOverlay ? root.worldCamera ?? CameraFor(g.layer) : null;
+				Item it = new Item { obj = g, ui = root == null || root.renderMode == RenderMode.ScreenSpaceOverlay, order = canvas?.sortingOrder ?? 0, camDepth = cam?.depth ?? 0 };
 				it.screen = ToScreen(g.transform.position, it.ui ? null : cam);
 				it.image = (gr as Image)?.sprite?.name;
 				it.text = (gr as Text)?.text;
