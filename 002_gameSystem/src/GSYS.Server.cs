@@ -155,6 +155,8 @@ public partial class GSYS {
 	public static void add_gp(int gp) { cgi_req(new CGI(), "add_gp", prm("num", gp), to_save(g => g._workUser.AddExp(gp))); }
 	// 魔法石もセーブの持つ分 (_workUser.magicStone) から払い、サーバーにも知らせる
 	public static void maseki_use(int num) { cgi_req(cgi_stone, "use_stone", prm("num", num), to_save(g => g._workUser.AddMagicStone(-num))); }
+	// 魔法石で残存魔力を回復：サーバーの残存魔力も満タンにする
+	public static void recover_power(int num) { cgi_req(cgi_stone, "recover_power", prm("num", num), to_save(g => g._workUser.AddMagicStone(-num))); }
 	public static int recover_power_cgi_wait() { return cgi_stone.ret; }
 	public static int extend_box_wait() { return cgi_stone.ret; }
 

@@ -87,7 +87,7 @@ public partial class gameSystem
 			base.Draw();
 		}
 
-		//	確認（OK）ダイアログの文：フレンドの解消・承認・拒否の結果、検索の失敗、申請の完了
+		//	確認（OK）ダイアログの文：フレンドの解消・承認・拒否の結果、検索の失敗、申請の完了、改名・セリフの入力なし
 		private string[] _okText()
 		{
 			string name = (m_SelectedFriend != null) ? m_SelectedFriend.name : string.Empty;
@@ -100,11 +100,12 @@ public partial class gameSystem
 				if (string.IsNullOrEmpty(m_strInput)) return new[] { Msg.MSG.msg_error_no_input };
 				return new[] { Msg.MSG.msg_friend_search_result_1 + m_strInput + Msg.MSG.msg_friend_search_result_2 + Msg.MSG.msg_friend_search_not_found };
 			case 10: return new[] { Msg.MSG.msg_friend_request_result };
+			case 30: case 33: return new[] { Msg.MSG.msg_error_no_input };
 			}
 			return new string[0];
 		}
 
-		//	はい／いいえダイアログの文：フレンド検索の入力、解消・承認・拒否、見つかった相手への申請、改名、セリフ
+		//	はい／いいえダイアログの文：フレンド検索の入力、解消・承認・拒否、見つかった相手への申請、改名、セリフ、引き継ぎ（確認とコード）、X案内
 		private string[] _yesNoText()
 		{
 			string name = (m_SelectedFriend != null) ? m_SelectedFriend.name : string.Empty;
@@ -115,6 +116,9 @@ public partial class gameSystem
 			case 5: return new[] { name + Msg.MSG.msg_ask_agree_friend1_1, Msg.MSG.msg_ask_agree_friend1_2, Msg.MSG.msg_ask_agree_friend2 };
 			case 6: return new[] { name + Msg.MSG.msg_ask_reject_friend1_1, Msg.MSG.msg_ask_reject_friend1_2, Msg.MSG.msg_ask_reject_friend2 };
 			case 7: return new[] { Msg.MSG.msg_friend_search_result_1 + m_strInput + Msg.MSG.msg_friend_search_result_2 + Msg.MSG.msg_friend_search_found, m_strCode ?? string.Empty, Msg.MSG.msg_friend_request_ask };
+			case 22: return new[] { Msg.MSG.msg_ask_hikitugi1, Msg.MSG.msg_ask_hikitugi2 };
+			case 25: return new[] { Msg.MSG.msg_succession_code_1, m_strCode ?? string.Empty, Msg.MSG.msg_succession_code_2 };
+			case 26: return new[] { Msg.MSG.msg_ask_twitter1, Msg.MSG.msg_ask_twitter2, Msg.MSG.msg_ask_twitter3 };
 			case 29: return new[] { Msg.MSG.msg_ask_new_name1 };
 			case 31: return new[] { g._workUser.name + Msg.MSG.msg_ask_get_serifu1 };
 			}

@@ -645,6 +645,7 @@ public partial class gameSystem {
                         m_strCode = GSYS.get_continue_code(); 
                         // The takeover code is also kept on the local user data.
                         g._workUser.takeOverCode = m_strCode;   // 引継ぎコードをローカルに保管
+                        CServerBridge.Save(false);
                         Phase = KEY_DIR_13; 
                     }
                     else if (CServerBridge.s_iServRet < 0) {
@@ -765,6 +766,7 @@ public partial class gameSystem {
                         // The local name changes only after the server confirms it.
                         CTextInput.Release();
                         g._workUser.name = m_strInput;
+                        CServerBridge.Save(false);
                         Phase = KEY_DIR_16;
                     }
                     else if (CServerBridge.s_iServRet < 0) {

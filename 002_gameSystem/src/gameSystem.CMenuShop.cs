@@ -120,7 +120,8 @@ public partial class gameSystem
 				{
 				case 14: Phase = 1; break;
 				case 15:
-					GSYS.maseki_use(DZ_STONE_COST);
+					if (m_iBuyKind == 11) GSYS.recover_power(DZ_STONE_COST);
+					else GSYS.maseki_use(DZ_STONE_COST);
 					Phase = 4;
 					break;
 				}
@@ -136,7 +137,7 @@ public partial class gameSystem
 						else g._workUser.magicBox += DZ_BOX_ADD;
 						CServerBridge.Save(false);
 					}
-					Phase = (m_iBuyKind == 11) ? 6 : 7;
+					Phase = (m_iBuyKind == 11) ? 6 : (m_iBuyKind == 12) ? 7 : 8;
 				}
 				break;
 			case 5: case 6: case 7: case 8: case 9: case 10:

@@ -427,8 +427,10 @@ public partial class gameSystem
 				g._workUser.medal += d.coin;
 				g._workUser.exp += d.exp;
 				g._workUser.magicStone += d.magickStone;
+				if (d.magicArray != null) foreach (RewardUnit u in d.magicArray) g._workUser.MagicAdd(u.id, 0, DateTime.Now);
 				_isUpdate = true;
 				Velroren.SndDrv.se_req_num(301);
+				CServerBridge.MemorysRecordRecieve(d.point);
 				GSYS.www_save_req();
 				_step = EStep.CommonWait;
 			}
@@ -449,7 +451,7 @@ public partial class gameSystem
 			g.mdStringSize(KEY_DIR_10);
 			g.mdStringColor(-13172736);
 			g.mdStringDraw(aHead + d.point, aX + KEY_DIR_20, aY + KEY_DIR_12, 0);
-			string item = (d.coin > 0) ? "コイン x" + d.coin : (d.exp > 0) ? "経験値 x" + d.exp : (d.magickStone > 0) ? "魔法石 x" + d.magickStone : string.Empty;
+			string item = (d.coin > 0) ? "コイン x" + d.coin : (d.exp > 0) ? "経験値 x" + d.exp : (d.magickStone > 0) ? "魔法石 x" + d.magickStone : (d.magicArray != null && PARAM_ACTION.IsAccess(d.magicArray[0].id)) ? PARAM_ACTION[d.magicArray[0].id].name : string.Empty;
 			g.mdStringDraw(item, aX + KEY_DIR_20, aY + 56, 0);
 		}
 		void _drawEventList(int aIdx, int aX, int aY, bool aIsSelect)

@@ -61,10 +61,13 @@ public partial class gameSystem
 			Phase = 2;
 		}
 		private MdTapTbl[] _list_tap = {
+			new MdTapTbl(976, 300, 22, 10, ETapNew.Circle, ETapNewState.Negative, "売却", null, 22, 0, -1),
 			new MdTapTbl(CLayoutSetting.BtnBackX, CLayoutSetting.BtnBackY, 31, 19, string.Empty, 759, 32, -1),
 		};
 		private MdTapTbl[] _sale_tap = {
 			new MdTapTbl(976, 440, 22, 10, ETapNew.Circle, ETapNewState.Positive, "売却", null, 22, 0, -1),
+			new MdTapTbl(976, 300, 23, 11, ETapNew.Circle, ETapNewState.Negative, "キャンセル", null, 22, 0, -1),
+			new MdTapTbl(CLayoutSetting.BtnBackX, CLayoutSetting.BtnBackY, 31, 19, string.Empty, 759, 32, -1),
 		};
 		private MdTapTbl[] _ok_ng_tap = {
 			new MdTapTbl(CLayoutSetting.DialogNoX, CLayoutSetting.DialogBtnY, 22, 10, ETapNew.Square, ETapNewState.Negative, Msg.MSG.dialog_cancel, null, 22, 0, -1),
@@ -215,13 +218,20 @@ public partial class gameSystem
 			Phase = m_iBackPhase;
 		}
 
-		//	フレンド一覧（GSYS.friend_list_get の結果）を出す
+		//	フレンド一覧・承認待ち一覧（GSYS.friend_list_get の結果）を出す
 		private void ShowFriendList(int aTrgKey)
 		{
 			m_FriendList.Init();
 			_scrollList.Init(CLayoutSetting.FriendListX, CLayoutSetting.FriendListY, CLayoutSetting.FriendListW, CLayoutSetting.FriendListH, CLayoutSetting.FriendListClipX, CLayoutSetting.FriendListClipY, m_FriendList.GetList().Count, aTrgKey, _drawFriend);
 			_scrollList.SetScrollBar(true, CLayoutSetting.FriendListScrX, CLayoutSetting.FriendListScrY, false);
 			_scrollList.SetInputArea(CLayoutSetting.FriendListItemX, CLayoutSetting.FriendListItemY);
+			//	行のボタン：フレンド一覧 (10) は 解除、承認待ち一覧 (11) は 承認・拒否
+			if (aTrgKey == 10) _scrollList.AddButton(new SButton(624, KEY_DIR_20, 134, 70, 751, "解除", KEY_DIR_8, 100, 100, -13172736));
+			else
+			{
+				_scrollList.AddButton(new SButton(476, KEY_DIR_20, 134, 70, 751, "承認", KEY_DIR_8, 100, 100, -13172736));
+				_scrollList.AddButton(new SButton(624, KEY_DIR_20, 134, 70, 751, "拒否", KEY_DIR_8, 100, 100, -13172736));
+			}
 			m_bNoData = m_FriendList.GetList().Count == 0;
 		}
 		private void _drawFriend(int aIdx, int aX, int aY, bool aIsSelect)
@@ -291,10 +301,10 @@ public partial class gameSystem
 
 	partial class CMenuWorld : CMenuBase
 	{
-		//	ボックス（魔法少女・魔法）がいっぱいか
+		//	ボックス（魔法少女・魔法）があふれているか（ちょうどいっぱいは、まだ出撃できる）
 		public static bool IsBoxOver()
 		{
-			return g._workUser.MagicGirlCnt >= g._workUser.magicGirlBox || g._workUser.MagicCnt >= g._workUser.magicBox;
+			return g._workUser.IsMagicGirlOver || g._workUser.IsMagicOver;
 		}
 
 		//	マルチで世界を選ぶ段階 (募集する世界)

@@ -378,6 +378,10 @@ public class GameServerPlayer
 			return WithUser();
 		case "use_stone":
 			return UseStone(num) ? WithUser() : Err(-2);
+		case "recover_power":	// stamina bought with stones: full again
+			if (!UseStone(num)) return Err(-2);
+			action_pt = ActionMax;
+			return WithUser();
 		case "kakin": {
 				Sheet shop = S("ShopParam");
 				string[] row = shop.Find("price", I(req, "price"));
@@ -548,10 +552,11 @@ public class GameServerPlayer
 		case "friend_list": {
 				int kind = I(req, "kind");
 				int status = kind == 0 ? 3 : kind == 1 ? 1 : 2;
+				// A row's status as the game reads it: an approval not yet answered is 0.
 				d = List(friends.Where(f => kind == 3 || f.status == status).Select(f => {
 					JsonData e = Obj();
 					e["mid"] = f.mid; e["unit_id"] = f.unit_id; e["name"] = f.name; e["level"] = f.level;
-					e["date"] = Date(now); e["status"] = f.status; e["friend"] = f.status == 2 ? 1 : 0; e["message"] = string.Empty;
+					e["date"] = Date(now); e["status"] = f.status == 3 ? 0 : f.status; e["friend"] = f.status == 2 ? 1 : 0; e["message"] = string.Empty;
 					return e;
 				}));
 				d["approval_cnt"] = friends.Count(f => f.status == 3);
