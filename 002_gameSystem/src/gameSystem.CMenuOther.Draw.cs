@@ -54,7 +54,7 @@ public partial class gameSystem
 			case 21:
 				_enemyList.Draw();
 				if (_enemyDetail != null && _enemyDetail.IsRun) _enemyDetail.Draw(0, 0);
-				g.mdTapDraw(ref _otherBtnBack_tap, true);
+				else g.mdTapDraw(ref _otherBtnBack_tap, true);
 				break;
 			case 25:
 				g.mdStringSize(KEY_DIR_14);

@@ -140,17 +140,23 @@ public partial class gameSystem
 			_girlResult = -1;
 			g._backGround.ChangeScroll();
 		}
+		//	押した少女を持っていれば、その詳細を開く。開いている間は詳細だけを動かす（その戻るで閉じる）
 		private bool MagicGirlRun(int aDrawMode)
 		{
 			_girlResult = -1;
 			if (_girlDetail != null && _girlDetail.IsRun)
 			{
-				_girlDetail.Run();
-				return false;
+				if (_girlDetail.Run()) _girlDetail.Close();
+				return true;
 			}
 			if (_magicGirlList.Run())
 			{
 				_girlResult = _magicGirlList.Result();
+				if (0 <= _girlResult && _girlResult < m_GirlCtlgList.Count)
+				{
+					int idx = g._workUser.magicGirlList.FindIndex(w => w.id == m_GirlCtlgList[_girlResult].id);
+					_girlDetail.Open(idx, KEY_DIR_25, g._magicGirlImage, g._workUser.IsMagicGirlImageTrans(idx));
+				}
 				return true;
 			}
 			return false;
@@ -188,9 +194,9 @@ public partial class gameSystem
 			if (_magicList.Run() == TRUE)
 			{
 				int idx = _magicList.Result();
-				if (0 <= idx && _magicList.CatalogueId >= 0)
+				if (0 <= idx && _magicList.CatalogueId >= 0 && _magicList.CatalogueId < m_MagicCtlgList.Count)
 				{
-					_magicDetail.Open(_magicList.CatalogueId, KEY_DIR_25, -1, -1, -1, -1);
+					_magicDetail.Open(m_MagicCtlgList[_magicList.CatalogueId].id, KEY_DIR_25, -1, -1, -1, -1);
 				}
 				return false;
 			}
@@ -273,7 +279,7 @@ public partial class gameSystem
 			_advList.Release();
 		}
 
-		//	敵の図鑑
+		//	敵の図鑑：押した敵の詳細を開き、開いている間は詳細だけを動かす（その戻るで閉じる）
 		private void EnemyListBegin(List<EnemyModel> aList)
 		{
 			_enemyList.Make(CLayoutSetting.FriendListX, CLayoutSetting.FriendListY, KEY_DIR_10, aList);
@@ -283,8 +289,18 @@ public partial class gameSystem
 		{
 			_drawMode = aDrawMode;
 			_enemyResult = -1;
+			if (_enemyDetail != null && _enemyDetail.IsRun)
+			{
+				if (_enemyDetail.Run()) _enemyDetail.Close();
+				return true;
+			}
 			if (!_enemyList.Run()) return false;
 			_enemyResult = _enemyList.Result;
+			if (0 <= _enemyResult)
+			{
+				if (_enemyDetail == null) _enemyDetail = new CEnemyDetail();
+				_enemyDetail.Open(_enemyResult, KEY_DIR_25);
+			}
 			return true;
 		}
 		private void EnemyListEnd()
