@@ -66,10 +66,13 @@ public partial class gameSystem
 			g._backGround.ChangeNormal(CBackGround.BG_GIRL);
 		}
 		private MdTapTbl[] _list_tap = {
+			new MdTapTbl(976, 300, 22, 10, ETapNew.Circle, ETapNewState.Negative, "売却", null, 22, 0, -1),
 			new MdTapTbl(CLayoutSetting.BtnBackX, CLayoutSetting.BtnBackY, 31, 19, string.Empty, 759, 32, -1),
 		};
 		private MdTapTbl[] _sale_tap = {
 			new MdTapTbl(976, 440, 22, 10, ETapNew.Circle, ETapNewState.Positive, "売却", null, 22, 0, -1),
+			new MdTapTbl(976, 300, 23, 11, ETapNew.Circle, ETapNewState.Negative, "キャンセル", null, 22, 0, -1),
+			new MdTapTbl(CLayoutSetting.BtnBackX, CLayoutSetting.BtnBackY, 31, 19, string.Empty, 759, 32, -1),
 		};
 		private MdTapTbl[] _ok_ng_tap = {
 			new MdTapTbl(CLayoutSetting.DialogNoX, CLayoutSetting.DialogBtnY, 22, 10, ETapNew.Square, ETapNewState.Negative, Msg.MSG.dialog_cancel, null, 22, 0, -1),
@@ -142,17 +145,23 @@ public partial class gameSystem
 			_girlResult = -1;
 			g._backGround.ChangeScroll();
 		}
+		//	押した少女を持っていれば、その詳細を開く。開いている間は詳細だけを動かす（その戻るで閉じる）
 		private bool MagicGirlRun(int aDrawMode)
 		{
 			_girlResult = -1;
 			if (_girlDetail != null && _girlDetail.IsRun)
 			{
-				_girlDetail.Run();
-				return false;
+				if (_girlDetail.Run()) _girlDetail.Close();
+				return true;
 			}
 			if (_magicGirlList.Run())
 			{
 				_girlResult = _magicGirlList.Result();
+				if (0 <= _girlResult && _girlResult < m_GirlCtlgList.Count)
+				{
+					int idx = g._workUser.magicGirlList.FindIndex(w => w.id == m_GirlCtlgList[_girlResult].id);
+					_girlDetail.Open(idx, KEY_DIR_25, g._magicGirlImage, g._workUser.IsMagicGirlImageTrans(idx));
+				}
 				return true;
 			}
 			return false;
@@ -190,9 +199,9 @@ public partial class gameSystem
 			if (_magicList.Run() == TRUE)
 			{
 				int idx = _magicList.Result();
-				if (0 <= idx && _magicList.CatalogueId >= 0)
+				if (0 <= idx && _magicList.CatalogueId >= 0 && _magicList.CatalogueId < m_MagicCtlgList.Count)
 				{
-					_magicDetail.Open(_magicList.CatalogueId, KEY_DIR_25, -1, -1, -1, -1);
+					_magicDetail.Open(m_MagicCtlgList[_magicList.CatalogueId].id, KEY_DIR_25, -1, -1, -1, -1);
 				}
 				return false;
 			}
@@ -220,13 +229,20 @@ public partial class gameSystem
 			Phase = m_iBackPhase;
 		}
 
-		//	フレンド一覧（GSYS.friend_list_get の結果）を出す
+		//	フレンド一覧・承認待ち一覧（GSYS.friend_list_get の結果）を出す
 		private void ShowFriendList(int aTrgKey)
 		{
 			m_FriendList.Init();
 			_scrollList.Init(CLayoutSetting.FriendListX, CLayoutSetting.FriendListY, CLayoutSetting.FriendListW, CLayoutSetting.FriendListH, CLayoutSetting.FriendListClipX, CLayoutSetting.FriendListClipY, m_FriendList.GetList().Count, aTrgKey, _drawFriend);
 			_scrollList.SetScrollBar(true, CLayoutSetting.FriendListScrX, CLayoutSetting.FriendListScrY, false);
 			_scrollList.SetInputArea(CLayoutSetting.FriendListItemX, CLayoutSetting.FriendListItemY);
+			//	行のボタン：フレンド一覧 (10) は 解除、承認待ち一覧 (11) は 承認・拒否
+			if (aTrgKey == 10) _scrollList.AddButton(new SButton(624, KEY_DIR_20, 134, 70, 751, "解除", KEY_DIR_8, 100, 100, -13172736));
+			else
+			{
+				_scrollList.AddButton(new SButton(476, KEY_DIR_20, 134, 70, 751, "承認", KEY_DIR_8, 100, 100, -13172736));
+				_scrollList.AddButton(new SButton(624, KEY_DIR_20, 134, 70, 751, "拒否", KEY_DIR_8, 100, 100, -13172736));
+			}
 			m_bNoData = m_FriendList.GetList().Count == 0;
 		}
 		private void _drawFriend(int aIdx, int aX, int aY, bool aIsSelect)
@@ -268,7 +284,7 @@ public partial class gameSystem
 			_advList.Release();
 		}
 
-		//	敵の図鑑
+		//	敵の図鑑：押した敵の詳細を開き、開いている間は詳細だけを動かす（その戻るで閉じる）
 		private void EnemyListBegin(List<EnemyModel> aList)
 		{
 			_enemyList.Make(CLayoutSetting.FriendListX, CLayoutSetting.FriendListY, KEY_DIR_10, aList);
@@ -278,8 +294,18 @@ public partial class gameSystem
 		{
 			_drawMode = aDrawMode;
 			_enemyResult = -1;
+			if (_enemyDetail != null && _enemyDetail.IsRun)
+			{
+				if (_enemyDetail.Run()) _enemyDetail.Close();
+				return true;
+			}
 			if (!_enemyList.Run()) return false;
 			_enemyResult = _enemyList.Result;
+			if (0 <= _enemyResult)
+			{
+				if (_enemyDetail == null) _enemyDetail = new CEnemyDetail();
+				_enemyDetail.Open(_enemyResult, KEY_DIR_25);
+			}
 			return true;
 		}
 		private void EnemyListEnd()
@@ -296,10 +322,10 @@ public partial class gameSystem
 
 	partial class CMenuWorld : CMenuBase
 	{
-		//	ボックス（魔法少女・魔法）がいっぱいか
+		//	ボックス（魔法少女・魔法）があふれているか（ちょうどいっぱいは、まだ出撃できる）
 		public static bool IsBoxOver()
 		{
-			return g._workUser.MagicGirlCnt >= g._workUser.magicGirlBox || g._workUser.MagicCnt >= g._workUser.magicBox;
+			return g._workUser.IsMagicGirlOver || g._workUser.IsMagicOver;
 		}
 
 		//	マルチで世界を選ぶ段階 (募集する世界)
