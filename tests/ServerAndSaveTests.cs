@@ -76,18 +76,17 @@ public class ServerAndSaveTests
 		using (Scene scene = Boot(Folder("reward")))
 		{
 			scene.game._workUser = new gameSystem.WorkUser("test", 1);
-			B.EventRewardStart(1);
+			scene.game._workUser.eventPointArray[0] = 150;
+			B.EventRewardStart(401);		// the Point stage, of event slot 0
 			Assert.True(Until(B.EventRewardWait));
 			Assert.False(B.IsError);
 			int no, cnt;
 			var list = B.EventRewardMakeList(out no, out cnt);
-			Assert.Equal(5, cnt);
-			Assert.Equal(1, list[0].magickStone);
-			Assert.Equal(1000, list[1].coin);
-			Assert.Equal(3, list[2].itemArray.Single().id);
-			Assert.Equal(102, list[3].girlArray.Single().id);
-			Assert.Equal(3001, list[4].magicArray.Single().id);
-			Assert.True(list.TrueForAll(r => r.isCanGet && !r.isAcquired));
+			// RaidRewardSetParam's sets: 100 points (RewardParam 1 and 2), 300 points (3 and 5)
+			Assert.Equal((0, 2), (no, cnt));
+			Assert.Equal((100, 1, 1000), (list[0].point, list[0].magickStone, list[0].coin));
+			Assert.Equal((300, 3, 3001), (list[1].point, list[1].itemArray.Single().id, list[1].magicArray.Single().id));
+			Assert.Equal(new[] { true, false }, list.Select(r => r.isCanGet));
 		}
 	}
 

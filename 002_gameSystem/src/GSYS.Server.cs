@@ -225,6 +225,10 @@ public partial class GSYS {
 	public static void memory_reward() {
 		cgi_req(new CGI(), "memory_reward", null, d => { cgi_reward_list = to<REWARD>(d["reward"]); });
 	}
+	// イベント報酬: ポイント枠 point_no の point ポイントのセットを受け取る。サーバーが認めたらセーブにも
+	public static void event_reward_get(int point_no, int point, int coin, int exp, int stone) {
+		cgi_req(new CGI(), "event_reward_get", prm("point_no", point_no, "point", point), to_save(g => { g._workUser.AddMedal(coin); g._workUser.AddExp(exp); g._workUser.AddMagicStone(stone); }));
+	}
 	public static void memory_get(int point) { cgi_req(new CGI(), "memory_get", prm("point", point), set_user); }
 
 	public static void get_banner_code(int type) {
@@ -295,8 +299,8 @@ public partial class GSYS {
 			"escape", new JsonData(ws0 + "," + ws1 + "," + ws2 + "," + ws3 + "," + ws4),
 			"member", new JsonData(m0 + "," + m1 + "," + m2 + "," + m3)), d => {
 			btl_result = to<RESULT>(d["btl_result"]);
-			// 得たコインと成長ポイントはセーブの持つ分にも入る
-			to_save(g => { g._workUser.AddMedal(btl_result.money); g._workUser.AddExp(btl_result.growth_pt); })(d);
+			// 得たコインと成長ポイント、イベントポイントはセーブの持つ分にも入る
+			to_save(g => { g._workUser.AddMedal(btl_result.money); g._workUser.AddExp(btl_result.growth_pt); g.mdWorkEventPointAdd(btl_result.event_drop.event_pt); })(d);
 		});
 	}
 

@@ -636,8 +636,8 @@ partial class gameSystem
             case EStageScene.Event:
                 break;
             case EStageScene.EventPoint:
-                // Both event kinds use the same reward button. C6 is the tap result that counts as
-                // a press.
+                // Both event kinds use the same reward button. C6 (18) is the tap result that
+                // counts as a press.
                 if (g.mdTapCtrl(ref _event_tap) == C6)
                 {
                     return EQuestResult.EventReward;

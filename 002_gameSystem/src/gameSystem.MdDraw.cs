@@ -25,7 +25,7 @@ public partial class gameSystem
 	public short[] _loading_ptn = new short[(1166 - 1148) * 4];
 	public short[] _joutai_icon_ptn = new short[(1243 - 1166) * 4];
 
-	public const int C4 = 4, C6 = 6, C8 = 8, C10 = 10, C11 = 11, C12 = 12, C16 = 16, C20 = 20, C28 = 28;
+	public const int C4 = 4, C6 = 18, C8 = 8, C10 = 10, C11 = 11, C12 = 12, C16 = 16, C20 = 20, C28 = 28;
 	public static readonly int COLOR_WHITE = -1;
 	public static readonly int COLOR_TEXT_FG = -13172736;
 	public static readonly int COLOR_MENU_LINE = -13172736;

@@ -408,7 +408,7 @@ public partial class gameSystem
 	//	思い出・イベントの報酬一覧
 	private partial class CRewardList
 	{
-		//	一覧が入力を使ったら true。受け取れる行の「受け取る」で報酬をもらう
+		//	一覧が入力を使ったら true。受け取れる行の「受け取る」（イベントは届いた行のタップ）で報酬をもらう
 		public bool Run()
 		{
 			if (_scrollList == null) return false;
@@ -419,6 +419,16 @@ public partial class gameSystem
 			}
 			if (!_scrollList.Run()) return false;
 			_index = _scrollList.Result;
+			if (_type != EType.MemorysRecord && 0 <= _index && _index < RewardList.Count && RewardList[_index].isCanGet)
+			{
+				RewardDisp e = RewardList[_index];
+				e.isCanGet = false;
+				e.isAcquired = true;
+				_isUpdate = true;
+				Velroren.SndDrv.se_req_num(301);
+				GSYS.event_reward_get(_pointNo, e.point, e.coin, e.exp, e.magickStone);
+				_step = EStep.CommonWait;
+			}
 			if (_type == EType.MemorysRecord && _scrollList.ButtonResult == 0 && 0 <= _index && _index < RewardList.Count && RewardList[_index].isCanGet)
 			{
 				RewardDisp d = RewardList[_index];
@@ -455,6 +465,11 @@ public partial class gameSystem
 		void _drawEventList(int aIdx, int aX, int aY, bool aIsSelect)
 		{
 			_drawRewardRow(aIdx, aX, aY, "ポイント ");
+			//	届いた（受け取れる）セット・受け取ったセットの印
+			if (RewardList != null && aIdx < RewardList.Count && (RewardList[aIdx].isCanGet || RewardList[aIdx].isAcquired))
+			{
+				g.mdStringDraw(RewardList[aIdx].isCanGet ? "達成" : "受け取り済み", aX + CLayoutSetting.FriendListItemX - KEY_DIR_20, aY + KEY_DIR_12, 2);
+			}
 		}
 		void _drawMemorysRecordList(int aIdx, int aX, int aY, bool aIsSelect)
 		{

@@ -324,7 +324,8 @@ public partial class gameSystem
 			_playNum = aIsSolo ? EPlayNum.Solo : EPlayNum.Multi;
 			MakeWorldList();
 			if (_slideList == null) _slideList = new CSlideList();
-			_slideList.Init(CLayoutSetting.Gacya.ListBaseX, CLayoutSetting.Gacya.ListBaseY, CLayoutSetting.Gacya.ListBaseW, CLayoutSetting.Gacya.ListBaseH, CLayoutSetting.Gacya.ListGap, _worldList.Count, KEY_DIR_0 + aTrgKey, _drawWorldList);
+			// left of the world tabs (_world_tap), which a list under them would take the taps of
+			_slideList.Init(CLayoutSetting.Gacya.ListBaseX, CLayoutSetting.Gacya.ListBaseY, CLayoutSetting.World.BtnActiveX - CLayoutSetting.Gacya.ListBaseX, CLayoutSetting.Gacya.ListBaseH, CLayoutSetting.Gacya.ListGap, _worldList.Count, KEY_DIR_0 + aTrgKey, _drawWorldList);
 			return _worldList.Count > 0 || !_checkWorld(_worldMode);
 		}
 		private void _drawWorldList(int aIdx, int aX, int aY)

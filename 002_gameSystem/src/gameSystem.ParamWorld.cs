@@ -45,7 +45,7 @@ public partial class gameSystem
 		public bool isSolo = true;
 		public int iconX;					// place on the world map
 		public int iconY;
-		public int usePoint;				// raid points it costs
+		public int usePoint;				// its event's slot + 1 (event points, raid clears); 0: none
 		public DateTime startDate;
 		public DateTime endDate;
 		public int order;

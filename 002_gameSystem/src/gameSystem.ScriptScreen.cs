@@ -140,7 +140,25 @@ public partial class gameSystem
 	private bool mdWorkQuestClear(int aWorldId, int aStageId, int aQuestId, int aGirlId)
 	{
 		if (!ArrayExtension.IsAccess(PARAM_QUEST, aQuestId)) return false;
-		return _workUser.QuestClear(aQuestId);
+		bool first = _workUser.QuestClear(aQuestId);
+		switch (mdWorkGetStageScene(aWorldId, aStageId))
+		{
+		case EStageScene.EventRaid:		// レイドの勝ちを、ステージのイベント枠に数える
+			int no = PARAM_STAGE[aStageId].usePoint - 1;
+			if (0 <= no && no < _workUser.raidClearArray.Length) _workUser.raidClearArray[no]++;
+			break;
+		case EStageScene.ChrStory:		// キャラクターストーリーを初めて読み終えた: その子 (世界の ID が魔法少女の ID) の思い出が一冊
+			if (first) _workUser.MemoryBookRead(aWorldId);
+			break;
+		}
+		return first;
+	}
+
+	//	勝ったクエストのイベントポイントを、そのステージのイベント枠 (usePoint - 1) に
+	public void mdWorkEventPointAdd(int aPoint)
+	{
+		int no = ArrayExtension.IsAccess(PARAM_STAGE, _mdBtlRet.stageId) ? PARAM_STAGE[_mdBtlRet.stageId].usePoint - 1 : -1;
+		if (0 <= no && no < _workUser.eventPointArray.Length) _workUser.eventPointArray[no] += aPoint;
 	}
 
 	//	残り時間を一フレーム分減らす（0 は期限なし）

@@ -82,12 +82,15 @@ public class GameServerPlayer
 
 	public const int StaminaSec = 300, RaidSec = 300, ActionMax = 100;
 	public int action_pt = ActionMax;	// stamina: a quest's cost is spent when its waves are asked for
+	public int raid_pt;		// raid stamina: a raid stage's quest spends its raidStamina instead
+	public int stage_id;	// the stage of the last waves asked for
 	public int mid = 100001, level = 1, money, growth_pt, gacha_pt, wallet_charge, wallet_free, ether, quest_id;
 	public int room_id;		// the room of the last battle_result (0 for a battle alone)
 	public string url = string.Empty;	// this server's base URL (banner images are fetched from it)
 	public string nickname = string.Empty, save_data = string.Empty, save_key = string.Empty, continue_code = string.Empty;
 	public readonly Dictionary<int, int> items = new Dictionary<int, int>();
 	public readonly Dictionary<int, int> others = new Dictionary<int, int>();	// tickets, points, ... by PresentType
+	public readonly Dictionary<int, int> event_pt = new Dictionary<int, int>();	// event points by event slot (a stage's usePoint - 1)
 	public readonly List<Girl> girls = new List<Girl>();		// as the game's last save sent them
 	public readonly List<int> magics = new List<int>();
 	public readonly List<Present> presents = new List<Present>();
@@ -135,6 +138,7 @@ public class GameServerPlayer
 		JsonData d = Obj(), g = Arr(), m = Arr(), pr = Arr(), w = Arr(), rc = Arr(), fr = Obj();
 		d["mid"] = mid; d["level"] = level; d["nickname"] = nickname; d["money"] = money; d["growth_pt"] = growth_pt;
 		d["gacha_pt"] = gacha_pt; d["wallet_charge"] = wallet_charge; d["wallet_free"] = wallet_free; d["ether"] = ether; d["action_pt"] = action_pt;
+		d["raid_pt"] = raid_pt; d["event_pt"] = Map(event_pt);
 		d["items"] = Map(items); d["others"] = Map(others);
 		foreach (Girl x in girls) {
 			JsonData e = Obj();
@@ -172,6 +176,8 @@ public class GameServerPlayer
 		JsonData d = JsonMapper.ToObject(File.ReadAllText(file));
 		mid = I(d, "mid"); level = I(d, "level"); nickname = Str(d, "nickname"); money = I(d, "money"); growth_pt = I(d, "growth_pt");
 		gacha_pt = I(d, "gacha_pt"); wallet_charge = I(d, "wallet_charge"); wallet_free = I(d, "wallet_free"); ether = I(d, "ether"); action_pt = I(d, "action_pt");
+		raid_pt = I(d, "raid_pt");
+		if (d.ContainsKey("event_pt")) foreach (string k in d["event_pt"].Keys) event_pt[int.Parse(k)] = I(d["event_pt"], k);
 		foreach (string k in d["items"].Keys) items[int.Parse(k)] = I(d["items"], k);
 		foreach (string k in d["others"].Keys) others[int.Parse(k)] = I(d["others"], k);
 		foreach (JsonData e in d["girls"]) girls.Add(new Girl { id = I(e, "id"), level = I(e, "level") });
@@ -287,7 +293,7 @@ public class GameServerPlayer
 		for (int i = 0; i < s.head.Length && i < r.Length; i++) {
 			string c = s.head[i];
 			if (c == arr) {
-				d[arrName + "_" + (++n)] = r[i];
+				if (r[i].Length > 0) d[arrName + "_" + (++n)] = r[i];
 			} else if (!c.EndsWith("[]") && !c.StartsWith("#")) {
 				d[conv.ContainsKey(c) ? conv[c] : c] = r[i];
 			}
@@ -316,21 +322,58 @@ public class GameServerPlayer
 		reward["point"] = 0;
 		foreach (string[] r in s.rows) {
 			JsonData re = Obj();
-			int type = Array.IndexOf(rewardTypes, s.Get(r, "type"));
-			int num = s.Int(r, "num");
 			re["point"] = s.Int(r, pointCol);
 			re["is_receive"] = received.Contains(sheet + s.Get(r, "id")) ? 1 : 0;
-			string field = type == 1 ? "money" : type == 2 ? "growth_pt" : type == 3 ? "wallet" : type == 4 ? "ether" : type == 5 ? "gacha_pt"
-				: type == 6 ? "UnitTicket" : type == 7 ? "MagicTicket" : type == 8 ? "event_pt" : type == 9 ? "dreamBook" : null;
-			if (field != null) {
-				re[field] = num;
-			} else {
-				string key = type == 11 ? "reward_magic_girl" : type == 12 ? "reward_magic" : "reward_item";
-				JsonData units = Arr(), u = Obj();
-				u["unit_id"] = s.Int(r, "rewardId"); u["rarity"] = 0; u["num"] = num;
-				units.Add(u);
-				re[key] = units;
-				re[key + "_cnt"] = 1;
+			AddReward(re, Array.IndexOf(rewardTypes, s.Get(r, "type")), s.Int(r, "rewardId"), s.Int(r, "num"));
+			list.Add(re);
+		}
+		reward["reward"] = list;
+		reward["reward_cnt"] = list.Count;
+		JsonData d = Ok();
+		d["reward"] = reward;
+		return d;
+	}
+
+	// One reward (its PresentType, id and count) into a reward line, beside those already there.
+	static void AddReward(JsonData re, int type, int rewardId, int num)
+	{
+		string field = type == 1 ? "money" : type == 2 ? "growth_pt" : type == 3 ? "wallet" : type == 4 ? "ether" : type == 5 ? "gacha_pt"
+			: type == 6 ? "UnitTicket" : type == 7 ? "MagicTicket" : type == 8 ? "event_pt" : type == 9 ? "dreamBook" : null;
+		if (field != null) {
+			re[field] = I(re, field) + num;
+		} else {
+			string key = type == 11 ? "reward_magic_girl" : type == 12 ? "reward_magic" : "reward_item";
+			if (!re.ContainsKey(key)) re[key] = Arr();
+			JsonData u = Obj();
+			u["unit_id"] = rewardId; u["rarity"] = 0; u["num"] = num;
+			re[key].Add(u);
+			re[key + "_cnt"] = re[key].Count;
+		}
+	}
+
+	// The event slot of a stage (its usePoint - 1); -1 for a stage of no event.
+	int EventSlot(int stage)
+	{
+		Sheet st = S("StageParam");
+		string[] r = st.Find("id", stage);
+		return r == null ? -1 : st.Int(r, "usePoint") - 1;
+	}
+
+	// The reward sets of RaidRewardSetParam (the points each needs, its RewardParam rows); id: the
+	// stage asked about, whose event slot the answer's point names.
+	JsonData EventReward(int id)
+	{
+		Sheet s = S("RaidRewardSetParam"), rw = S("RewardParam");
+		JsonData reward = Obj(), list = Arr();
+		reward["id"] = id;
+		reward["point"] = Math.Max(EventSlot(id), 0);
+		foreach (string[] r in s.rows) {
+			JsonData re = Obj();
+			re["point"] = s.Int(r, "point");
+			re["is_receive"] = received.Contains("RaidRewardSetParam" + s.Get(r, "id")) ? 1 : 0;
+			foreach (string rid in s.All(r, "rewardArray[]")) {
+				string[] x = rw.Find("id", int.TryParse(rid, out int n) ? n : 0);
+				if (x != null) AddReward(re, Array.IndexOf(rewardTypes, rw.Get(x, "type")), rw.Int(x, "rewardId"), rw.Int(x, "num"));
 			}
 			list.Add(re);
 		}
@@ -446,7 +489,21 @@ public class GameServerPlayer
 				return d;
 			}
 		case "event_reward":
-			return Reward(I(req, "id"), "RewardParam", "point");
+			return EventReward(I(req, "id"));
+		case "event_reward_get": {
+				// The set of that many points, once, when the slot's event points reach them.
+				Sheet s = S("RaidRewardSetParam"), rw = S("RewardParam");
+				int slot = I(req, "point_no");
+				string[] r = s.rows.FirstOrDefault(x => s.Int(x, "point") == I(req, "point") && !received.Contains("RaidRewardSetParam" + x[0]));
+				if (r == null) return Err(-4);
+				if ((event_pt.ContainsKey(slot) ? event_pt[slot] : 0) < s.Int(r, "point")) return Err(-2);
+				received.Add("RaidRewardSetParam" + r[0]);
+				foreach (string rid in s.All(r, "rewardArray[]")) {
+					string[] x = rw.Find("id", int.TryParse(rid, out num) ? num : 0);
+					if (x != null) Give(Array.IndexOf(rewardTypes, rw.Get(x, "type")), rw.Int(x, "rewardId"), rw.Int(x, "num"));
+				}
+				return WithUser();
+			}
 		case "memory_reward":
 			return Reward(0, "MemorysRecordParam", "bookNo");
 		case "memory_get": {
@@ -472,7 +529,7 @@ public class GameServerPlayer
 		case "world_list": {
 				Sheet w = S("WorldParam"), st = S("StageParam");
 				bool multi = I(req, "kind") == 3;
-				return List(w.rows.Where(r => !multi || w.All(r, "stageArray[]").Any(id => { string[] sr = st.Find("id", int.Parse(id)); return sr != null && st.Int(sr, "isSolo") == 0; }))
+				return List(w.rows.Where(r => !multi || w.All(r, "stageArray[]").Any(id => { string[] sr = st.Find("id", int.TryParse(id, out int n) ? n : 0); return sr != null && st.Int(sr, "isSolo") == 0; }))
 					.Select(r => Row(w, r, listConv, "stageArray[]", "stage_id")));
 			}
 		case "stage_list": {
@@ -494,8 +551,13 @@ public class GameServerPlayer
 				string[] qr = q.Find("id", I(req, "quest_id"));
 				if (qr == null) return Err(-4);
 				quest_id = I(req, "quest_id");
+				stage_id = I(req, "stage_id");
 				// The game checks and spends its own stamina on a sortie; the opening's battle asks with no helper (-1) and costs none.
-				if (I(req, "smid") >= 0) action_pt = Math.Max(0, action_pt - q.Int(qr, "stamina"));
+				// A raid stage's quest spends raid stamina (its raidStamina) instead.
+				Sheet st = S("StageParam");
+				string[] sr = st.Find("id", stage_id);
+				if (sr != null && st.Get(sr, "eventType") == "Raid") raid_pt = Math.Max(0, raid_pt - q.Int(qr, "raidStamina"));
+				else if (I(req, "smid") >= 0) action_pt = Math.Max(0, action_pt - q.Int(qr, "stamina"));
 				JsonData waves = Arr();
 				foreach (string sid in q.All(qr, "enemySetArray[]").Take(Math.Max(q.Int(qr, "waveNum"), 1))) {
 					string[] er = es.Find("id", int.TryParse(sid, out num) ? num : 0);
@@ -541,6 +603,14 @@ public class GameServerPlayer
 				JsonData res = Obj();
 				res["money"] = lv * 10;
 				res["growth_pt"] = lv * 5;
+				// An event stage's quest also gives event points, as many as its coins, into the stage's event slot.
+				int slot = EventSlot(stage_id);
+				if (slot >= 0) {
+					event_pt[slot] = (event_pt.ContainsKey(slot) ? event_pt[slot] : 0) + lv * 10;
+					JsonData ev = Obj();
+					ev["event_pt"] = lv * 10;
+					res["event_drop"] = ev;
+				}
 				d = WithUser();
 				d["btl_result"] = res;
 				return d;
