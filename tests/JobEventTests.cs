@@ -1,0 +1,129 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Events and character stories from the solo world's tabs: a character story's quest to its result
+// (her memory book counted), a point-event quest's event points (result, save, server, quest list)
+// and the event reward list, and a raid quest refused without raid stamina and played with it.
+[Collection("engine")]
+public class JobEventTests
+{
+	const int Battle = 408, Result = 410, Menu = 403;
+
+	static void TapUntil(float x, float y, string text)
+	{
+		for (int i = 0; i < 300 && !Jobs.Shows(text); i++)
+		{
+			if (i % 60 == 0) Host.Tap(x, y);
+			Host.Frame();
+		}
+		Assert.True(Jobs.Shows(text), text + "\n" + Jobs.ScreenText());
+	}
+
+	static void SSCamera()
+	{
+		if (GameObject.Find("CameraSS2D") != null) return;
+		GameObject ss = new GameObject("CameraSS2D");
+		ss.AddComponent<Camera>();
+		new GameObject("View").transform.SetParent(ss.transform, false);
+	}
+
+	// Home > 1人たたかう > the event tab.
+	static Scene EventWorlds(string name)
+	{
+		Scene scene = Jobs.Home(name);
+		Jobs.PastNotices();
+		SSCamera();
+		TapUntil(521, 553, "はじまりの森");
+		TapUntil(1010, 410, "星祭りの丘");
+		return scene;
+	}
+
+	// クエストに行く, the helper, the battle won, the result's event reward taken, back to the quests.
+	static void Play(gameSystem g)
+	{
+		TapUntil(720, 480, "クエストに行く");
+		TapUntil(500, 80, "ミズキ");
+		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Battle; i++)
+		{
+			if (i % 60 == 0 && g.gameLibWork.gamPha == Menu) Host.Tap(400, 400);
+			Host.Frame();
+		}
+		for (int i = 0; i < 600 && g.gameLibWork.gamPha == Battle; i++) { Host.Tap(648, 70); Host.Frames(5); Host.Tap(528, 70); Host.Frames(5); }
+		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Result; i++) Host.Frame();
+		Assert.Equal(Result, g.gameLibWork.gamPha);
+	}
+
+	static void ToQuests(gameSystem g, string quest)
+	{
+		for (int i = 0; i < 30 && !(g.gameLibWork.gamPha == Menu && Jobs.Shows(quest)); i++)
+		{
+			foreach (var (x, y) in new[] { (422, 227), (568, 320), (1051, 42) }) { Host.Tap(x, y); Host.Frames(30); }
+		}
+		Assert.True(Jobs.Shows(quest), Jobs.ScreenText());
+	}
+
+	[Fact]
+	public void A_character_story_quest_plays_from_its_tab_to_its_result_and_counts_her_memory_book()
+	{
+		using Scene scene = EventWorlds("event-chr");
+		gameSystem g = scene.game;
+		Host.Tap(1010, 310); Host.Frames(90);		// the character story tab: the girls
+		TapUntil(210, 430, "はじめての魔法");		// アカネ (girl 101): her world 101's quest
+		Assert.True(Jobs.Shows("アカネの思い出"));
+		Play(g);
+		ToQuests(g, "はじめての魔法");
+		g.user_local_load();
+		Assert.True(g._workUser.IsQuestClear(3011));
+		Assert.Equal(1, g._workUser.MemoryBookCnt(101));
+		Assert.Equal(97, scene.server.Player.action_pt);
+	}
+
+	[Fact]
+	public void A_point_quest_gives_event_points_and_the_reward_list_takes_a_reached_set()
+	{
+		using Scene scene = EventWorlds("event-point");
+		gameSystem g = scene.game;
+		TapUntil(496, 392, "星集めの丘");
+		TapUntil(720, 480, "星のかけら集め");
+		Assert.True(Jobs.Shows("イベント") && Jobs.Shows("0"));
+		Play(g);
+		for (int i = 0; i < 900 && !Jobs.Shows("× 120"); i++) Host.Frame();
+		Assert.True(Jobs.Shows("× 120"), Jobs.ScreenText());		// the result's event points
+		ToQuests(g, "星のかけら集め");
+		Assert.True(Jobs.Shows("120"));		// the quest list's total
+		Assert.Equal(120, scene.server.Player.event_pt[0]);
+		int medal = g._workUser.medal, stone = g._workUser.magicStone, money = scene.server.Player.money;
+		TapUntil(100, 80, "ポイント 300");		// イベント報酬一覧
+		Assert.True(Jobs.Shows("ポイント 100") && Jobs.Shows("達成"), Jobs.ScreenText());
+		TapUntil(400, 470, "受け取り済み");
+		Host.Frames(30);
+		Assert.Equal(money + 1000, scene.server.Player.money);
+		g.user_local_load();
+		Assert.Equal((120, medal + 1000, stone + 1), (g._workUser.EventPoint(0), g._workUser.medal, g._workUser.magicStone));
+		Host.Tap(400, 470); Host.Frames(30);		// taken once only
+		Assert.Equal(money + 1000, scene.server.Player.money);
+	}
+
+	[Fact]
+	public void A_raid_quest_is_refused_without_raid_stamina_and_spends_it_when_given()
+	{
+		using Scene scene = EventWorlds("event-raid");
+		gameSystem g = scene.game;
+		TapUntil(496, 392, "星喰いの巣");
+		TapUntil(720, 360, "星喰い");
+		TapUntil(720, 480, Msg.MSG.QUEST_NO_STAMINA_RAID);
+		Host.Frames(60);
+		Host.Tap(322, 216); Host.Frames(60);		// キャンセル
+		Assert.False(Jobs.Shows(Msg.MSG.QUEST_NO_STAMINA_RAID));
+		g._workUser.raidStamina = 20;
+		scene.server.Player.raid_pt = 20;
+		int stamina = g._workUser.stamina;
+		Play(g);
+		Assert.Equal((10, stamina), (g._workUser.raidStamina, g._workUser.stamina));
+		Assert.Equal((10, 100), (scene.server.Player.raid_pt, scene.server.Player.action_pt));
+		ToQuests(g, "星喰い");
+		g.user_local_load();
+		Assert.Equal(1, g._workUser.RaidClear(0));
+	}
+}
