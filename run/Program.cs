@@ -71,7 +71,7 @@ public sealed class Scene : IDisposable
 		Renvitor.Wk.base_light = GameObject.Find("Directional light");
 	}
 
-	// One line of an input file: tap X Y | drag X1 Y1 X2 Y2 | key NAME | type TEXT | wait N | screen.
+	// One line of an input file: tap X Y | drag X1 Y1 X2 Y2 [N] | key NAME | type TEXT | wait N | screen.
 	// Coordinates are screen pixels as the screen listing prints them (origin bottom-left).
 	public void Step(string line, TextWriter output)
 	{
@@ -80,7 +80,7 @@ public sealed class Scene : IDisposable
 		switch (w[0])
 		{
 			case "tap": Host.Tap(F(w[1]), F(w[2])); Host.Frames(2); break;
-			case "drag": Host.Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); Host.Frames(12); break;
+			case "drag": int n = w.Length > 5 ? int.Parse(w[5]) : 10; Host.Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4]), n); Host.Frames(n + 2); break;
 			case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Host.Frames(2); break;
 			case "type": Host.Type(line.Trim().Substring(4).TrimStart()); Host.Frames(2); break;
 			case "wait": Host.Frames(int.Parse(w[1])); break;

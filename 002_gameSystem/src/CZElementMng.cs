@@ -486,6 +486,31 @@ public class CZElementMng : MonoBehaviour {
 		}
 	}
 
+	// サブ属性の球を生成する（画面左に縦に並び、タップでマガジンへ）
+	public void CreateSubElement(int iElmId, gameSystem.MagickAttr eAttr)
+	{
+		if(m_PrefElement == null || m_trElmParent == null || iElmId < 0 || DZ_SUB_ELM_MAX <= iElmId) {
+			return;
+		}
+		DeleteSubElm(iElmId);
+
+		GameObject pBody = Instantiate(m_PrefElement) as GameObject;
+		pBody.name = "SubElement_" + iElmId;
+		pBody.transform.parent = m_trElmParent;
+		CZElementOrb ElOrbTmp = pBody.GetComponent<CZElementOrb>();
+		ElOrbTmp.SetElmId(iElmId);
+		ElOrbTmp.SetElmAttr(eAttr);
+		ElOrbTmp.SetElmType(CZElementOrb.EZ_ELEMENT_TYPE.SUB_COMPANION);
+		Vector3 vPos = new Vector3(-242, 51 + 64 * iElmId);
+		ElOrbTmp.SetCurPos(vPos);
+		pBody.transform.localPosition = vPos;
+
+		int iAttrId = (int)eAttr - 1;
+		pBody.GetComponent<Image>().sprite = m_aElmSprite[iAttrId];
+		ElOrbTmp.SetEffectSprite(m_aElmEffSprite[iAttrId]);
+		m_aSubElement[iElmId] = ElOrbTmp;
+	}
+
 	// PartyIndex を指定して属性球を生成する
 	public void AddPartyElement(gameSystem.MagickAttr eAttr, int iPartyIdx, int iAddNum = 1) {
 		gameSystem.CBtlCharParam pParam = m_pTask.GetPartyParam(iPartyIdx);

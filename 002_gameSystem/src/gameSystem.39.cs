@@ -210,7 +210,7 @@ public partial class gameSystem
 			if( !gameSystem.CMenuTutorial.IsClear( gameSystem.GameClearFlg.OP_BAT_01) ||
 				 gameSystem.CMenuTutorial.IsClear( gameSystem.GameClearFlg.TUTO_FIRST_USER_BATTLE)	)
 			{
-				g.mdTapDraw( ref _menu_tap, ( _phase == EPhase.Menu && !IsContinueRun()), -1, -1, 100, 100);
+				g.mdTapDraw( ref _menu_tap, ( _phase == EPhase.Run && !IsContinueRun()), -1, -1, 100, 100);
 			}
 
 			switch( _phase )

@@ -301,7 +301,8 @@ public partial class gameSystem
 			}
 		}
 
-		// サブ属性の補充: the spare elements are drawn again from the character's jumble attributes
+		// サブ属性の補充: the spare elements are drawn again from the character's jumble attributes and
+		// shown as the orbs the player taps into the gauge
 		public void SubMagazineUpdate(CBtlCharParam aParam)
 		{
 			if (aParam != mMyPlayer || aParam.IsSubMagazineDisable || aParam.JumbleAttr.GetCount() == 0)
@@ -311,6 +312,7 @@ public partial class gameSystem
 			for (int i = 0; i < mSubElements.Length; i++)
 			{
 				mSubElements[i] = aParam.JumbleAttr[aParam._rand(aParam.JumbleAttr.GetCount() - 1)];
+				if (mElementMng != null) mElementMng.CreateSubElement(i, mSubElements[i]);
 			}
 		}
 		#endregion

@@ -215,6 +215,7 @@ public partial class gameSystem
 				int tap = g.mdTapCtrl(ref _ok_ng_tap);
 				if (tap == 0)
 				{
+					if (m_NewUI != null) m_NewUI.PutUIDefault();
 					mBattle.IsPause = false;
 					_phase = EPhase.Run;
 				}
@@ -230,7 +231,7 @@ public partial class gameSystem
 				if (tap == 0)
 				{
 					Result = EResult.Exit;
-					mBattle.Break();
+					Break();
 				}
 				else if (tap == 1)
 				{
@@ -282,6 +283,7 @@ public partial class gameSystem
 				int tap = g.mdTapCtrl(ref _ok_ng_tap);
 				if (tap == 0)
 				{
+					if (m_NewUI != null) m_NewUI.PutUIDefault();
 					m_bMultiMenuAlive = false;
 					m_eMultiMenuState = EZ_MULTI_MENU_STEP.IDLE;
 				}
@@ -299,7 +301,7 @@ public partial class gameSystem
 					m_bMultiMenuAlive = false;
 					m_eMultiMenuState = EZ_MULTI_MENU_STEP.IDLE;
 					Result = EResult.Exit;
-					mBattle.Break();
+					Break();
 				}
 				else if (tap == 1)
 				{
