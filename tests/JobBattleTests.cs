@@ -158,6 +158,38 @@ public class JobBattleTests
 		AssertClean();
 	}
 
+	// A sub-element orb tapped puts its element in the gauge and the burst casts with it; then the
+	// pause menu's バトルを中止 > はい goes back to the stage's quests, the stamina as the server holds it.
+	[Fact]
+	public void An_orb_tapped_in_feeds_the_burst_and_a_retire_goes_back_to_the_quests()
+	{
+		using Scene scene = Jobs.Home("battle-elements");
+		gameSystem g = scene.game;
+		Jobs.PastNotices();
+		TapUntil(521, 553, "はじまりの森");
+		TapUntil(496, 392, "森の入口");
+		TapUntil(720, 480, "スライムの群れ");
+		TapUntil(720, 480, "クエストに行く");
+		TapUntil(500, 80, "ミズキ");
+		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Battle; i++) { if (i % 60 == 0) Host.Tap(400, 400); Host.Frame(); }
+		for (int i = 0; i < 900 && !Host.Screen().Any(l => l.StartsWith("SubElement_0 (40, 150)")); i++) Host.Frame();
+		Host.Frames(80);		// born, then settled in its place
+		Host.Tap(40, 150); Host.Frames(120);
+		Assert.Equal(1, Me.Elements.Values.Sum());
+		for (int i = 0; i < 600 && !Me.IsManualActive; i++) Host.Frame();
+		int hp = Btl.EnemyParam.Sum(e => e.Hp);
+		Host.Tap(282, 190); Host.Frames(120);		// the burst
+		Assert.True(Me.TransGauge > 0);
+		Assert.True(Btl.EnemyParam.Sum(e => e.Hp) < hp);
+		Host.Tap(1075, 615); Host.Frames(30);		// the menu
+		TapUntil(660, 210, "このバトルを中止しますか？");
+		TapUntil(430, 212, "スライムの群れ");
+		Assert.Equal(Menu, g.gameLibWork.gamPha);
+		g.user_local_load();
+		Assert.Equal(scene.server.Player.action_pt, g._workUser.stamina);
+		AssertClean();
+	}
+
 	[Fact]
 	public void A_quest_with_too_little_stamina_shows_the_message_and_does_not_start()
 	{
