@@ -24,6 +24,7 @@ public sealed class Scene : IDisposable
 		GSYS.base_url = server.BaseUrl;
 		GSYS.base_download_urlw = server.BaseUrl + "assets/";
 		GSYS.base_download_csv_urlw = server.BaseUrl + "csv/";
+		Msg.MSG.COMMON_EVGACYA_MASTER = server.BaseUrl + "evgacha/";	// the event gacha points' icons, on this server too
 
 		GameObject cam = new GameObject("Main Camera");
 		cam.AddComponent<Camera>();

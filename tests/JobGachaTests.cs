@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -124,6 +125,65 @@ public class JobGachaTests
 			Assert.Empty(GSYS.cgi_gacha_result);
 			Assert.Equal(girls, g._workUser.MagicGirlCnt);
 			Assert.Equal(4, g._workUser.magicStone);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	// Event gacha points (event 1) and event points (slot 1) from the present box, then the event gacha
+	// (GacyaParam 3: event 1, 5 points a draw): a single draw takes 5 in the save and on the server;
+	// the ten draws (50) are refused with the game's own message and draw nothing.
+	[Fact]
+	public void Event_points_from_presents_pay_the_event_gacha_in_the_save_and_on_the_server()
+	{
+		using (Scene scene = Jobs.Home("gacha-event"))
+		{
+			gameSystem g = scene.game;
+			Jobs.PastNotices();
+			scene.server.Player.presents.Add(new GameServerPlayer.Present { id = 901, type = 14, unit_id = 1, num = 10, send_date = DateTime.Now, message = "イベントガチャポイント" });
+			scene.server.Player.presents.Add(new GameServerPlayer.Present { id = 902, type = 8, unit_id = 1, num = 100, send_date = DateTime.Now, message = "イベントポイント" });
+			Host.Tap(874, 340);		// the present box
+			Host.Frames(90);
+			Jobs.TapText("イベントガチャポイント");
+			Host.Frames(60);
+			Jobs.TapText("イベントポイント");
+			Host.Frames(60);
+			g.user_local_load();
+			Assert.Equal((10, 100), (g._workUser.evGacyaPtArray[0], g._workUser.eventPointArray[0]));
+			Assert.Equal(10, scene.server.Player.ev_gacha_pt[1]);
+
+			Host.Tap(30, 610);		// back home, then the gacha list's third gacha
+			Host.Frames(120);
+			Host.Tap(627, 50);
+			Host.Frames(200);
+			Host.Tap(1100, 310);
+			Host.Frames(60);
+			Host.Tap(1100, 310);
+			Host.Frames(60);
+			Host.Tap(674, 110);		// the single draw
+			Host.Frames(40);
+			Assert.True(Jobs.Shows("（消費 イベントポイント：5）"), Jobs.ScreenText());
+			Jobs.TapText("引く");
+			Host.Frames(300);
+			Assert.Equal(2, Assert.Single(GSYS.cgi_gacha_result).mode);
+			g.user_local_load();
+			Assert.Equal(5, g._workUser.evGacyaPtArray[0]);
+			Assert.Equal(5, scene.server.Player.ev_gacha_pt[1]);
+
+			Jobs.TapText("全スキップ");
+			Host.Frames(60);
+			Host.Tap(50, 600);		// back: the list's first gacha again
+			Host.Frames(200);
+			Host.Tap(1100, 310);
+			Host.Frames(60);
+			Host.Tap(1100, 310);
+			Host.Frames(60);
+			int magics = g._workUser.MagicCnt;
+			Host.Tap(940, 110);		// the ten draws
+			Host.Frames(40);
+			Assert.True(Jobs.Shows("イベントポイントが不足しています。") && Jobs.Shows("イベントポイント：5"), Jobs.ScreenText());
+			Jobs.TapText("キャンセル");
+			Host.Frames(40);
+			Assert.Equal((magics, 5, 5), (g._workUser.MagicCnt, g._workUser.evGacyaPtArray[0], scene.server.Player.ev_gacha_pt[1]));
 			Assert.Empty(Host.Errors);
 		}
 	}

@@ -717,6 +717,7 @@ public partial class gameSystem
 			aBtn[0].have = aBtn[1].have = aBtn[2].have = 0;
 			aBtn[0].enough = aBtn[1].enough = aBtn[2].enough = false;
 			aBtn[0].name = aBtn[1].name = aBtn[2].name = string.Empty;
+			aBtn[0].event_id = aBtn[1].event_id = aBtn[2].event_id = gacha.event_id;
 
 			GachaBtn.Kind singleKind = GachaBtn.Kind.Nil;			// 単発ボタンの種類
 			GachaBtn.Kind multiKind = GachaBtn.Kind.Nil;			// 連発ボタンの種類

@@ -24,6 +24,7 @@ public partial class gameSystem
 		public int num;
 		public int cost;
 		public int have;
+		public int event_id;	//	ガチャの Event ID（EventPoint で払う物）
 		public bool enough;
 		public string name = string.Empty;
 	}
@@ -210,6 +211,7 @@ public partial class gameSystem
 		case GachaBtn.Kind.FreePoint:	_workUser.AddGacyaPoint(-aBtn.cost); break;
 		case GachaBtn.Kind.GirlTicket:	_workUser.girlGacyaTicket -= aBtn.cost; break;
 		case GachaBtn.Kind.MgcTicket:	_workUser.magicGacyaTicket -= aBtn.cost; break;
+		case GachaBtn.Kind.EventPoint:	if (_workUser.evGacyaPtArray.IsAccess(aBtn.event_id - 1)) _workUser.evGacyaPtArray[aBtn.event_id - 1] -= aBtn.cost; break;
 		}
 	}
 	//	ボックスがいっぱいでプレゼントボックスに送られた物があるか

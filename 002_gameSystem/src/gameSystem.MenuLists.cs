@@ -53,6 +53,7 @@ public partial class gameSystem
 					case PresentType.Magic: g._workUser.MagicAdd(p.unit_id, 0, DateTime.Now); break;
 					case PresentType.SuperMagic: g._workUser.SuperMagicAdd(p.unit_id, 0, DateTime.Now); break;
 					case PresentType.Live2D: g._workUser.AddL2D(p.unit_id); break;
+					case PresentType.EventPoint: if (g._workUser.eventPointArray.IsAccess(p.unit_id - 1)) g._workUser.eventPointArray[p.unit_id - 1] += p.num; break;
 					case PresentType.EvGacyaPt: if (g._workUser.evGacyaPtArray.IsAccess(p.evGacyaPtType - 1)) g._workUser.evGacyaPtArray[p.evGacyaPtType - 1] += p.evGacyaPt; break;
 					}
 					g.user_local_save();

@@ -40,10 +40,10 @@ public partial class gameSystem
 			if (0 < aDrop.gacha_pt) add(EWorkReward.FreeGacyaPoint, aDrop.gacha_pt, -1);
 			if (0 < aDrop.event_pt) add(EWorkReward.EventPoint, aDrop.event_pt, -1);
 			if (0 < aDrop.dreamBook) add(EWorkReward.DreamBook, aDrop.dreamBook, -1);
-			if (0 < aDrop.evGacyaPt && 0 <= aDrop.evGacyaPtType && aDrop.evGacyaPtType < evGacyaPt.Length)
+			if (0 < aDrop.evGacyaPt && 0 < aDrop.evGacyaPtType && aDrop.evGacyaPtType <= evGacyaPt.Length)
 			{
-				add(EWorkReward.EvGacyaPoint, aDrop.evGacyaPt, aDrop.evGacyaPtType);
-				evGacyaPt[aDrop.evGacyaPtType] += aDrop.evGacyaPt;
+				add(EWorkReward.EvGacyaPoint, aDrop.evGacyaPt, aDrop.evGacyaPtType - 1);
+				evGacyaPt[aDrop.evGacyaPtType - 1] += aDrop.evGacyaPt;
 			}
 			if (0 < aDrop.live2d) add(EWorkReward.Live2D, aDrop.live2d, -1);
 			for (int i = 0; i < aDrop.drop_unit_cnt; i++) add(EWorkReward.MagicGirl, aDrop.drop_unit[i].unit_id, -1);

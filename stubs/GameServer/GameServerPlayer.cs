@@ -88,6 +88,7 @@ public class GameServerPlayer
 	public string nickname = string.Empty, save_data = string.Empty, save_key = string.Empty, continue_code = string.Empty;
 	public readonly Dictionary<int, int> items = new Dictionary<int, int>();
 	public readonly Dictionary<int, int> others = new Dictionary<int, int>();	// tickets, points, ... by PresentType
+	public readonly Dictionary<int, int> ev_gacha_pt = new Dictionary<int, int>();	// event gacha points by event id (1-based)
 	public readonly List<Girl> girls = new List<Girl>();		// as the game's last save sent them
 	public readonly List<int> magics = new List<int>();
 	public readonly List<Present> presents = new List<Present>();
@@ -135,7 +136,7 @@ public class GameServerPlayer
 		JsonData d = Obj(), g = Arr(), m = Arr(), pr = Arr(), w = Arr(), rc = Arr(), fr = Obj();
 		d["mid"] = mid; d["level"] = level; d["nickname"] = nickname; d["money"] = money; d["growth_pt"] = growth_pt;
 		d["gacha_pt"] = gacha_pt; d["wallet_charge"] = wallet_charge; d["wallet_free"] = wallet_free; d["ether"] = ether; d["action_pt"] = action_pt;
-		d["items"] = Map(items); d["others"] = Map(others);
+		d["items"] = Map(items); d["others"] = Map(others); d["ev_gacha_pt"] = Map(ev_gacha_pt);
 		foreach (Girl x in girls) {
 			JsonData e = Obj();
 			e["id"] = x.id; e["level"] = x.level;
@@ -174,6 +175,7 @@ public class GameServerPlayer
 		gacha_pt = I(d, "gacha_pt"); wallet_charge = I(d, "wallet_charge"); wallet_free = I(d, "wallet_free"); ether = I(d, "ether"); action_pt = I(d, "action_pt");
 		foreach (string k in d["items"].Keys) items[int.Parse(k)] = I(d["items"], k);
 		foreach (string k in d["others"].Keys) others[int.Parse(k)] = I(d["others"], k);
+		foreach (string k in d.ContainsKey("ev_gacha_pt") ? d["ev_gacha_pt"].Keys : new string[0]) ev_gacha_pt[int.Parse(k)] = I(d["ev_gacha_pt"], k);
 		foreach (JsonData e in d["girls"]) girls.Add(new Girl { id = I(e, "id"), level = I(e, "level") });
 		foreach (JsonData e in d["magics"]) magics.Add((int)e);
 		foreach (JsonData e in d["presents"]) {
@@ -262,6 +264,7 @@ public class GameServerPlayer
 		case 3: wallet_free += num; break;
 		case 4: ether += num; break;
 		case 5: gacha_pt += num; break;
+		case 14: ev_gacha_pt[id] = (ev_gacha_pt.ContainsKey(id) ? ev_gacha_pt[id] : 0) + num; break;
 		case 15: items[id] = (items.ContainsKey(id) ? items[id] : 0) + num; break;
 		default: others[type] = (others.ContainsKey(type) ? others[type] : 0) + num; break;
 		}
@@ -324,6 +327,8 @@ public class GameServerPlayer
 				: type == 6 ? "UnitTicket" : type == 7 ? "MagicTicket" : type == 8 ? "event_pt" : type == 9 ? "dreamBook" : null;
 			if (field != null) {
 				re[field] = num;
+			} else if (type == 14) {
+				re["evGacyaPtType"] = s.Int(r, "rewardId"); re["evGacyaPt"] = num;
 			} else {
 				string key = type == 11 ? "reward_magic_girl" : type == 12 ? "reward_magic" : "reward_item";
 				JsonData units = Arr(), u = Obj();
@@ -407,6 +412,9 @@ public class GameServerPlayer
 			return List(presents.Select(p => {
 				JsonData e = Obj();
 				e["id"] = p.id; e["type"] = p.type; e["unit_id"] = p.unit_id; e["num"] = p.num;
+				if (p.type == 14) {
+					e["evGacyaPtType"] = p.unit_id; e["evGacyaPt"] = p.num;	// the event id (1-based) and the points
+				}
 				e["send_date"] = Date(p.send_date); e["limit_date"] = Date(p.send_date.AddDays(30)); e["message"] = p.message;
 				return e;
 			}));
@@ -640,14 +648,14 @@ public class GameServerPlayer
 				string[] r = g.Find("id", I(req, "id"));
 				if (r == null || num < 1) return Err(-4);
 				// The draws' price from the wallet of the gacha's wallet_type (as gacha_list tells it):
-				// 0 free stones then paid ones, 1 gacha points, 2 paid stones, 3 free stones, 4 event gacha points.
+				// 0 free stones then paid ones, 1 gacha points, 2 paid stones, 3 free stones, 4 the event gacha points of its event_id.
 				int cost = g.Int(r, "price") * num;
 				switch (g.Int(r, "wallet_type")) {
 				case 0: if (!UseStone(cost)) return Err(-2); break;
 				case 1: if (gacha_pt < cost) return Err(-2); gacha_pt -= cost; break;
 				case 2: if (wallet_charge < cost) return Err(-2); wallet_charge -= cost; break;
 				case 3: if (wallet_free < cost) return Err(-2); wallet_free -= cost; break;
-				case 4: if (!others.ContainsKey(14) || others[14] < cost) return Err(-2); others[14] -= cost; break;
+				case 4: int ev = g.Int(r, "event_id"); if (!ev_gacha_pt.ContainsKey(ev) || ev_gacha_pt[ev] < cost) return Err(-2); ev_gacha_pt[ev] -= cost; break;
 				}
 				List<string> ids = g.All(r, "itemArray[]"), rates = g.All(r, "rateArray[]");
 				int[] w = rates.Select(x => int.TryParse(x, out int v) ? v : 0).ToArray();
