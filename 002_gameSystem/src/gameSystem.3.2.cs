@@ -147,6 +147,7 @@ partial class gameSystem : MonoBehaviour
             {
                 for (int iCount = 0; iCount < m_aWebImg.Length; ++iCount)
                 {
+                    if (m_aWebImg[iCount] == null) continue;	// 遠いガチャの画像は捨ててある
                     m_aWebImg[iCount].Exit();
                     if (m_aWebIcn[iCount] != null)
                     {
