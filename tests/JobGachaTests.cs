@@ -130,7 +130,7 @@ public class JobGachaTests
 	}
 
 	// Event gacha points (event 1) and event points (slot 1) from the present box, then the event gacha
-	// (GacyaParam 3: event 1, 5 points a draw): a single draw takes 5 in the save and on the server;
+	// (GacyaParam 4: event 1, 5 points a draw): a single draw takes 5 in the save and on the server;
 	// the ten draws (50) are refused with the game's own message and draw nothing.
 	[Fact]
 	public void Event_points_from_presents_pay_the_event_gacha_in_the_save_and_on_the_server()
