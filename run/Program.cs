@@ -71,18 +71,24 @@ public sealed class Scene : IDisposable
 		Renvitor.Wk.base_light = GameObject.Find("Directional light");
 	}
 
-	// One line of an input file: tap X Y | drag X1 Y1 X2 Y2 | key NAME | type TEXT | wait N | screen.
-	// Coordinates are screen pixels as the screen listing prints them (origin bottom-left).
+	// One line of an input file: tap X Y [TEXT] | drag X1 Y1 X2 Y2 | key NAME | type TEXT |
+	// wait N [TEXT] | screen. Coordinates are screen pixels as the screen listing prints them (origin
+	// bottom-left). For what another program does: wait N TEXT waits at most N frames, until TEXT is
+	// visible; tap X Y TEXT taps only while TEXT is not.
 	public void Step(string line, TextWriter output)
 	{
 		string[] w = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0 || w[0].StartsWith("#")) return;
 		switch (w[0])
 		{
+			case "tap" when w.Length > 3 && Shows(string.Join(" ", w, 3, w.Length - 3)): break;
 			case "tap": Host.Tap(F(w[1]), F(w[2])); Host.Frames(2); break;
 			case "drag": Host.Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); Host.Frames(12); break;
 			case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Host.Frames(2); break;
 			case "type": Host.Type(line.Trim().Substring(4).TrimStart()); Host.Frames(2); break;
+			case "wait" when w.Length > 2:
+				for (int n = int.Parse(w[1]); n > 0 && !Shows(string.Join(" ", w, 2, w.Length - 2)); n -= 10) Host.Frames(10);
+				break;
 			case "wait": Host.Frames(int.Parse(w[1])); break;
 			case "screen": PrintScreen(output); break;
 			default: throw new FormatException("unknown step: " + line);
@@ -94,6 +100,8 @@ public sealed class Scene : IDisposable
 		output.WriteLine("--- screen at frame " + Time.frameCount + " ---");
 		foreach (string s in Host.Screen()) output.WriteLine(s);
 	}
+
+	static bool Shows(string text) => Array.Exists(Host.Screen(), l => l.Contains("text=\"" + text + "\""));
 
 	static float F(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
 
@@ -111,7 +119,8 @@ static class Program
 			if (args[i] == "--input") input = args[++i];
 			else if (args[i] == "--frames") frames = int.Parse(args[++i]);
 			else if (args[i] == "--data") data = args[++i];
-			else { Console.Error.WriteLine("usage: dotnet run --project run -- [--input FILE] [--frames N] [--data DIR]"); return 2; }
+			else if (args[i] == "--rooms") PhotonNetwork.roomsFolder = args[++i];
+			else { Console.Error.WriteLine("usage: dotnet run --project run -- [--input FILE] [--frames N] [--data DIR] [--rooms DIR]"); return 2; }
 		}
 		string root = FindRoot();
 		using (Scene scene = new Scene(root, data ?? Path.Combine(root, "run", "save")))

@@ -161,27 +161,6 @@ public class JobEventOnlineTests
 	}
 
 	[Fact]
-	public void A_join_at_random_enters_the_room_another_player_made_once_under_its_name_and_leaves_it()
-	{
-		using (Scene scene = Multi("online-join"))
-		{
-			PhotonNetwork.TestOnlyMakeRoom("100777");
-			Step(832, 370, 30);		// 合言葉, no password set
-			Assert.True(Jobs.TapText("はい"), Jobs.ScreenText());
-			Host.Frames(30);
-			Assert.True(PhotonNetwork.inRoom && !PhotonNetwork.isMasterClient);
-			Assert.Equal(2, PhotonNetwork.room.playerCount);
-			Assert.Equal("100777", GSYS.join_room_name);
-			Assert.Contains(Host.Screen(), l => l.Contains("バトル開始待ち"));
-
-			Step(40, 620, 60);		// back
-			Assert.False(PhotonNetwork.inRoom);
-			Assert.Equal(0, GSYS.get_join_player_cnt());
-			Assert.Empty(Host.Errors);
-		}
-	}
-
-	[Fact]
 	public void A_room_recruited_with_a_password_runs_its_battle_and_the_server_gets_the_result_with_the_rooms_id()
 	{
 		using (Scene scene = Multi("online-host"))

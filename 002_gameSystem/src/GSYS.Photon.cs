@@ -50,6 +50,7 @@ public partial class GSYS {
 		photon_chr_id[slot] = photon_my_id;
 		photon_user_name[slot] = user_name;
 		photon_my_slot = slot;
+		PhotonNetwork.player.SetCustomProperties(new PHashtable { { "data", data }, { "id", photon_my_id }, { "name", user_name } });	// 部屋の皆へ
 	}
 
 	// 待ちを終える: 部屋を出る。面子は残す (バトルの結果が送る; 次の募集・参加が空ける)
@@ -77,27 +78,26 @@ public partial class GSYS {
 		photon_game_status = 0;
 	}
 
-	// 参加: 番号の部屋 (0 ならどれか) に入る。入れたら (OnJoinedRoom) 枠 1 に入る
+	// 参加: 合言葉 user_no の部屋 (0 なら合言葉の無い部屋) のどれかに入る。入れたら (OnJoinedRoom) 空いた枠に入る
 	public static void join_room(int user_no) {
 		photon_connect();
 		join_room_name = user_no.ToString();
 		if (!PhotonNetwork.inRoom) {
-			if (user_no == 0) {
-				PhotonNetwork.JoinRandomRoom();
-			} else {
-				PhotonNetwork.JoinRoom(join_room_name);
-			}
+			PhotonNetwork.JoinRandomRoom(new PHashtable { { "pass", (user_no == 0) ? string.Empty : user_no.ToString("D4") } });
 		}
 		photon_slot_clear();
 		photon_leave_req = 0;
 		photon_game_status = 0;
 	}
 
-	// 部屋に入った: 部屋の番号はその部屋のもの (どれかに入ったときも)。参加なら枠 1
+	// 部屋に入った: 部屋の番号はその部屋のもの (どれかに入ったときも)。参加なら部屋の中の順の枠に、今のパーティの先頭の子で
 	void OnJoinedRoom() {
 		join_room_name = PhotonNetwork.room.name;
-		if (photon_my_slot < 0) {
-			photon_slot_set(1, string.Empty, Renvitor.Wk.game_system._workUser.name);
+		if (!PhotonNetwork.isMasterClient) {
+			gameSystem g = Renvitor.Wk.game_system;
+			int party = g._workUser.curParty;
+			photon_slot_set(Array.IndexOf(PhotonNetwork.playerList, PhotonNetwork.player), gameSystem.JsonMapper2.ToJson(g.mdWorkMakeBattleMagicGirl(g._workUser.PartyMemberMagicGirlIndex(party, 0), 0,
+				g._workUser.PartySuperMagicId(party), g._workUser.PartySuperMagicLevel(party))), g._workUser.name);
 		}
 	}
 
@@ -133,10 +133,24 @@ public partial class GSYS {
 		return PhotonNetwork.inRoom ? 1 : 0;
 	}
 
-	// 待機画面の毎フレーム: 開始の印を読み、抜けたら枠を空ける
+	// 待機画面の毎フレーム: 部屋の面子を枠に (部屋に入った順)、開始の印を読み、抜けたら枠を空ける。
+	// 部屋を作った人がいなくなったら部屋は無くなった (photon_ctrl が知らせる)
 	public static void photon_wait_ctrl() {
 		if (PhotonNetwork.inRoom) {
-			if (PhotonNetwork.room.customProperties["start"] != null) {
+			PhotonPlayer[] list = PhotonNetwork.playerList;
+			for (int i = 0; i < 4; i++) {
+				PHashtable p = (i < list.Length) ? list[i].customProperties : new PHashtable();
+				photon_chr_join[i] = (p["data"] != null) ? 1 : 0;
+				photon_chr_data[i] = p["data"] as string;
+				photon_chr_id[i] = p["id"] as string;
+				photon_user_name[i] = p["name"] as string;
+				if (i < list.Length && list[i].isLocal) {
+					photon_my_slot = i;
+				}
+			}
+			if (!Array.Exists(list, p => p.isMasterClient)) {
+				PhotonNetwork.LeaveRoom();
+			} else if (PhotonNetwork.room.customProperties["start"] != null) {
 				photon_game_status = 1;
 			}
 		} else if (photon_leave_req != 0) {

@@ -24,6 +24,8 @@ public partial class gameSystem
 		private List<CBtlCmd> mSendCmdList = new List<CBtlCmd>();
 		// 受信済みの各端末のコマンド文字列
 		private Dictionary<string, string> mRecvCmd = new Dictionary<string, string>();
+		// 部屋主が最後に送った HP
+		private string mSendHp;
 
 		//------------------------------------------------------
 		#region 進行
@@ -324,9 +326,10 @@ public partial class gameSystem
 		}
 
 		/// <summary>
-		/// Online step: this device's choices go to the room as a room property ("btlcmd" + player
-		/// id, "wave:cmd|cmd..."), and the others' properties, when they change, are handed to
-		/// their characters' selectors.
+		/// Online step: this device's choices go to the room, each batch as a room property of its
+		/// own ("btlcmd" + player id + "_" + batch, "wave:batch:cmd|cmd..."), and the others' new
+		/// properties are handed to their characters' selectors once their wave has come, each
+		/// command when its character may choose again.
 		/// </summary>
 		public void CtrlOnline(GameLib app, int aMode)
 		{
@@ -335,12 +338,12 @@ public partial class gameSystem
 			{
 				return;
 			}
-			string myKey = "btlcmd" + PhotonNetwork.player.ID;
+			string myKey = "btlcmd" + PhotonNetwork.player.ID + "_";
 			if (mSendCmdList.Count > 0)
 			{
 				string str = CurWave + ":" + (++mCmdId) + ":" + string.Join("|", mSendCmdList.Select(c => c.ToString()).ToArray());
 				mSendCmdList.Clear();
-				room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { myKey, str } });
+				room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { myKey + mCmdId, str } });
 				mBeforeSendStr = str;
 				mBeforeSendWave = CurWave;
 			}
@@ -348,14 +351,18 @@ public partial class gameSystem
 			{
 				string key = pair.Key as string;
 				string val = pair.Value as string;
-				string last;
-				if (key == null || val == null || key == myKey || !key.StartsWith("btlcmd") || (mRecvCmd.TryGetValue(key, out last) && last == val))
+				if (key == null || val == null || key.StartsWith(myKey) || !key.StartsWith("btlcmd") || mRecvCmd.ContainsKey(key))
 				{
 					continue;
 				}
-				mRecvCmd[key] = val;
 				var part = val.Split(new[] { ':' }, 3);
-				if (part.Length < 3 || part[0] != CurWave.ToString())
+				int wave;
+				if (part.Length < 3 || !int.TryParse(part[0], out wave) || wave > CurWave)
+				{
+					continue;	// a later wave's: kept until this side reaches it
+				}
+				mRecvCmd[key] = val;
+				if (wave < CurWave)
 				{
 					continue;
 				}
@@ -364,15 +371,41 @@ public partial class gameSystem
 					if (s.Length > 0) mGetCmdList.Add(CBtlCmd.Parse(s));
 				}
 			}
-			foreach (var cmd in mGetCmdList)
+			foreach (var cmd in mGetCmdList.ToList())
 			{
 				var pa = GetParam(cmd.serialNo);
 				if (pa != null && !pa.Selector.IsLocal)
 				{
+					// a character still on its last command (or before its turn) keeps the next one until it may choose
+					if (cmd.action != ESelectorAction.PreMotion && (pa.Selector.IsSelectFinish || pa.Selector.State == CBtlSelector.EState.Before))
+					{
+						continue;
+					}
 					pa.Selector.Select(cmd.action, cmd.targetNo, cmd.args);
 				}
+				mGetCmdList.Remove(cmd);
 			}
-			mGetCmdList.Clear();
+			// HP: the room's owner (its maker) sends everyone's for the wave ("btlhp" + wave,
+			// "no,hp,condition;..."), which the others' characters take as it is
+			string hpKey = "btlhp" + CurWave;
+			if (GSYS.chk_my_orner_online(0, 0) != 0)
+			{
+				string hp = string.Join(";", AllParam.Select(pa => pa.SerialNo + "," + pa.Hp + "," + (int)pa.Condition).ToArray());
+				if (hp != mSendHp)
+				{
+					room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { hpKey, hp } });
+					mSendHp = hp;
+				}
+			}
+			else if (room.customProperties[hpKey] is string hp && (!mRecvCmd.TryGetValue(hpKey, out string last) || last != hp))
+			{
+				mRecvCmd[hpKey] = hp;
+				foreach (var v in hp.Split(';').Select(s => s.Split(',').Select(int.Parse).ToArray()))
+				{
+					var pa = GetParam(v[0]);
+					if (pa != null) pa.OnParamOverwrite(v[1], (BuffFlg)v[2]);
+				}
+			}
 		}
 		#endregion
 	}

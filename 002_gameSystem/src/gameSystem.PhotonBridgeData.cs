@@ -47,9 +47,6 @@ public partial class gameSystem
 	[Serializable]
 	public class PhotonBridgeMagickGirlData
 	{
-		public const int FREE_MAX = 10;
-		public const int ABILITY_MAX = 10;
-
 		public int girlId;
 		public int rank;
 		public int lv;

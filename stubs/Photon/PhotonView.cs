@@ -1,6 +1,7 @@
 // Stand-in for Photon Unity Networking's PhotonView, PunRPC and PhotonTargets. An RPC sent while in
 // a room calls, at once, the [PunRPC] methods of that name on the view's object whose parameters
-// fit; targets that mean only the other players reach nobody, as this machine is alone.
+// fit; it is not carried to the other programs (the game sends none), so targets that mean only the
+// other players reach nobody.
 using System;
 using System.Reflection;
 using UnityEngine;
