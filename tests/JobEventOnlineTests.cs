@@ -1,5 +1,8 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -157,6 +160,48 @@ public class JobEventOnlineTests
 			Assert.False(PhotonNetwork.inRoom);
 			ErrorShownAndClosed("参加に失敗しました");
 			Assert.Empty(Host.Errors);
+		}
+	}
+
+	// Another program (the start, on its own copy of run/past-opening) recruits with the password
+	// 1234 as run/online.txt does and waits until みどり has joined; this one, as みどり, joins with
+	// 合言葉 1234: the room it enters is that one, and both waits hold both players.
+	[Fact]
+	public void A_join_with_the_password_enters_the_room_another_program_recruited_with_it_and_both_waits_fill()
+	{
+		using (Scene scene = Multi("online-pass"))
+		{
+			string host = Jobs.NewSave("online-pass-host"), input = host + ".txt";
+			Directory.CreateDirectory(Path.Combine(host, "server"));
+			File.Copy(Path.Combine(Jobs.Root(), "run", "past-opening", "user.json"), Path.Combine(host, "user.json"));
+			File.WriteAllText(Path.Combine(host, "server", "player.json"), File.ReadAllText(Path.Combine(Jobs.Root(), "run", "past-opening", "server", "player.json")).Replace("100001", "100002"));
+			File.WriteAllLines(input, File.ReadLines(Path.Combine(Jobs.Root(), "run", "online.txt")).TakeWhile(l => !l.StartsWith("# the wait, until")).Concat(new[] { "wait 30000 みどり", "screen" }));
+			var start = new ProcessStartInfo("dotnet", $"\"{typeof(Scene).Assembly.Location}\" --data \"{host}\" --rooms \"{PhotonNetwork.roomsFolder}\" --input \"{input}\"") { RedirectStandardOutput = true, WorkingDirectory = Jobs.Root() };
+			using (Process other = Process.Start(start))
+			{
+				var output = other.StandardOutput.ReadToEndAsync();
+				for (int i = 0; i < 600 && !(Directory.Exists(PhotonNetwork.roomsFolder) && Directory.GetFiles(PhotonNetwork.roomsFolder, "*.room").Length > 0); i++) Thread.Sleep(100);
+				scene.game._workUser.name = "みどり";
+				Step(832, 370, 30);		// 合言葉
+				Step(490, 355, 2);		// パスワードを設定する
+				Host.Tap(600, 285);
+				for (int i = 0; i < 4; i++) Host.Key(KeyCode.Backspace);
+				Host.Type("1234");
+				Host.Frames(10);
+				Assert.True(Jobs.TapText("はい"), Jobs.ScreenText());
+				Host.Frames(60);
+				Assert.True(PhotonNetwork.inRoom && !PhotonNetwork.isMasterClient);
+				Assert.Equal("100002", PhotonNetwork.room.name);
+				Assert.Equal(new[] { 1, 1 }, new[] { GSYS.get_chr_join(0), GSYS.get_chr_join(1) });
+				Assert.True(Jobs.Shows("？？？？") && Jobs.Shows("みどり"), Jobs.ScreenText());
+				bool ended = other.WaitForExit(60000);
+				if (!ended) other.Kill();
+				Assert.True(ended);
+				string hostScreen = output.Result.Substring(output.Result.LastIndexOf("--- screen"));
+				Assert.Contains("text=\"みどり\"", hostScreen);
+				Assert.Contains("text=\"？？？？\"", hostScreen);
+			}
+			Assert.Empty(Host.Errors.Where(e => e.Contains("Exception")));
 		}
 	}
 

@@ -22,7 +22,9 @@ static class Jobs
 	public static Scene Title(string name, bool again = false)
 	{
 		Host.Log = null;
-		Scene scene = new Scene(Root(), again ? Path.Combine(Path.GetTempPath(), "game-test-" + name + "-" + Environment.ProcessId) : NewSave(name));
+		string save = again ? Path.Combine(Path.GetTempPath(), "game-test-" + name + "-" + Environment.ProcessId) : NewSave(name);
+		PhotonNetwork.roomsFolder = Path.Combine(save, "rooms");	// the Photon stand-in's rooms: this test's own
+		Scene scene = new Scene(Root(), save);
 		Host.Frames(2400);
 		return scene;
 	}
