@@ -93,14 +93,17 @@ public class JobEventTests
 		ToQuests(g, "星のかけら集め");
 		Assert.True(Jobs.Shows("120"));		// the quest list's total
 		Assert.Equal(120, scene.server.Player.event_pt[0]);
-		int medal = g._workUser.medal, stone = g._workUser.magicStone, money = scene.server.Player.money;
+		int medal = g._workUser.medal, stone = g._workUser.magicStone, money = scene.server.Player.money, magics = g._workUser.MagicCnt;
+		g._workUser.eventPointArray[0] = scene.server.Player.event_pt[0] = 300;		// set 2 reached too
 		TapUntil(100, 80, "ポイント 300");		// イベント報酬一覧
-		Assert.True(Jobs.Shows("ポイント 100") && Jobs.Shows("達成"), Jobs.ScreenText());
+		Assert.True(Jobs.Shows("ポイント 100") && Jobs.Shows("達成") && Jobs.Shows("魔法「ファイアボルト」　覚醒の宝珠 x1"), Jobs.ScreenText());
 		TapUntil(400, 470, "受け取り済み");
 		Host.Frames(30);
 		Assert.Equal(money + 1000, scene.server.Player.money);
+		Host.Tap(400, 360); Host.Frames(60);		// set 2: its magic into the save, and the save to the server
 		g.user_local_load();
-		Assert.Equal((120, medal + 1000, stone + 1), (g._workUser.EventPoint(0), g._workUser.medal, g._workUser.magicStone));
+		Assert.Equal((300, medal + 1000, stone + 1), (g._workUser.EventPoint(0), g._workUser.medal, g._workUser.magicStone));
+		Assert.Equal((magics + 1, magics + 1), (g._workUser.MagicCnt, scene.server.Player.magics.Count));
 		Host.Tap(400, 470); Host.Frames(30);		// taken once only
 		Assert.Equal(money + 1000, scene.server.Player.money);
 	}

@@ -227,9 +227,12 @@ public partial class GSYS {
 	public static void memory_reward() {
 		cgi_req(new CGI(), "memory_reward", null, d => { cgi_reward_list = to<REWARD>(d["reward"]); });
 	}
-	// イベント報酬: ポイント枠 point_no の point ポイントのセットを受け取る。サーバーが認めたらセーブにも
-	public static void event_reward_get(int point_no, int point, int coin, int exp, int stone) {
-		cgi_req(new CGI(), "event_reward_get", prm("point_no", point_no, "point", point), to_save(g => { g._workUser.AddMedal(coin); g._workUser.AddExp(exp); g._workUser.AddMagicStone(stone); }));
+	// イベント報酬: ポイント枠 point_no の point ポイントのセットを受け取る。サーバーが認めたらセーブにも (魔法・アイテムも)、そのセーブをサーバーへ
+	public static void event_reward_get(int point_no, gameSystem.RewardDisp e) {
+		cgi_req(new CGI(), "event_reward_get", prm("point_no", point_no, "point", e.point), to_save(g => { g._workUser.AddMedal(e.coin); g._workUser.AddExp(e.exp); g._workUser.AddMagicStone(e.magickStone);
+			for (int i = 0; i < e.MagickCnt; i++) g._workUser.MagicAdd(e.magicArray[i].id, 0, DateTime.Now);
+			for (int i = 0; i < e.ItemCnt; i++) g._workUser.ItemAdd(e.itemArray[i].id, e.itemArray[i].num);
+			www_save_req(); }));
 	}
 	public static void memory_get(int point) { cgi_req(new CGI(), "memory_get", prm("point", point), set_user); }
 

@@ -427,7 +427,7 @@ public partial class gameSystem
 				e.isAcquired = true;
 				_isUpdate = true;
 				Velroren.SndDrv.se_req_num(301);
-				GSYS.event_reward_get(_pointNo, e.point, e.coin, e.exp, e.magickStone);
+				GSYS.event_reward_get(_pointNo, e);
 				_step = EStep.CommonWait;
 			}
 			if (_type == EType.MemorysRecord && _scrollList.ButtonResult == 0 && 0 <= _index && _index < RewardList.Count && RewardList[_index].isCanGet)
@@ -462,7 +462,8 @@ public partial class gameSystem
 			g.mdStringSize(KEY_DIR_10);
 			g.mdStringColor(-13172736);
 			g.mdStringDraw(aHead + d.point, aX + KEY_DIR_20, aY + KEY_DIR_12, 0);
-			string item = (d.coin > 0) ? "コイン x" + d.coin : (d.exp > 0) ? "経験値 x" + d.exp : (d.magickStone > 0) ? "魔法石 x" + d.magickStone : (d.magicArray != null && PARAM_ACTION.IsAccess(d.magicArray[0].id)) ? PARAM_ACTION[d.magicArray[0].id].name : string.Empty;
+			string item = string.Empty;
+			for (int i = 0, n; i < d.Count; i++) item += (i > 0 ? "　" : string.Empty) + d.GetDesc(i, out n) + (n > 0 ? " x" + n : string.Empty);
 			g.mdStringDraw(item, aX + KEY_DIR_20, aY + 56, 0);
 		}
 		void _drawEventList(int aIdx, int aX, int aY, bool aIsSelect)

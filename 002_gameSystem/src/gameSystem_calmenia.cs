@@ -607,8 +607,8 @@ public partial class gameSystem
 			// coin and exp both set, index 1 goes 2, 1, 0 and returns the exp text and amount.
 			aPrioNo ++;
 
-			// Types are visited in RewardType's numeric order below KEY_DIR_1.
-			for ( int i = 0; i < KEY_DIR_1; i ++ )
+			// Types are visited in RewardType's numeric order up to Item (the boxes below are no kind of their own).
+			for ( int i = 0; i < (int)RewardType.BronzeBox; i ++ )
 			{
 				switch ( (RewardType)i )
 				{
