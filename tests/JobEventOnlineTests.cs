@@ -226,7 +226,7 @@ public class JobEventOnlineTests
 			Assert.True(Jobs.TapText("募集開始（条件あり）"), Jobs.ScreenText());
 			Host.Frames(30);
 			Assert.True(PhotonNetwork.isMasterClient);
-			Assert.Equal(GSYS.photon_my_id, PhotonNetwork.room.name);
+			Assert.Equal("100001", PhotonNetwork.room.name);	// the player's own id, known from the login
 			Assert.Equal("1234", PhotonNetwork.room.customProperties["pass"]);
 
 			int stamina = g._workUser.stamina;
