@@ -180,7 +180,7 @@ public class JobEventOnlineTests
 			using (Process other = Process.Start(start))
 			{
 				var output = other.StandardOutput.ReadToEndAsync();
-				for (int i = 0; i < 600 && !(Directory.Exists(PhotonNetwork.roomsFolder) && Directory.GetFiles(PhotonNetwork.roomsFolder, "*.room").Length > 0); i++) Thread.Sleep(100);
+				for (int i = 0; i < 600 && !(Directory.Exists(PhotonNetwork.roomsFolder) && Directory.GetFiles(PhotonNetwork.roomsFolder, "*.room").Any(f => File.ReadAllText(f).Contains("\"pass\":\"1234\""))); i++) Thread.Sleep(100);
 				scene.game._workUser.name = "みどり";
 				Step(832, 370, 30);		// 合言葉
 				Step(490, 355, 2);		// パスワードを設定する
