@@ -148,7 +148,9 @@ public partial class gameSystem {
                             Phase = KEY_DIR_SC_DN;
                             break;
                         case 13:	// 招待
-                            Phase = 11;
+                            CServerBridge.UserDetailStart();	// 自分の表示 ID を取り直す（フレンド検索のあとは相手のもの）
+                            m_iNextPhase = 11;
+                            WaitDisp(EWaitType.Response, "通信中", CServerBridge.UserDetailWait, CBNextPhase);
                             break;
                         default:
                             int iRetV = g.mdTapCtrl(ref _otherBtnBack_tap);
