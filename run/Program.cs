@@ -25,6 +25,7 @@ public sealed class Scene : IDisposable
 		GSYS.base_download_urlw = server.BaseUrl + "assets/";
 		GSYS.base_download_csv_urlw = server.BaseUrl + "csv/";
 		Msg.MSG.COMMON_EVGACYA_MASTER = server.BaseUrl + "evgacha/";	// the event gacha points' icons, on this server too
+		GSYS.error_window = null;	// a new process holds none: an earlier scene's keeps that scene's canvas, out of reach of taps
 
 		GameObject cam = new GameObject("Main Camera");
 		cam.AddComponent<Camera>();

@@ -91,14 +91,13 @@ public class GirlComposeTests
 		using (Scene scene = Jobs.Home("girl-compose-tuto"))
 		{
 			scene.game._workUser.clearFlg &= ~gameSystem.GameClearFlg.TUTO_MENU_GIRL_COMPOSE;
-			GSYS.error_window = null;	// as in a new process: the one an earlier test's scene made is gone with it
 			Tap(1042, 614, 200);
 			Tap(546, 221, 120);
 			Tap(380, 60, 90);
 			Tap(560, 400, 60);
-			Assert.True(GSYS.error_window.IsActive());
-			GSYS.error_window.Exit();
+			Assert.True(Jobs.TapText("確認"), Jobs.ScreenText());	// the prompt's button, where the listing prints it
 			Host.Frames(30);
+			Assert.False(GSYS.error_window.IsActive(), Jobs.ScreenText());
 			Assert.True(Jobs.Shows("固有魔法強化") && Jobs.Shows("固有魔法Lv.1"), Jobs.ScreenText());
 			Assert.Empty(Host.Errors);
 		}

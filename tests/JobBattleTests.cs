@@ -191,12 +191,14 @@ public class JobBattleTests
 	}
 
 	[Fact]
-	public void A_quest_with_too_little_stamina_shows_the_message_and_does_not_start()
+	public void A_box_exactly_full_goes_to_the_quests_and_too_little_stamina_does_not_start_one()
 	{
 		using Scene scene = Jobs.Home("battle-stamina");
 		gameSystem g = scene.game;
 		Jobs.PastNotices();
 		g._workUser.stamina = 3;
+		g._workUser.magicGirlBox = g._workUser.MagicGirlCnt;	// both boxes exactly full: not over
+		g._workUser.magicBox = g._workUser.MagicCnt;
 		TapUntil(521, 553, "はじまりの森");		// 1人たたかう
 		TapUntil(496, 392, "森の入口");
 		TapUntil(720, 480, Msg.MSG.QUEST_NO_STAMINA);

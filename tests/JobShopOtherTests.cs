@@ -79,6 +79,33 @@ public class JobShopOtherTests
 		}
 	}
 
+	[Fact]
+	public void Stamina_bought_with_a_stone_is_full_on_both_sides_and_the_magic_box_names_itself()
+	{
+		using (Scene scene = Jobs.Home("shop-stamina"))
+		{
+			gameSystem g = scene.game;
+			PastNotices();
+			g._workUser.stamina = scene.server.Player.action_pt = 50;
+			g._workUser.magicStone = scene.server.Player.wallet_free = 5;
+			int stones = g._workUser.magicStone, box = g._workUser.magicBox;
+			Tap(ShopX, BottomY, 120);
+			Tap(790, 380);		// スタミナ回復
+			TapText("はい");
+			Host.Frames(60);
+			Assert.True(Jobs.Shows(Msg.MSG.msg_bought_stamina), Jobs.ScreenText());
+			Assert.Equal((100, 100), (g._workUser.stamina, scene.server.Player.action_pt));
+			Assert.Equal((stones - 1, stones - 1), (g._workUser.magicStone, scene.server.Player.wallet_free));
+			TapText("確認");
+			Tap(790, 220);		// 魔法ボックス拡張
+			TapText("はい");
+			Host.Frames(60);
+			Assert.True(Jobs.Shows("装備魔法枠を拡張しました！"), Jobs.ScreenText());
+			Assert.True(g._workUser.magicBox > box);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
 	// Only this test's own call to the billing stand-in approves the purchase.
 	[Fact]
 	public void An_approved_purchase_sends_its_price_with_the_receipt_and_credits_the_pack()
@@ -189,6 +216,10 @@ public class JobShopOtherTests
 			TapText("はい");
 			Assert.True(Jobs.Shows(Msg.MSG.msg_friend_request_result), Jobs.ScreenText());
 			Assert.Equal(1, mizuki.status);		// requested
+			TapText("確認");
+			TapText("友達招待");
+			TapText("メール");	// the mail holds the player's own 招待ID, not the one found
+			Assert.EndsWith("招待ID: " + scene.server.Player.mid.ToString("D9"), Application.openedURLs.Last());
 			Assert.Empty(Host.Errors);
 		}
 	}
