@@ -207,6 +207,7 @@ public partial class GSYS {
 			cgi_day_bonus_cnt = cgi_day_bonus.Count;
 			spc_cgi_day_bonus_cnt = spc_cgi_day_bonus.Count;
 			set_user_or_none(d);	// ログインで自分の mid と表示 ID を知る
+			my_disp_id = cgi_user_detal.disp_id;
 		});
 	}
 	public static int cgi_login_wait() { return cgi_login.ret; }
@@ -336,7 +337,9 @@ public partial class GSYS {
 	public static void user_info(string user_id) { cgi_req(cgi_user, "user_info", prm("mid", user_id ?? string.Empty), set_user_or_none); }
 	public static void search_friend(string disp_id) { cgi_req(cgi_user, "user_search", prm("disp_id", disp_id), set_user_or_none); }
 	public static int user_chk_wait() { return cgi_user.ret; }
-	public static string get_disp_id() { return (cgi_user_detal != null) ? cgi_user_detal.disp_id : string.Empty; }
+	// 自分の表示 ID (cgi_user_detal はフレンド検索のあと相手のもの)
+	static string my_disp_id = string.Empty;
+	public static string get_disp_id() { return my_disp_id; }
 
 	public static void friend_info_get(int[] mids, int num) {
 		JsonData list = new JsonData();

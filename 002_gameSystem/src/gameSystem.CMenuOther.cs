@@ -148,9 +148,7 @@ public partial class gameSystem {
                             Phase = KEY_DIR_SC_DN;
                             break;
                         case 13:	// 招待
-                            CServerBridge.UserDetailStart();	// 自分の表示 ID を取り直す（フレンド検索のあとは相手のもの）
-                            m_iNextPhase = 11;
-                            WaitDisp(EWaitType.Response, "通信中", CServerBridge.UserDetailWait, CBNextPhase);
+                            Phase = 11;
                             break;
                         default:
                             int iRetV = g.mdTapCtrl(ref _otherBtnBack_tap);
