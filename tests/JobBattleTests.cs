@@ -158,8 +158,9 @@ public class JobBattleTests
 		AssertClean();
 	}
 
-	// A sub-element orb tapped puts its element in the gauge and the burst casts with it; then the
-	// pause menu's バトルを中止 > はい goes back to the stage's quests, the stamina as the server holds it.
+	// A sub-element orb tapped puts its element in the gauge; with three fire the burst casts the
+	// element spell, which starts the chain; then the pause menu's バトルを中止 > はい goes back to the
+	// stage's quests, the stamina as the server holds it.
 	[Fact]
 	public void An_orb_tapped_in_feeds_the_burst_and_a_retire_goes_back_to_the_quests()
 	{
@@ -176,9 +177,16 @@ public class JobBattleTests
 		Host.Frames(80);		// born, then settled in its place
 		Host.Tap(40, 150); Host.Frames(120);
 		Assert.Equal(1, Me.Elements.Values.Sum());
+		// the orbs as they come, till three fire stand for ファイアエレメント
+		for (int i = 0; i < 3000 && Me.Elements[gameSystem.MagickAttr.Fire] < 3; i += 30)
+		{
+			for (int n = 0; n < 4; n++) if (Host.Screen().Any(l => l.StartsWith("SubElement_" + n + " (40, "))) Host.Tap(40, 150 + 64 * n);
+			Host.Frames(30);
+		}
 		for (int i = 0; i < 600 && !Me.IsManualActive; i++) Host.Frame();
 		int hp = Btl.EnemyParam.Sum(e => e.Hp);
-		Host.Tap(282, 190); Host.Frames(120);		// the burst
+		Host.Tap(282, 190); Host.Frames(120);		// the burst: the element spell starts a chain
+		Assert.Equal(1, Btl.ChainNum);
 		Assert.True(Me.TransGauge > 0);
 		Assert.True(Btl.EnemyParam.Sum(e => e.Hp) < hp);
 		Host.Tap(1075, 615); Host.Frames(30);		// the menu
