@@ -98,6 +98,7 @@ public class GameServerPlayer
 	public readonly List<Friend> friends = new List<Friend>();
 	public readonly string[] words = new string[12];
 	public readonly HashSet<string> received = new HashSet<string>();
+	public readonly HashSet<int> cleared = new HashSet<int>();	// the quests won (a quest's first win gives its first-clear reward)
 	public DateTime last_login = DateTime.MinValue;
 	public int login_days;
 	readonly DateTime epoch = DateTime.Now;
@@ -136,7 +137,7 @@ public class GameServerPlayer
 	// Writes the player to player.json (after each call).
 	public void Save()
 	{
-		JsonData d = Obj(), g = Arr(), m = Arr(), pr = Arr(), w = Arr(), rc = Arr(), fr = Obj();
+		JsonData d = Obj(), g = Arr(), m = Arr(), pr = Arr(), w = Arr(), rc = Arr(), fr = Obj(), cl = Arr();
 		d["mid"] = mid; d["level"] = level; d["nickname"] = nickname; d["money"] = money; d["growth_pt"] = growth_pt;
 		d["gacha_pt"] = gacha_pt; d["wallet_charge"] = wallet_charge; d["wallet_free"] = wallet_free; d["ether"] = ether; d["action_pt"] = action_pt;
 		d["raid_pt"] = raid_pt; d["event_pt"] = Map(event_pt);
@@ -162,6 +163,8 @@ public class GameServerPlayer
 		d["words"] = w;
 		foreach (string x in received) rc.Add(x);
 		d["received"] = rc;
+		foreach (int x in cleared) cl.Add(x);
+		d["cleared"] = cl;
 		d["last_login"] = Date(last_login); d["login_days"] = login_days; d["continue_code"] = continue_code;
 		JsonWriter jw = new JsonWriter { PrettyPrint = true };
 		d.ToJson(jw);
@@ -191,6 +194,7 @@ public class GameServerPlayer
 		foreach (Friend f in friends) f.status = I(d["friends"], f.mid.ToString());
 		for (int i = 0; i < words.Length && i < d["words"].Count; i++) words[i] = (string)d["words"][i];
 		foreach (JsonData e in d["received"]) received.Add((string)e);
+		if (d.ContainsKey("cleared")) foreach (JsonData e in d["cleared"]) cleared.Add((int)e);
 		last_login = DateTime.Parse(Str(d, "last_login")); login_days = I(d, "login_days"); continue_code = Str(d, "continue_code");
 	}
 
@@ -272,6 +276,8 @@ public class GameServerPlayer
 		case 5: gacha_pt += num; break;
 		case 8: event_pt[id - 1] = (event_pt.ContainsKey(id - 1) ? event_pt[id - 1] : 0) + num; break;	// the event slot id names, from 1
 		case 14: ev_gacha_pt[id] = (ev_gacha_pt.ContainsKey(id) ? ev_gacha_pt[id] : 0) + num; break;
+		case 11: for (int i = 0; i < num; i++) girls.Add(new Girl { id = id, level = 1 }); break;
+		case 12: for (int i = 0; i < num; i++) magics.Add(id); break;
 		case 15: items[id] = (items.ContainsKey(id) ? items[id] : 0) + num; break;
 		default: others[type] = (others.ContainsKey(type) ? others[type] : 0) + num; break;
 		}
@@ -338,9 +344,11 @@ public class GameServerPlayer
 		return d;
 	}
 
-	// One reward (its PresentType, id and count) into a reward line, beside those already there.
-	static void AddReward(JsonData re, int type, int rewardId, int num)
+	// One reward (its PresentType, id and count) into a reward line, beside those already there;
+	// lists: the keys of its girls, magics and items (a battle's drop names them drop_unit, ...).
+	static void AddReward(JsonData re, int type, int rewardId, int num, string[] lists = null)
 	{
+		lists = lists ?? new[] { "reward_magic_girl", "reward_magic", "reward_item" };
 		string field = type == 1 ? "money" : type == 2 ? "growth_pt" : type == 3 ? "wallet" : type == 4 ? "ether" : type == 5 ? "gacha_pt"
 			: type == 6 ? "UnitTicket" : type == 7 ? "MagicTicket" : type == 8 ? "event_pt" : type == 9 ? "dreamBook" : null;
 		if (field != null) {
@@ -348,7 +356,7 @@ public class GameServerPlayer
 		} else if (type == 14) {
 			re["evGacyaPtType"] = rewardId; re["evGacyaPt"] = I(re, "evGacyaPt") + num;
 		} else {
-			string key = type == 11 ? "reward_magic_girl" : type == 12 ? "reward_magic" : "reward_item";
+			string key = type == 11 ? lists[0] : type == 12 ? lists[1] : lists[2];
 			if (!re.ContainsKey(key)) re[key] = Arr();
 			JsonData u = Obj();
 			u["unit_id"] = rewardId; u["rarity"] = 0; u["num"] = num;
@@ -623,6 +631,16 @@ public class GameServerPlayer
 					JsonData ev = Obj();
 					ev["event_pt"] = lv * 10;
 					res["event_drop"] = ev;
+				}
+				// The quest's first win gives its first-clear reward (QuestParam's #firstReward, a RewardParam row), here too.
+				string[] fr = S("RewardParam").Find("id", q.Int(qr, "#firstReward"));
+				if (cleared.Add(quest_id) && fr != null) {
+					Sheet rw = S("RewardParam");
+					int type = Array.IndexOf(rewardTypes, rw.Get(fr, "type"));
+					JsonData first = Obj();
+					AddReward(first, type, rw.Int(fr, "rewardId"), rw.Int(fr, "num"), new[] { "drop_unit", "drop_magic", "drop_item" });
+					Give(type, rw.Int(fr, "rewardId"), rw.Int(fr, "num"));
+					res["first_drop"] = first;
 				}
 				d = WithUser();
 				d["btl_result"] = res;
