@@ -49,7 +49,8 @@ public class JobBattleTests
 	}
 
 	// Waits on the result screen until its counted rewards stand and the first result's tutorial
-	// (t-119) speaks, then taps on to the helper's friend request, asks (申請) and ends (終了) to the menu.
+	// (t-119) speaks, taps it through, takes the quest's first-clear reward (初回報酬: 受け取る), then
+	// taps on to the helper's friend request, asks (申請) and ends (終了) to the menu.
 	static void ResultToMenu(gameSystem g, int coin, int exp)
 	{
 		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Result; i++) Host.Frame();
@@ -57,6 +58,9 @@ public class JobBattleTests
 		Assert.True(Jobs.Shows("バトルリザルト") && Jobs.Shows(coin.ToString()) && Jobs.Shows(exp.ToString()), Jobs.ScreenText());
 		for (int i = 0; i < 300 && !Jobs.Shows("バトルに勝つと、コインと成長ポイントが手に入ります。"); i++) Host.Frame();
 		Assert.True(Jobs.Shows("バトルに勝つと、コインと成長ポイントが手に入ります。"), Jobs.ScreenText());
+		for (int i = 0; i < 300 && Jobs.Shows("ナレーション"); i++) { if (i % 60 == 0) Host.Tap(568, 320); Host.Frame(); }
+		Assert.True(Jobs.Shows("初回報酬") && Jobs.Shows("魔法「ファイアボルト」"), Jobs.ScreenText());
+		Assert.True(Jobs.TapText("受け取る"), Jobs.ScreenText());
 		TapUntil(568, 320, "フレンド申請");
 		TapUntil(845, 442, "申請中");
 		for (int i = 0; i < 20 && g.gameLibWork.gamPha != Menu; i++) { Host.Tap(1051, 42); Host.Frames(30); }
@@ -155,6 +159,9 @@ public class JobBattleTests
 		Assert.True(Jobs.Shows("スライムの群れ"));		// back on the stage's quests
 		g.user_local_load();
 		Assert.Equal((medal + 80, exp + 40, stamina - 5), (g._workUser.medal, g._workUser.exp, g._workUser.stamina));
+		// Quest 1011's first clear gave magic 3001 (ファイアボルト) to the save and to the server's player.
+		Assert.Equal(("3001", "3001"), (string.Join(",", g._workUser.magicList.Select(m => m.id)), string.Join(",", scene.server.Player.magics)));
+		Assert.Contains(1011, scene.server.Player.cleared);
 		AssertClean();
 	}
 
