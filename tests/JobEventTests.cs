@@ -109,7 +109,7 @@ public class JobEventTests
 	}
 
 	[Fact]
-	public void A_raid_quest_is_refused_without_raid_stamina_and_spends_it_when_given()
+	public void A_raid_quest_is_refused_without_raid_stamina_which_a_stone_fills_and_the_quest_spends()
 	{
 		using Scene scene = EventWorlds("event-raid");
 		gameSystem g = scene.game;
@@ -119,12 +119,20 @@ public class JobEventTests
 		Host.Frames(60);
 		Host.Tap(322, 216); Host.Frames(60);		// キャンセル
 		Assert.False(Jobs.Shows(Msg.MSG.QUEST_NO_STAMINA_RAID));
-		g._workUser.raidStamina = 20;
-		scene.server.Player.raid_pt = 20;
+		TapUntil(720, 480, Msg.MSG.QUEST_RAID_STAMINA_NOTICE);
+		Host.Frames(60);
+		Host.Tap(718, 216); Host.Frames(30);		// 魔石で回復 with no stone
+		Assert.True(Jobs.Shows(Msg.MSG.msg_no_stone), Jobs.ScreenText());
+		Assert.Equal((0, 0), (g._workUser.raidStamina, scene.server.Player.raid_pt));
+		g._workUser.magicStone = scene.server.Player.wallet_free = 1;
+		Host.Frames(200);		// the error's time
 		int stamina = g._workUser.stamina;
+		Host.Tap(718, 216); Host.Frames(120);		// with one: raid stamina full (here only), on both sides
+		Assert.Equal((100, 0), (g._workUser.raidStamina, g._workUser.magicStone));
+		Assert.Equal((100, 0), (scene.server.Player.raid_pt, scene.server.Player.wallet_free + scene.server.Player.wallet_charge));
 		Play(g);
-		Assert.Equal((10, stamina), (g._workUser.raidStamina, g._workUser.stamina));
-		Assert.Equal((10, 100), (scene.server.Player.raid_pt, scene.server.Player.action_pt));
+		Assert.Equal((90, stamina), (g._workUser.raidStamina, g._workUser.stamina));
+		Assert.Equal((90, 100), (scene.server.Player.raid_pt, scene.server.Player.action_pt));
 		ToQuests(g, "星喰い");
 		g.user_local_load();
 		Assert.Equal(1, g._workUser.RaidClear(0));

@@ -157,6 +157,8 @@ public partial class GSYS {
 	public static void maseki_use(int num) { cgi_req(cgi_stone, "use_stone", prm("num", num), to_save(g => g._workUser.AddMagicStone(-num))); }
 	// 魔法石で残存魔力を回復：サーバーの残存魔力も満タンにする
 	public static void recover_power(int num) { cgi_req(cgi_stone, "recover_power", prm("num", num), to_save(g => g._workUser.AddMagicStone(-num))); }
+	// 魔法石でレイドポイントを全回復：サーバーのレイドポイントも
+	public static void recover_raid(int num) { cgi_req(cgi_stone, "recover_raid", prm("num", num), to_save(g => g._workUser.AddMagicStone(-num))); }
 	public static int recover_power_cgi_wait() { return cgi_stone.ret; }
 	public static int extend_box_wait() { return cgi_stone.ret; }
 

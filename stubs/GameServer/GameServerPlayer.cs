@@ -439,6 +439,10 @@ public class GameServerPlayer
 			if (!UseStone(num)) return Err(-2);
 			action_pt = ActionMax;
 			return WithUser();
+		case "recover_raid":	// raid stamina bought with stones: full again
+			if (!UseStone(num)) return Err(-2);
+			raid_pt = ActionMax;
+			return WithUser();
 		case "kakin": {
 				Sheet shop = S("ShopParam");
 				string[] row = shop.Find("price", I(req, "price"));
