@@ -125,9 +125,7 @@ public partial class gameSystem
 				break;
 			case 6:
 				{
-					int iNum = 0;
-					foreach (int i in _composeMaterial) if (0 < i) iNum++;
-					g._workUser.NativeMagicLevelUp(_composeGirl - 1, iNum);
+					g._workUser.NativeMagicLevelUp(_composeGirl - 1, _composeMaterialNum());
 					Array.Sort(_composeMaterial);
 					for (int j = _composeMaterial.Length - 1; 0 <= j; j--)
 					{
@@ -248,8 +246,6 @@ public partial class gameSystem
 				g.mdStringDraw(Msg.MSG.GIRL_DETAIL_HEAD_MAGIC + "  " + name + "  " + Msg.MSG.SYMBOL_LEVEL_DOT + lv + "/" + lvMax, winX + CLayoutSetting.MagicCompose.LevelX, winY + CLayoutSetting.MagicCompose.LevelY, 0);
 				if (g._workUser.IsNativeMagicLevelUp(idx) && medal <= g._workUser.Medal)
 				{
-					int iNum = 0;
-					foreach (int i in _composeMaterial) if (0 < i) iNum++;
 					int levelUpX = winX + CLayoutSetting.MagicCompose.LevelUpX;
 					int levelUpY = winY + CLayoutSetting.MagicCompose.LevelUpY;
 					g.mdStringColor(-15314294);
@@ -258,7 +254,7 @@ public partial class gameSystem
 					levelUpY += CLayoutSetting.MagicCompose.LevelUpH;
 					g.mdStringColor(-13172736);
 					g.mdStringDraw(Msg.MSG.SYMBOL_LEVEL + lv + "       ⇒", levelUpX, levelUpY, 0);
-					g.mdStringDraw(Msg.MSG.SYMBOL_LEVEL + Math.Min(lv + iNum, lvMax), levelUpX + CLayoutSetting.MagicCompose.LevelUpW, levelUpY, 0);
+					g.mdStringDraw(Msg.MSG.SYMBOL_LEVEL + Math.Min(lv + _composeMaterialNum(), lvMax), levelUpX + CLayoutSetting.MagicCompose.LevelUpW, levelUpY, 0);
 				}
 			}
 			else
@@ -313,9 +309,15 @@ public partial class gameSystem
 		//	強化元が上げられて、素材がいて、金貨が足りる
 		private bool _isCanCompose()
 		{
-			bool isMaterial = false;
-			foreach (int i in _composeMaterial) if (0 < i) isMaterial = true;
-			return 0 < _composeGirl && g._workUser.IsNativeMagicLevelUp(_composeGirl - 1) && isMaterial && _composeMedal() <= g._workUser.Medal;
+			return 0 < _composeGirl && g._workUser.IsNativeMagicLevelUp(_composeGirl - 1) && 0 < _composeMaterialNum() && _composeMedal() <= g._workUser.Medal;
+		}
+
+		//	選んだ素材の数（強化で上がるレベル）
+		private int _composeMaterialNum()
+		{
+			int iNum = 0;
+			foreach (int i in _composeMaterial) if (0 < i) iNum++;
+			return iNum;
 		}
 	}
 }

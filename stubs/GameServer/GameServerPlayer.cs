@@ -266,6 +266,11 @@ public class GameServerPlayer
 		return u;
 	}
 
+	// A reward row (type, rewardId, num) given to the player.
+	void Give(Sheet s, string[] r)
+	{
+		Give(Array.IndexOf(rewardTypes, s.Get(r, "type")), s.Int(r, "rewardId"), s.Int(r, "num"));
+	}
 	void Give(int type, int id, int num)
 	{
 		switch (type) {
@@ -334,9 +339,15 @@ public class GameServerPlayer
 			JsonData re = Obj();
 			re["point"] = s.Int(r, pointCol);
 			re["is_receive"] = received.Contains(sheet + s.Get(r, "id")) ? 1 : 0;
-			AddReward(re, Array.IndexOf(rewardTypes, s.Get(r, "type")), s.Int(r, "rewardId"), s.Int(r, "num"));
+			AddReward(re, s, r);
 			list.Add(re);
 		}
+		return RewardAnswer(reward, list);
+	}
+
+	// The answer of a reward list: its lines under "reward".
+	static JsonData RewardAnswer(JsonData reward, JsonData list)
+	{
 		reward["reward"] = list;
 		reward["reward_cnt"] = list.Count;
 		JsonData d = Ok();
@@ -344,10 +355,11 @@ public class GameServerPlayer
 		return d;
 	}
 
-	// One reward (its PresentType, id and count) into a reward line, beside those already there;
-	// lists: the keys of its girls, magics and items (a battle's drop names them drop_unit, ...).
-	static void AddReward(JsonData re, int type, int rewardId, int num, string[] lists = null)
+	// One reward (a row of a reward sheet: its type, rewardId and num) into a reward line, beside those
+	// already there; lists: the keys of its girls, magics and items (a battle's drop names them drop_unit, ...).
+	static void AddReward(JsonData re, Sheet s, string[] r, string[] lists = null)
 	{
+		int type = Array.IndexOf(rewardTypes, s.Get(r, "type")), rewardId = s.Int(r, "rewardId"), num = s.Int(r, "num");
 		lists = lists ?? new[] { "reward_magic_girl", "reward_magic", "reward_item" };
 		string field = type == 1 ? "money" : type == 2 ? "growth_pt" : type == 3 ? "wallet" : type == 4 ? "ether" : type == 5 ? "gacha_pt"
 			: type == 6 ? "UnitTicket" : type == 7 ? "MagicTicket" : type == 8 ? "event_pt" : type == 9 ? "dreamBook" : null;
@@ -387,15 +399,11 @@ public class GameServerPlayer
 			re["is_receive"] = received.Contains("RaidRewardSetParam" + s.Get(r, "id")) ? 1 : 0;
 			foreach (string rid in s.All(r, "rewardArray[]")) {
 				string[] x = rw.Find("id", int.TryParse(rid, out int n) ? n : 0);
-				if (x != null) AddReward(re, Array.IndexOf(rewardTypes, rw.Get(x, "type")), rw.Int(x, "rewardId"), rw.Int(x, "num"));
+				if (x != null) AddReward(re, rw, x);
 			}
 			list.Add(re);
 		}
-		reward["reward"] = list;
-		reward["reward_cnt"] = list.Count;
-		JsonData d = Ok();
-		d["reward"] = reward;
-		return d;
+		return RewardAnswer(reward, list);
 	}
 
 	// The game's call NAME with its JSON body; null for a name it does not know.
@@ -525,7 +533,7 @@ public class GameServerPlayer
 				received.Add("RaidRewardSetParam" + r[0]);
 				foreach (string rid in s.All(r, "rewardArray[]")) {
 					string[] x = rw.Find("id", int.TryParse(rid, out num) ? num : 0);
-					if (x != null) Give(Array.IndexOf(rewardTypes, rw.Get(x, "type")), rw.Int(x, "rewardId"), rw.Int(x, "num"));
+					if (x != null) Give(rw, x);
 				}
 				return WithUser();
 			}
@@ -536,7 +544,7 @@ public class GameServerPlayer
 				string[] r = s.rows.FirstOrDefault(x => s.Int(x, "bookNo") == I(req, "point") && !received.Contains("MemorysRecordParam" + x[0]));
 				if (r == null) return Err(-4);
 				received.Add("MemorysRecordParam" + r[0]);
-				Give(Array.IndexOf(rewardTypes, s.Get(r, "type")), s.Int(r, "rewardId"), s.Int(r, "num"));
+				Give(s, r);
 				return WithUser();
 			}
 		case "banner_list": {
@@ -637,13 +645,12 @@ public class GameServerPlayer
 					res["event_drop"] = ev;
 				}
 				// The quest's first win gives its first-clear reward (QuestParam's #firstReward, a RewardParam row), here too.
-				string[] fr = S("RewardParam").Find("id", q.Int(qr, "#firstReward"));
+				Sheet rw = S("RewardParam");
+				string[] fr = rw.Find("id", q.Int(qr, "#firstReward"));
 				if (cleared.Add(quest_id) && fr != null) {
-					Sheet rw = S("RewardParam");
-					int type = Array.IndexOf(rewardTypes, rw.Get(fr, "type"));
 					JsonData first = Obj();
-					AddReward(first, type, rw.Int(fr, "rewardId"), rw.Int(fr, "num"), new[] { "drop_unit", "drop_magic", "drop_item" });
-					Give(type, rw.Int(fr, "rewardId"), rw.Int(fr, "num"));
+					AddReward(first, rw, fr, new[] { "drop_unit", "drop_magic", "drop_item" });
+					Give(rw, fr);
 					res["first_drop"] = first;
 				}
 				d = WithUser();
