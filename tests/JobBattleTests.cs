@@ -157,6 +157,11 @@ public class JobBattleTests
 		Assert.Equal(gp + 40, GSYS.cgi_user_detal.growth_pt);
 		Assert.Equal(1, scene.server.Player.friends.Single(f => f.unit_id == 102).status);		// the helper asked
 		Assert.True(Jobs.Shows("スライムの群れ"));		// back on the stage's quests
+		foreach (string screen in new[] { "スライムの群れ", "クエストに行く" })		// they and the party, under the status header
+		{
+			TapUntil(720, 480, screen);
+			Assert.True(Jobs.Shows("残存魔力") && Jobs.Shows((stamina - 5).ToString()), Jobs.ScreenText());
+		}
 		g.user_local_load();
 		Assert.Equal((medal + 80, exp + 40, stamina - 5), (g._workUser.medal, g._workUser.exp, g._workUser.stamina));
 		// Quest 1011's first clear gave magic 3001 (ファイアボルト) to the save and to the server's player.

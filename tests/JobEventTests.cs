@@ -134,6 +134,7 @@ public class JobEventTests
 		Assert.Equal((90, stamina), (g._workUser.raidStamina, g._workUser.stamina));
 		Assert.Equal((90, 100), (scene.server.Player.raid_pt, scene.server.Player.action_pt));
 		ToQuests(g, "星喰い");
+		Assert.True(Jobs.Shows("レイドＰ") && Jobs.Shows(g._workUser.raidStamina.ToString()), Jobs.ScreenText());		// under the status header
 		g.user_local_load();
 		Assert.Equal(1, g._workUser.RaidClear(0));
 	}

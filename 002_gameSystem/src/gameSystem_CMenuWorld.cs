@@ -350,6 +350,9 @@ public partial class gameSystem
                         g.mdWidgetListGet(0).Hide();//detail
                         g.mdWidgetListGet(1).Show();//up
                         g.mdWidgetListGet(2).Hide();//btm
+                        // Back from a battle the header still sits where the menu made it, above the screen.
+                        g.mdWidgetListGet(1).MoveY(0, SMoveTarget.EMove.Sub);
+                        g.mdWidgetListMoveStart();
                         break;
                     case 3:
                         g.mdWidgetListGet(0).Detail();
