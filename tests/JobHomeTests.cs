@@ -64,15 +64,25 @@ public class JobHomeTests
 			// The bonus of days 3 (item 3) and 4 (a girl gacha ticket) as presents too.
 			scene.server.Player.presents.Add(new GameServerPlayer.Present { id = 901, type = 15, unit_id = 3, num = 1, send_date = DateTime.Now, message = "3日目" });
 			scene.server.Player.presents.Add(new GameServerPlayer.Present { id = 902, type = 6, num = 1, send_date = DateTime.Now, message = "4日目" });
+			scene.server.Player.presents.Add(new GameServerPlayer.Present { id = 903, type = 11, unit_id = 102, num = 1, send_date = DateTime.Now, message = "ミズキ" });
 
 			Tap(874, 340, 90);		// the present box button
 			Tap("ログインボーナス", 60);
 			Tap("3日目", 60);
 			Tap("4日目", 60);
+			Tap("ミズキ", 60);
 			Assert.True(Jobs.Shows("プレゼントはありません"), Jobs.ScreenText());
 			scene.game.user_local_load();
 			Assert.Equal((1, 1, 1), (scene.game._workUser.MagicStone, scene.game._workUser.girlGacyaTicket, scene.game._workUser.itemList[3].num));
+			Assert.Equal(new[] { 1, 2 }, scene.game._workUser.girlGetList);	// the starter girl and the present's in the catalogue
 			Assert.Empty(scene.server.Player.presents);
+			// その他 > 図鑑 > 魔法少女: both collected; アカネ's detail opens without the held girl's lock button.
+			Tap(40, 610, 60);
+			Tap(866, 50, 120);
+			Tap(792, 510, 90);
+			Tap(700, 370, 90);
+			Tap(210, 430, 60);
+			Assert.True(Jobs.Shows("アカネ") && Host.Screen().Any(l => l.StartsWith("chr_0102 (296, 480)")) && !Jobs.Shows("ロック"), Jobs.ScreenText());
 			Assert.Empty(Host.Errors);
 		}
 	}

@@ -234,13 +234,13 @@ public partial class gameSystem
             {
                 SetDisable(aIdx, false); //ディレーブル解除
 
-                DrawIcon(aIdx, id, aX, aY, scale, true, false);
+                DrawIcon(aIdx, ParamList[aIdx].id, aX, aY, scale, true, false);
             }
             else
             {
                 SetDisable(aIdx, true); //ディレーブルON
 
-                DrawIcon(aIdx, -1, aX, aY, scale);
+                DrawIcon(aIdx, -1, aX, aY, scale, true);
             }
 
             int pos_x = aX + IconScalePos(0) + (KEY_DIR_MAX) * m_iIconScale / 100;

@@ -49,7 +49,7 @@ public partial class gameSystem
 					case PresentType.MagicGachaTicket: g._workUser.magicGacyaTicket += p.num; break;
 					case PresentType.DreamBook: g._workUser.dreamBookCnt += p.num; break;
 					case PresentType.Item: g._workUser.ItemAdd(p.unit_id, p.num); break;
-					case PresentType.MagicGirl: g._workUser.MagicGirlAdd(p.unit_id, 0, DateTime.Now); break;
+					case PresentType.MagicGirl: if (0 <= g._workUser.MagicGirlAdd(p.unit_id, 0, DateTime.Now)) g._workUser.AddGirlCatalogue(PARAM_MAGICGIRL[p.unit_id].pictureBookNo); break;
 					case PresentType.Magic: g._workUser.MagicAdd(p.unit_id, 0, DateTime.Now); break;
 					case PresentType.SuperMagic: g._workUser.SuperMagicAdd(p.unit_id, 0, DateTime.Now); break;
 					case PresentType.Live2D: g._workUser.AddL2D(p.unit_id); break;

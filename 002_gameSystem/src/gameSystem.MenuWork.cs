@@ -141,7 +141,7 @@ public partial class gameSystem
 		{
 			_magicGirlList.Make(CLayoutSetting.MagicGirlList.WinBackX + CLayoutSetting.MagicGirlList.ListX, CLayoutSetting.MagicGirlList.WinBackY + CLayoutSetting.MagicGirlList.ListY, KEY_DIR_20, 1, CMagicGirlList.EZ_LIST_MODE.Catalogue, aList);
 			_girlDetail = new CMagicGirlDetail();
-			_girlDetail.Make(CMagicGirlDetail.EZ_MODE.Normal, null);
+			_girlDetail.Make(CMagicGirlDetail.EZ_MODE.Catalogue, aList);
 			_girlResult = -1;
 			g._backGround.ChangeScroll();
 		}

@@ -134,5 +134,6 @@ public partial class gameSystem
 		}
 		_workUser = new WorkUser(Msg.MSG.DUMMY_STRING_4, 0);
 		_workUser.partyArray[0].Init(_workUser.MagicGirlAdd(CGameSetting.StarterMagicGirlId, 0, DateTime.Now) + 1, 0, 0);
+		_workUser.AddGirlCatalogue(PARAM_MAGICGIRL[CGameSetting.StarterMagicGirlId].pictureBookNo);
 	}
 }
