@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The magic-girl menu from the home's girl button: the list, a girl's detail, awakening and the sphere board.
+// The magic-girl menu from the home's girl button: the list, a girl's detail, awakening, the sphere board and the party edit.
 [Collection("engine")]
 public class JobGirlTests
 {
@@ -155,6 +155,44 @@ public class JobGirlTests
 			Assert.True(Jobs.Shows(Msg.MSG.SPHERE_ERROR_ALREADY_TAKE), Jobs.ScreenText());
 			Tap("BtnBack", 60);
 			Assert.True(Jobs.Shows("Lv.2"), Jobs.ScreenText());
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	// パーティ編成 (the sixth button) with two girls more, as two draws bring them: a place's list greys the
+	// party's other members; a party with no leader opens only her place; what is set is in the save and
+	// sent to the server; リセット > はい empties the places after the leader.
+	[Fact]
+	public void Party_edit_fills_the_places_greys_the_partys_others_and_its_reset_keeps_the_leader()
+	{
+		using (Scene scene = Jobs.Home("girls-party"))
+		{
+			gameSystem g = scene.game;
+			foreach (int id in new[] { 104, 103 }) g._workUser.MagicGirlAdd(id, 0, System.DateTime.Now);
+			Tap(1042, 614, 200);
+			Tap(546, 221, 120);
+			Tap(380, 60, 90);
+			Tap(990, 220, 60);
+			Assert.True(Jobs.Shows("パーティ  1 / 5"), Jobs.ScreenText());
+			Tap(280, 440, 60);		// the second place: アカネ (the leader) greyed, ヒカリ taken
+			Tap(210, 430, 30);
+			Tap(338, 430, 60);
+			Tap(376, 440, 60);		// the third place: ヒカリ greyed now, ソヨカ taken
+			Tap(338, 430, 30);
+			Tap(466, 430, 60);
+			Tap(1100, 336, 60);		// party 2, no leader: its second place opens nothing
+			Tap(280, 440, 30);
+			Assert.True(Jobs.Shows("パーティ  2 / 5"), Jobs.ScreenText());
+			Tap(184, 440, 60);
+			Tap(338, 430, 60);
+			g.user_local_load();
+			Assert.Equal(new[] { 1, 2, 3, 2, 0, 0 }, g._workUser.partyArray[0].member.Concat(g._workUser.partyArray[1].member));
+			Assert.Contains("\"member\":[2,0,0]", scene.server.Player.save_data);
+			Tap(30, 336, 60);
+			Tap(500, 80, 30);
+			Assert.True(Jobs.Shows(Msg.MSG.GIRL_PARTY_RESET_LAST_CHECK), Jobs.ScreenText());
+			Tap(676, 221, 60);
+			Assert.Equal(new[] { 1, 0, 0 }, g._workUser.partyArray[0].member);
 			Assert.Empty(Host.Errors);
 		}
 	}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	//	魔法少女メニューの入口（一覧・覚醒・成長盤・装備・固有魔法強化を選ぶ）
+	//	魔法少女メニューの入口（一覧・覚醒・成長盤・装備・固有魔法強化・パーティ編成を選ぶ）
 	partial class CMenuMagicGirl : CMenuBase
 	{
 		private MdTapTbl[] _top_tap = new MdTapTbl[] {
@@ -11,6 +11,7 @@ public partial class gameSystem
 			new MdTapTbl(EZ_MENU_TYPE.MAIN, 544, 390, 24, 12, 865),	// 成長盤
 			new MdTapTbl(EZ_MENU_TYPE.MAIN, 736, 390, 25, 13, 866),	// 装備
 			new MdTapTbl(EZ_MENU_TYPE.MAIN, 928, 230, 26, 14, 869),	// 固有魔法強化
+			new MdTapTbl(EZ_MENU_TYPE.MAIN, 928, 390, 27, 15, 870),	// パーティ編成
 		};
 
 		public override void Init()
@@ -59,6 +60,7 @@ public partial class gameSystem
 					}
 					ComposeBegin();
 					break;
+				case 15: PartyBegin(); break;
 				default:
 					//	下のメニューボタンで別のメニューへ（次のフレームに切り替え）
 					Result = g._getMenuBottomBtnResult();
@@ -67,6 +69,7 @@ public partial class gameSystem
 				}
 				break;
 			case 2: if (ComposeRun()) ComposeEnd(); break;
+			case 3: if (PartyRun()) PartyEnd(); break;
 			case 4: if (ListRun()) ListEnd(); break;
 			case 5: if (AwakeRun()) AwakeEnd(); break;
 			case 6: if (SphereRun()) SphereEnd(); break;
@@ -97,6 +100,7 @@ public partial class gameSystem
 			switch (Phase)
 			{
 			case 2: ComposeDraw(); break;
+			case 3: PartyDraw(); break;
 			case 4: ListDraw(); break;
 			case 5: AwakeDraw(); break;
 			case 6: SphereDraw(); break;
