@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // The battle: the opening's tutorial battle from the title through the stories after it to home, and
-// a quest from the world menu (world > stage > quest > party > helper) through its waves to the
-// result with the server's rewards, the stamina it costs and the helper's friend request.
+// a quest from the world menu (world > stage > quest > a party of three > helper) through its waves to
+// the result with the server's rewards, the stamina it costs and the helper's friend request.
 [Collection("engine")]
 public class JobBattleTests
 {
@@ -137,6 +137,8 @@ public class JobBattleTests
 		int money = scene.server.Player.money, gp = scene.server.Player.growth_pt;
 		int medal = g._workUser.medal, exp = g._workUser.exp, stamina = g._workUser.stamina, action = scene.server.Player.action_pt;
 		g._workUser.clearFlg &= ~gameSystem.GameClearFlg.TUTO_FIRST_BATTLE_RESULT;		// the player's first result
+		foreach (int id in new[] { 104, 103 }) g._workUser.MagicGirlAdd(id, 0, System.DateTime.Now);
+		g._workUser.partyArray[0].member = new[] { 1, 2, 3 };		// a party of three, as パーティ編成 makes it
 		TapUntil(496, 392, "森の入口");
 		TapUntil(720, 480, "スライムの群れ");
 		TapUntil(720, 480, "クエストに行く");
@@ -147,11 +149,12 @@ public class JobBattleTests
 			Host.Frame();
 		}
 		Assert.Equal(Battle, g.gameLibWork.gamPha);
-		Assert.Equal(new[] { 101, 102 }, Btl.PlayerParam.Select(p => p.Girl.id));
+		Assert.Equal(new[] { 101, 104, 103, 102 }, Btl.PlayerParam.Select(p => p.Girl.id));
 		// Quest 1011 costs 5 stamina, in the save and on the server.
 		Assert.Equal(stamina - 5, g._workUser.stamina);
 		Assert.Equal(action - 5, scene.server.Player.action_pt);
 		Assert.True(Fight(g));
+		Assert.All(Btl.PlayerParam, p => Assert.NotEqual(0, p.ActionID));		// each has acted
 		ResultToMenu(g, 80, 40);
 		Assert.Equal(money + 80, GSYS.cgi_user_detal.money);
 		Assert.Equal(gp + 40, GSYS.cgi_user_detal.growth_pt);
