@@ -175,7 +175,7 @@ public class JobEventOnlineTests
 			Directory.CreateDirectory(Path.Combine(host, "server"));
 			File.Copy(Path.Combine(Jobs.Root(), "run", "past-opening", "user.json"), Path.Combine(host, "user.json"));
 			File.WriteAllText(Path.Combine(host, "server", "player.json"), File.ReadAllText(Path.Combine(Jobs.Root(), "run", "past-opening", "server", "player.json")).Replace("100001", "100002"));
-			File.WriteAllLines(input, File.ReadLines(Path.Combine(Jobs.Root(), "run", "online.txt")).TakeWhile(l => !l.StartsWith("# the wait, until")).Concat(new[] { "wait 30000 みどり", "screen" }));
+			File.WriteAllLines(input, File.ReadLines(Path.Combine(Jobs.Root(), "run", "online.txt")).TakeWhile(l => !l.StartsWith("# the wait, until")).Concat(new[] { "wait 30000 みどり", "screen", "wait 3000" }));
 			var start = new ProcessStartInfo("dotnet", $"\"{typeof(Scene).Assembly.Location}\" --data \"{host}\" --rooms \"{PhotonNetwork.roomsFolder}\" --input \"{input}\"") { RedirectStandardOutput = true, WorkingDirectory = Jobs.Root() };
 			using (Process other = Process.Start(start))
 			{
