@@ -69,6 +69,7 @@ public class JobEventTests
 		using Scene scene = EventWorlds("event-chr");
 		gameSystem g = scene.game;
 		Host.Tap(1010, 310); Host.Frames(90);		// the character story tab: the girls
+		Assert.Contains(Host.Screen(), l => l.StartsWith("chr_0101 "));	// アカネ's icon
 		TapUntil(210, 430, "はじめての魔法");		// アカネ (girl 101): her world 101's quest
 		Assert.True(Jobs.Shows("アカネの思い出"));
 		Play(g);

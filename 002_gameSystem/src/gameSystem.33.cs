@@ -367,7 +367,7 @@ public partial class gameSystem
 
                 int id = ParamList[aIdx].pictureBookNo;
 
-                DrawIcon(aIdx, id, aX, aY, scale, true, false);
+                DrawIcon(aIdx, ParamList[aIdx].id, aX, aY, scale, true, false);
 
                 #endregion
 
