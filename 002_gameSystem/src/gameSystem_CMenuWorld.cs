@@ -351,8 +351,11 @@ public partial class gameSystem
                         g.mdWidgetListGet(1).Show();//up
                         g.mdWidgetListGet(2).Hide();//btm
                         // Back from a battle the header still sits where the menu made it, above the screen.
-                        g.mdWidgetListGet(1).MoveY(0, SMoveTarget.EMove.Sub);
-                        g.mdWidgetListMoveStart();
+                        if (g.mdWidgetListGet(1).Y < 0)
+                        {
+                            g.mdWidgetListGet(1).MoveY(0, SMoveTarget.EMove.Sub);
+                            g.mdWidgetListMoveStart();
+                        }
                         break;
                     case 3:
                         g.mdWidgetListGet(0).Detail();
