@@ -118,6 +118,8 @@ public class JobBattleTests
 			gameSystem g = scene.game;
 			TapUntil(568, 320, "ここはガチャです。");
 			Assert.Equal(Menu, g.gameLibWork.gamPha);
+			Host.Frames(120); Host.Tap(521, 553); Host.Frames(120);		// 1人たたかう under the narration: the page turns, nothing opens
+			Assert.True(Jobs.Shows("ボタンを押して、ガチャを引いてみましょう。") && !Jobs.Shows("はじまりの森"), Jobs.ScreenText());
 			AssertClean();
 		}
 	}

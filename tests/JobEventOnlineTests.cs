@@ -44,7 +44,7 @@ public class JobEventOnlineTests
 		return scene;
 	}
 
-	const float TextX = 568, TextY = 300, SkipX = 1060, SkipY = 595, LogX = 1069, LogY = 541;	// the log button's middle
+	const float TextX = 568, TextY = 300, SkipX = 1060, SkipY = 595, LogX = 927, LogY = 605;	// the log button's middle, beside スキップ
 
 	[Fact]
 	public void A_story_shows_its_lines_and_speakers_keeps_a_log_and_ends_back_at_the_catalogue()

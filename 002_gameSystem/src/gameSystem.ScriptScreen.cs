@@ -20,7 +20,7 @@ public partial class gameSystem
 		new MdTapTbl(1002, 0, 22, 10, ETapNew.Diamond, ETapNewState.Positive, "スキップ", null, 18, 0, -1)
 	};
 	private MdTapTbl[] _md_script_log_tap = {
-		new MdTapTbl(1002, 64, 23, 11, ETapNew.Diamond, ETapNewState.Positive, "ログを表示", null, 18, 0, -1)
+		new MdTapTbl(860, 0, 23, 11, ETapNew.Diamond, ETapNewState.Positive, "ログを表示", null, 18, 0, -1)
 	};
 	//	[0] はい（13、ダウンロード中は押せない） [1] いいえ（12）
 	private MdTapTbl[] _md_script_yesno_tap = {

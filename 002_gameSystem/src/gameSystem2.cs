@@ -312,9 +312,7 @@ public partial class gameSystem
 					bActive)
 				{	// 選択肢発生直前の会話でキー操作を読んでしまう
 					// _KEY_DIR_SELECTは返答室内部でline_eve_keyをfalseにしている
-					// Below the top right buttons (スキップ at y 0, ログを表示 at y 64, 70 high): over them the
-					// page turn, the lower area number, would win the touch.
-					sys_key_req(10, 0, 144, 1136, 496, 1, 2);
+					sys_key_req(10, 0, 80, 1136, 560, 1, 2);
 				}
 
 				// 地の文
