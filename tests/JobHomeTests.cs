@@ -76,6 +76,7 @@ public class JobHomeTests
 			Assert.Equal((1, 1, 1), (scene.game._workUser.MagicStone, scene.game._workUser.girlGacyaTicket, scene.game._workUser.itemList[3].num));
 			Assert.Equal(new[] { 1, 2 }, scene.game._workUser.girlGetList);	// the starter girl and the present's in the catalogue
 			Assert.Empty(scene.server.Player.presents);
+			Assert.True(scene.game._workUser.MagicGirlRemoveAt(1));		// ミズキ leaves, as a sale or a compose takes her
 			// その他 > 図鑑 > 魔法少女: both collected; アカネ's detail opens without the held girl's lock button.
 			Tap(40, 610, 60);
 			Tap(866, 50, 120);
@@ -83,6 +84,11 @@ public class JobHomeTests
 			Tap(700, 370, 90);
 			Tap(210, 430, 60);
 			Assert.True(Jobs.Shows("アカネ") && Host.Screen().Any(l => l.StartsWith("chr_0102 (296, 480)")) && !Jobs.Shows("ロック"), Jobs.ScreenText());
+			// ミズキ, no longer held: her catalogue detail, from her master data at her first level.
+			Tap(30, 610, 30);
+			Tap(338, 430, 60);
+			Assert.True(new[] { "ミズキ", "Lv.1 / 40  水属性", "HP 900", "MP 110", "MA 95", "MD 85" }.All(Jobs.Shows) && !Jobs.Shows("ロック"), Jobs.ScreenText());
+			Assert.Contains(Host.Screen(), l => l.StartsWith("固有魔法 ") && l.Contains(" Lv.1 ("));
 			Assert.Empty(Host.Errors);
 		}
 	}

@@ -14,10 +14,10 @@ public partial class gameSystem
 			get { return _equipPhase != EEquipPhase.None; }
 		}
 
-		//	aIndex: 所持魔法少女の番号
+		//	aIndex: 所持魔法少女の番号（図鑑では図鑑の一覧の番号）
 		public void Open(int aIndex, int aTrgKey, CMagicGirlImage aImage, bool aIsImageTrans)
 		{
-			int id = g._workUser.MagicGirlId(aIndex);
+			int id = (_mode == EZ_MODE.Catalogue) ? _catalogueGirlList[aIndex].id : g._workUser.MagicGirlId(aIndex);
 			if (!PARAM_MAGICGIRL.IsAccess(id)) return;
 			_girlIdx = aIndex;
 			_girlId = id;
@@ -28,7 +28,7 @@ public partial class gameSystem
 			_notice = ENotice.Nil;
 			_lock_tap[0].trg_idx = aTrgKey;
 			//	装備枠のボタン（装備画面でだけ押せる）
-			int slotMax = System.Math.Min(g._workUser.FreeMagicMax(aIndex), CGameSetting.FreeMagicMax);
+			int slotMax = (_mode == EZ_MODE.Catalogue) ? 0 : System.Math.Min(g._workUser.FreeMagicMax(aIndex), CGameSetting.FreeMagicMax);
 			_detail_tap = new MdTapTbl[slotMax];
 			for (int i = 0; i < slotMax; i++)
 			{
@@ -127,7 +127,9 @@ public partial class gameSystem
 			if (_girlImage != null) _girlImage.Draw(aX + CLayoutSetting.MagicGirlDetail.WinFrameX, aY + CLayoutSetting.MagicGirlDetail.WinFrameY);
 
 			ParamMagicGirl pGirl = PARAM_MAGICGIRL[_girlId];
-			WorkMagicGirl wk = g._workUser.magicGirlList[_girlIdx];
+			//	図鑑: 持っていなくても、初めのレベルの素のパラメータで
+			bool isCatalogue = _mode == EZ_MODE.Catalogue;
+			WorkMagicGirl wk = isCatalogue ? default(WorkMagicGirl) : g._workUser.magicGirlList[_girlIdx];
 			int x = aX + DZ_WIN_X, y = aY + DZ_WIN_Y;
 			MdWinDrawParts parts = new MdWinDrawParts(EWinType.WinZ1, EWinWall.Dark);
 			g.mdWindowDraw(x, y, DZ_WIN_W, DZ_WIN_H, ref parts);
@@ -135,11 +137,11 @@ public partial class gameSystem
 			g.mdStringSize(KEY_DIR_10);
 			g.mdStringColor(-1);
 			g.mdStringDraw(pGirl.name, x + 132, y + 24);
-			g.mdStringDraw(Msg.MSG.SYMBOL_LEVEL_DOT + wk.level + " / " + pGirl.levelMax + "  " + g.mdAttrString(pGirl.attr), x + 132, y + 64);
+			g.mdStringDraw(Msg.MSG.SYMBOL_LEVEL_DOT + (isCatalogue ? pGirl.levelMin : wk.level) + " / " + pGirl.levelMax + "  " + g.mdAttrString(pGirl.attr), x + 132, y + 64);
 
 			//	パラメータ（装備込み）
 			g.mdStringDraw(Msg.MSG.GIRL_DETAIL_HEAD_PARAMETER, x + 16, y + 132);
-			int[] prm = {
+			int[] prm = isCatalogue ? new int[] { pGirl.hp, pGirl.mp, pGirl.ma, pGirl.md } : new int[] {
 				wk.GetEquipAdd(EffectTarget2.Hp, pGirl.hp + wk.hpAdd + wk.autoUpHp),
 				wk.GetEquipAdd(EffectTarget2.Mp, pGirl.mp + wk.mpAdd + wk.autoUpMp),
 				wk.GetEquipAdd(EffectTarget2.Ma, pGirl.ma + wk.maAdd),
@@ -152,7 +154,7 @@ public partial class gameSystem
 
 			//	固有魔法と装備中の魔法
 			string magicName = PARAM_ACTION.IsAccess(pGirl.magic) ? PARAM_ACTION[pGirl.magic].name : "-";
-			g.mdStringDraw(Msg.MSG.GIRL_DETAIL_HEAD_MAGIC + "  " + magicName + " " + Msg.MSG.SYMBOL_LEVEL_DOT + wk.magicLv, x + 16, y + 248);
+			g.mdStringDraw(Msg.MSG.GIRL_DETAIL_HEAD_MAGIC + "  " + magicName + " " + Msg.MSG.SYMBOL_LEVEL_DOT + (isCatalogue ? CGameSetting.MagicLevelMin : wk.magicLv), x + 16, y + 248);
 			g.mdStringDraw(Msg.MSG.MENU_HEADER_EQUIP_MAGIC, x + 16, y + 304);
 			for (int i = 0; i < _detail_tap.Length; i++)
 			{

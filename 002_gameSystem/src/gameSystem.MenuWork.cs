@@ -145,7 +145,7 @@ public partial class gameSystem
 			_girlResult = -1;
 			g._backGround.ChangeScroll();
 		}
-		//	押した少女を持っていれば、その詳細を開く。開いている間は詳細だけを動かす（その戻るで閉じる）
+		//	押した少女（出会った少女）の詳細を開く。開いている間は詳細だけを動かす（その戻るで閉じる）
 		private bool MagicGirlRun(int aDrawMode)
 		{
 			_girlResult = -1;
@@ -159,8 +159,7 @@ public partial class gameSystem
 				_girlResult = _magicGirlList.Result();
 				if (0 <= _girlResult && _girlResult < m_GirlCtlgList.Count)
 				{
-					int idx = g._workUser.magicGirlList.FindIndex(w => w.id == m_GirlCtlgList[_girlResult].id);
-					_girlDetail.Open(idx, KEY_DIR_25, g._magicGirlImage, g._workUser.IsMagicGirlImageTrans(idx));
+					_girlDetail.Open(_girlResult, KEY_DIR_25, g._magicGirlImage, false);
 				}
 				return true;
 			}
