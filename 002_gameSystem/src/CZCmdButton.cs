@@ -308,6 +308,8 @@ public class CZCmdButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 		m_bReady = false;
 
 		m_eAttr = gameSystem.MagickAttr.Nothing;
+		m_sName = string.Empty;
+		m_sShortName = string.Empty;
 
 		m_NameText.text = string.Empty;
 		m_CmdText.text = string.Empty;
