@@ -285,9 +285,9 @@ public class CZSphere : MonoBehaviour
 					m_apLink[i].transform.SetParent(m_pSphereMng.GetLinkParent( ));
 					m_apLink[i].transform.localScale = new Vector3(fDist,1.0f,1.0f);
 					m_apLink[i].transform.rotation = Quaternion.FromToRotation(Vector3.up, v3FwdDir) * Quaternion.Euler(0,0,-90);
-					m_apLink[i].name	= "Link_" + m_iSphereId + "-" + m_aiParent[i];
+					m_apLink[i].name	= "Link_" + m_iSphereId + "-" + pParent.GetId();
 					m_apLink[i].GetComponent<CZLink>().SetMasterId(m_iSphereId);
-					m_apLink[i].GetComponent<CZLink>().SetParentId(m_aiParent[i]);
+					m_apLink[i].GetComponent<CZLink>().SetParentId(pParent.GetId());
 				}
 			}
 		}
@@ -358,17 +358,19 @@ public class CZSphere : MonoBehaviour
 
 	private void UpdateLink()
 	{
+		var iList = 0;
 		for(var i = 0; i < m_aiParent.Length; ++i)
 		{
 			if(m_aiParent[i] == CZSphereMng.DZ_SHPERE_INIT)
 				continue;
+			var pParent = m_ParentList[iList++].GetComponent<CZSphere>();
 
 			// A parent only unlocks this sphere when it is taken, available and itself
 			// parent-linked, so availability spreads outward from the start sphere one ring per
 			// frame.
-			if(m_ParentList[i].GetComponent<CZSphere>().IsTaken() &&
-				m_ParentList[i].GetComponent<CZSphere>().IsAvailable() &&
-				m_ParentList[i].GetComponent<CZSphere>().IsParentTaken()){
+			if(pParent.IsTaken() &&
+				pParent.IsAvailable() &&
+				pParent.IsParentTaken()){
 				m_bAvailable = m_bParentTaken = true;
 				break;
 			}
