@@ -215,6 +215,27 @@ public class JobBattleTests
 		AssertClean();
 	}
 
+	// The burst's list of element spells: a swipe turns it a page, and a second short swipe while it
+	// turns leaves what it shows (the spell the EX button names) and what the burst casts the same.
+	[Fact]
+	public void A_second_swipe_while_the_burst_list_turns_keeps_its_shown_and_cast_spell_one()
+	{
+		using Scene scene = Jobs.Home("battle-swipe");
+		gameSystem g = scene.game;
+		Jobs.PastNotices();
+		TapUntil(521, 553, "はじまりの森");
+		TapUntil(496, 392, "森の入口");
+		TapUntil(720, 480, "スライムの群れ");
+		TapUntil(720, 480, "クエストに行く");
+		TapUntil(500, 80, "ミズキ");
+		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Battle; i++) { if (i % 60 == 0) Host.Tap(400, 400); Host.Frame(); }
+		Host.Frames(300);
+		CZSwipeList list = GameObject.Find("BtlUICanvas").GetComponent<CZTaskBtlUI>().GetSwipeList();
+		Host.Drag(282, 180, 182, 180, 5); Host.Frames(3);
+		Host.Drag(282, 180, 272, 180, 3); Host.Frames(60);
+		Assert.Equal(("ツインフレア", "ツインフレア"), (list.GetCurES().actName, Me.ElementSpells[list.GetNodeId()].actName));
+	}
+
 	[Fact]
 	public void A_box_exactly_full_goes_to_the_quests_and_too_little_stamina_does_not_start_one()
 	{

@@ -646,8 +646,11 @@ public class CZSwipeList : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
 
         switch (m_eState)
         {
-            // No drag starts before icons are loaded or while the list sleeps or wakes.
+            // No drag starts before icons are loaded, while a move runs, or while the list sleeps or wakes.
             case EZ_LIST_STATE.READY:
+            case EZ_LIST_STATE.MOVE_NEXT:
+            case EZ_LIST_STATE.MOVE_PREV:
+            case EZ_LIST_STATE.MOVE_CURR:
             case EZ_LIST_STATE.SLEEP:
             case EZ_LIST_STATE.WAKE:
                 return;
