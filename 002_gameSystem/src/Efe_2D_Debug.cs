@@ -78,6 +78,9 @@ public class Efe_2D_Debug : MonoBehaviour
 
 	void Update()
 	{
+		if (m_aCatTgl == null) {
+			return;
+		}
 		//エフェクトのカテゴリが変わったらリスト初期化
 		for(int i=0 ; i<m_aCatTgl.Length ; i++){
 			//変更有り
@@ -105,7 +108,9 @@ public class Efe_2D_Debug : MonoBehaviour
 				m_fEffX = 752;
 			}
 			break;
-		default:break;
+		default:
+			m_fEffX = (m_eCategory == EZ_EFF_CATEGORY.WHOLE) ? 488f : 624f;
+			break;
 		}
 
 		//オフセットが有る場合は加算.
