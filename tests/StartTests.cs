@@ -22,4 +22,23 @@ public class StartTests
 			Assert.Empty(Host.Errors);
 		}
 	}
+
+	[Fact]
+	public void A_file_the_server_cannot_send_is_asked_for_again_after_each_error_and_given_up_after_its_retries()
+	{
+		using (Scene scene = Jobs.Title("start-missing"))
+		{
+			string url = GSYS.base_download_csv_urlw + "NoSuchParam.csv";
+			GSYS.gsys_download_ctrl_req(url, Path.Combine(Jobs.NewSave("start-missing-file"), "NoSuchParam.csv"), 0);
+			int errors = 0;
+			for (int i = 0; i < 80 && GSYS.gsys_download_exec_chk(url) != -2; i++)
+			{
+				Host.Frames(60);
+				if (Jobs.TapText("OK")) errors++;
+				Host.Frames(2);
+			}
+			Assert.Equal(-2, GSYS.gsys_download_exec_chk(url));
+			Assert.Equal(31, errors);
+		}
+	}
 }

@@ -863,6 +863,7 @@ public partial class GSYS : Photon.MonoBehaviour {
 				// The slot is queued again while exec_cnt is under 30. Otherwise it is marked -2,
 				// which gsys_download_clear frees.
 				if (gsys_download_exec_cnt[idx] < 30) {
+					gsys_download_exec_cnt[idx]++;
 					gsys_download_exec_flg[idx] = -1;
 				} else {
 					gsys_download_exec_flg[idx] = -2;
