@@ -250,7 +250,7 @@ public partial class gameSystem
 
 	private void _drawImageCenter( int num, int x, int y )
 	{
-		x -= ptn_getWidth(num) / 2;
+		x -= ptn_getWidth( num >= 200 ? num - 200 : num ) / 2;
 
 		_drawImage( num, x, y );
 	}
