@@ -319,6 +319,7 @@ public void	sys_katamuki_init(int asobix,int asobiy)
 	_katamuki_key_work.base_degx = _katamuki_key_work.base_degy = _katamuki_key_work.base_degz = 0;
 	_katamuki_key_work.mv_degx   = _katamuki_key_work.mv_degy   = _katamuki_key_work.mv_degz   = 0;
 	_katamuki_key_work._katamuki_key = 0;
+	_katamuki_key_work._key_asobix = asobix;
 	_katamuki_key_work._key_asobiy = asobiy;
 	_katamuki_key_work._katamuki_key_pos.x = _katamuki_key_work._katamuki_key_pos.y = _katamuki_key_work._katamuki_key_pos.z = 9999;
 	_katamuki_key_work._katamuki_key_pos_old.x = _katamuki_key_work._katamuki_key_pos_old.y = _katamuki_key_work._katamuki_key_pos_old.z = 9999;
