@@ -172,9 +172,9 @@ public partial class gameSystem
 						// row past the whole rows covered. With itemHeight 100 and restY -130, it
 						// moves 2 rows and the offset becomes 70.
 						this.drag_btn_idx[drag_id] += restY * -1 / itemHeight * columns;
-						if (this.drag_btn_idx[drag_id] > listNum - rows * columns)
+						if (this.drag_btn_idx[drag_id] >= (listNum + (columns - 1)) / columns * columns - rows * columns)
 						{
-							this.drag_btn_idx[drag_id] = listNum - rows * columns;
+							this.drag_btn_idx[drag_id] = (listNum + (columns - 1)) / columns * columns - rows * columns;
 						}
 						else
 						{
@@ -330,9 +330,9 @@ public partial class gameSystem
 				else if (restY < 0 && this.drag_btn_idx[drag_id] < listNum - rows * columns)
 				{
 					this.drag_btn_idx[drag_id] += restY * -1 / itemHeight * columns;
-					if (this.drag_btn_idx[drag_id] > listNum - rows * columns)
+					if (this.drag_btn_idx[drag_id] >= (listNum + (columns - 1)) / columns * columns - rows * columns)
 					{
-						this.drag_btn_idx[drag_id] = listNum - rows * columns;
+						this.drag_btn_idx[drag_id] = (listNum + (columns - 1)) / columns * columns - rows * columns;
 					}
 					else
 					{
