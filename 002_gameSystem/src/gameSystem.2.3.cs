@@ -167,19 +167,19 @@ public partial class gameSystem {
 							}
 						}
 						if (key_newidx[ev] != -1) {
-							key_flgp[key_newidx[ev]] = 1;
+							key_flgp[ev] = 1;
 						}
 
 						for(k=0; k<3; k++){		// j
 							if (key_flgp[k] != 0 && key_newidx[k] != -1 && old_mv_x[key_newidx[k]] != -1) {
-								onTouchEventSub(key_newidx[k],old_mv_x[k],old_mv_y[k],1);
+								onTouchEventSub(key_newidx[k],old_mv_x[key_newidx[k]],old_mv_y[key_newidx[k]],1);
 								j--;
 							}
 						}
 					}else{
 						int key_id = key_newidx[ev];
 						if (key_id != -1 && old_mv_x[key_id] != -1) {
-							onTouchEventSub(key_id,old_mv_x[ev],old_mv_y[ev],1);
+							onTouchEventSub(key_id,old_mv_x[key_id],old_mv_y[key_id],1);
 						}
 					}
 					set_last_touch_pos(key_newidx[i],key_newx[i],key_newy[i]);
