@@ -219,7 +219,7 @@ public partial class gameSystem
                 {
                     for (int i = 0; i < m_FreeMagicList.Count; i++)
                     {
-                        if (m_FreeMagicList[i].id == id)
+                        if (m_FreeMagicList[i].pictureBookNo == id)
                         {
                             SetDisable(i, false, true);
                             break;
