@@ -1235,8 +1235,7 @@ public partial class gameSystem {
 
 		/// <summary>
 		/// Returns true once the fade has finished. With skip set, a positive count jumps straight
-		/// to 0. A negative count is set to the maximum instead, which is a positive value, so from
-		/// there the fade runs as a fade from opaque to clear.
+		/// to 0. A negative count also jumps to 0, which leaves the screen fully covered.
 		/// </summary>
 		public bool Run( bool aIsSkip )
 		{
@@ -1250,7 +1249,7 @@ public partial class gameSystem {
 				++_cnt;
 				if( aIsSkip )
 				{
-					_cnt = _max;
+					_cnt = 0;
 				}
 				// Once a fade toward opaque reaches zero, the screen stays fully covered. Draw
 				// keeps filling it until Init or Clear resets this flag.
