@@ -70,6 +70,21 @@ public class JobEventOnlineTests
 		}
 	}
 
+	// The log's list as StartLogList makes it (944 x 392 from y 64, a line 96 high) with five lines:
+	// at its end the fifth line stands whole inside the window.
+	[Fact]
+	public void The_story_logs_list_scrolls_far_enough_to_show_its_last_line_whole()
+	{
+		using (Scene scene = Jobs.Title("log-list"))
+		{
+			gameSystem.CScrollList log = new gameSystem.CScrollList();
+			int lastY = int.MinValue;
+			log.Init(96, 64, 944, 392, 944, 96, 5, 10, (i, x, y, select) => { if (i == 4) lastY = y; }, true);
+			log.Draw();
+			Assert.InRange(lastY, 64, 64 + 392 - 96);
+		}
+	}
+
 	[Fact]
 	public void Skip_answered_no_keeps_the_story_going()
 	{

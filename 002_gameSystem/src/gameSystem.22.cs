@@ -644,7 +644,7 @@ public partial class gameSystem {
 						if (0 < iMod) {
 							_scrollMax -= iMod;
 							int iBottom = (_itemHeight * (_itemCntY - 1) + _inputHeight);
-							if (_scrollMax + _h > iBottom) {
+							if (_scrollMax + _h < iBottom) {
 								_scrollMax += _itemHeight;
 							}
 						}
