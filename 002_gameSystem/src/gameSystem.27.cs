@@ -929,7 +929,7 @@ public partial class gameSystem
 				{
 					for (int j = 0; j < m_UserGirlList.Count; j++)
 					{
-						m_UserGirlList[j] = m_TmpGirlList[m_aiIndexTable[j]];
+						m_UserGirlList[m_aiIndexTable[j]] = m_TmpGirlList[j];
 					}
 				}
 				m_TmpGirlList = null;
@@ -945,7 +945,7 @@ public partial class gameSystem
 				{
 					for (int i = 0; i < m_UserGirlList.Count; i++)
 					{
-						m_UserGirlList[i] = m_TmpGirlList[m_aiIndexTable[i]];
+						m_UserGirlList[m_aiIndexTable[i]] = m_TmpGirlList[i];
 					}
 				}
 				m_TmpGirlList = null;
@@ -963,7 +963,7 @@ public partial class gameSystem
 				{
 					for (int k = 0; k < m_UserMagicList.Count; k++)
 					{
-						m_UserMagicList[k] = m_TmpMagicList[m_aiIndexTable[k]];
+						m_UserMagicList[m_aiIndexTable[k]] = m_TmpMagicList[k];
 					}
 				}
 				break;
@@ -976,7 +976,7 @@ public partial class gameSystem
 				{
 					for (int l = 0; l < m_UserItemList.Count; l++)
 					{
-						m_UserItemList[l] = m_OriginItemList[m_aiIndexTable[l]];
+						m_UserItemList[m_aiIndexTable[l]] = m_OriginItemList[l];
 					}
 				}
 				break;
