@@ -84,8 +84,8 @@ public partial class gameSystem
 			// The character's offset is taken before eve_img_req moves it. The table still holds
 			// the old position here, so the difference is the move distance. For example, x=100
 			// moving to 160 gives num2=60.
-			num2 = move_x - (int)this.line_eve_img_tbl[ofs_line_image_tbl_chara_ser].x;
-			num3 = move_y - (int)this.line_eve_img_tbl[ofs_line_image_tbl_chara_ser].y;
+			num2 = (move_x == -9999) ? 0 : move_x - (int)this.line_eve_img_tbl[ofs_line_image_tbl_chara_ser].x;
+			num3 = (move_y == -9999) ? 0 : move_y - (int)this.line_eve_img_tbl[ofs_line_image_tbl_chara_ser].y;
 			// The index is reused for the familiar picture. It is -1 when there is no familiar
 			// picture, and the familiar move below is then skipped.
 			ofs_line_image_tbl_chara_ser = this.get_line_image_tbl(label3);
@@ -94,7 +94,7 @@ public partial class gameSystem
 				idx = int.Parse(p[4]);
 			}
 			// An omitted x or y stays -9999 and is passed through as "keep current". The
-			// difference above, however, is computed from -9999 in that case.
+			// difference above is 0 in that case.
 			this.eve_img_req(label2, -9999, move_x, move_y, idx, 1, -9999f, -9999f);
 			if (ofs_line_image_tbl_chara_ser != -1)
 			{
