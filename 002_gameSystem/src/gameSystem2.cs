@@ -130,7 +130,7 @@ public partial class gameSystem
 				else if( s2[0].Equals( "USER_NAME" ) )
 				{
 					// <USER_NAME>主人公
-					s0 = _workUser.name + s0;
+					buf.Append( _workUser.name );
 				}
 				i += s0.Length;
 			}
@@ -513,7 +513,7 @@ public partial class gameSystem
 
 					if ((m_iCapDsType & 1) != 0)
 					{
-						sx_pos = x - w / 2;
+						sx_pos = x + w / 2;
 					}
 					MdWinDrawParts wp = new MdWinDrawParts(EWinType.WinO, int.MinValue);
 					mdWindowDraw(x, y, w, h, ref wp, -1, 100);
