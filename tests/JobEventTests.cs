@@ -109,6 +109,15 @@ public class JobEventTests
 		Assert.Equal(money + 1000, scene.server.Player.money);
 	}
 
+	// A set of two magics (as RaidRewardSetParam may give): the reward list's rows name each once.
+	[Fact]
+	public void A_reward_sets_rows_name_each_of_its_magics_in_turn()
+	{
+		using Scene scene = Jobs.Title("reward-rows");
+		gameSystem.RewardDisp set = new gameSystem.RewardDisp { magicArray = new[] { new gameSystem.RewardUnit(2001, 1), new gameSystem.RewardUnit(3001, 1) } };
+		Assert.Equal(("魔法「フレイムショット」", "魔法「ファイアボルト」"), (set.GetDesc(0, out _), set.GetDesc(1, out _)));
+	}
+
 	[Fact]
 	public void A_raid_quest_is_refused_without_raid_stamina_which_a_stone_fills_and_the_quest_spends()
 	{

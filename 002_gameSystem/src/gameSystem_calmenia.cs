@@ -603,7 +603,7 @@ public partial class gameSystem
 			aNumber = 0;
 
 			// aPrioNo is a zero-based entry index. After the increment, each matching entry takes
-			// one away, and the scan stops once it reaches 0 at the end of a reward type. Example:
+			// one away, and the scan stops once it reaches 0, within a group too. Example:
 			// coin and exp both set, index 1 goes 2, 1, 0 and returns the exp text and amount.
 			aPrioNo ++;
 
@@ -730,6 +730,7 @@ public partial class gameSystem
 									// Girls and magic report no amount. Live2D always reports 1.
 									aNumber = 0;
 									descr = "魔法少女「" + PARAM_MAGICGIRL[ id ].name + "」";
+									if ( 0 >= aPrioNo ) break;
 								}
 							}
 						}
@@ -747,6 +748,7 @@ public partial class gameSystem
 									aPrioNo --;
 									aNumber = 0;
 									descr = "魔法「" + PARAM_ACTION[ id ].name + "」";
+									if ( 0 >= aPrioNo ) break;
 								}
 							}
 						}
@@ -765,6 +767,7 @@ public partial class gameSystem
 									aPrioNo --;
 									aNumber = num;
 									descr = PARAM_ITEM[ id ].name;
+									if ( 0 >= aPrioNo ) break;
 								}
 							}
 						}
