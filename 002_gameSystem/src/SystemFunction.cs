@@ -1,4 +1,4 @@
-//	gameSystem.31.cs の別名 sys / G_buttons_string が指す型（メンバーは使われていない）
+//	gameSystem.CMenuWorld.StageQuest.cs の別名 sys / G_buttons_string が指す型（メンバーは使われていない）
 public static class SystemFunction
 {
 }

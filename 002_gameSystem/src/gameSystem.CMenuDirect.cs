@@ -85,7 +85,7 @@ public partial class gameSystem
 		}
 	}
 
-	//	gameSystem.31.cs の別名 gs が指す型（メンバーは使われていない）
+	//	gameSystem.CMenuWorld.StageQuest.cs の別名 gs が指す型（メンバーは使われていない）
 	public static class CGameState
 	{
 	}

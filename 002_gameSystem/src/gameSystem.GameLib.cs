@@ -231,7 +231,7 @@ public partial class gameSystem
 		public int		sub_cock_draw_cancel_flg;
 		public int		btl_voi_road_idx;
 
-		// battle characters and camera requests (GameSystem.6.cs)
+		// battle characters and camera requests (gameSystem.BtlChrReq.cs)
 		public bool		battle_flg;
 		public int		btl_tut_flg;
 		public int		btl_ply_max;

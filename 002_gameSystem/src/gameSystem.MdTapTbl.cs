@@ -2,7 +2,7 @@ using UnityEngine;
 
 public partial class gameSystem {
 
-	// The fields of a tap button (the constructors and setters are in gameSystem.21.cs).
+	// The fields of a tap button (the constructors and setters are in gameSystem.MdWinDrawParts.cs).
 	public partial struct MdTapTbl {
 		public int			x;
 		public int			y;

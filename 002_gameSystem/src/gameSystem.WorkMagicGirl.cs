@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public partial class gameSystem
 {
 	//-------------------------------------------------------------------------
-	//	魔法少女WORK: the fields (the methods are in gameSystem.19.cs)
+	//	魔法少女WORK: the fields (the methods are in gameSystem.Work.cs)
 	//-------------------------------------------------------------------------
 	public partial struct WorkMagicGirl
 	{

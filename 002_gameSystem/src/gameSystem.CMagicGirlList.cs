@@ -9,7 +9,7 @@ public partial class gameSystem
     /// </summary>
     private partial class CMagicGirlList
     {
-#if false // copies of the enums in gameSystem.33.cs, whose flag values the callers combine
+#if false // copies of the enums in gameSystem.CMagicGirlList.Draw.cs, whose flag values the callers combine
         /// <summary>
         /// リストモード
         /// </summary>

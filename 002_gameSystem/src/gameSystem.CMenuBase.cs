@@ -116,7 +116,7 @@ public partial class gameSystem
 			}
 			return true;
 		}
-#if false // copy of CBannerCtrl.EZ_BANNER_SEQ in gameSystem.28.cs
+#if false // copy of CBannerCtrl.EZ_BANNER_SEQ in gameSystem.CBannerCtrl.cs
 		public enum EZ_BANNER_SEQ
 		{
 			STEP_INIT,
