@@ -365,9 +365,9 @@ public partial class gameSystem
 			{
 				for (int i = 0; i < aTopTap.Length; i++)
 				{
-					int num = i % iLine * 4;
-					num += i / iLine * 4;
-					aTopTap[i].ResetTmpPos(default(int?), num);
+					int iFrame = i % iLine * 4;
+					iFrame += i / iLine * 4;
+					aTopTap[i].ResetTmpPos(null, iFrame);
 				}
 			}
 			// Set, not added, unlike ErrorDisp.
@@ -640,16 +640,15 @@ public partial class gameSystem
 			gameSystem.MdWinDrawParts mdWinDrawParts = new gameSystem.MdWinDrawParts(gameSystem.EWinType.WinZ1, gameSystem.EWinWall.Light);
 			if (iCount != -1)
 			{
-				float num = (float)iCount / (float)gameSystem.CMenuBase.DZ_WIN_ANIM_TIME;
-				float num2 = UnityEngine.Mathf.Sin(num * 3.14159274f * 0.5f);
-				int num3 = UnityEngine.Mathf.RoundToInt((float)gameSystem.CLayoutSetting.DialogW * num2);
-				int num4 = UnityEngine.Mathf.RoundToInt((float)gameSystem.CLayoutSetting.DialogH * num2);
-				int x = gameSystem.CLayoutSetting.DialogX + (gameSystem.CLayoutSetting.DialogW - num3) / 2;
-				int y = gameSystem.CLayoutSetting.DialogY + (gameSystem.CLayoutSetting.DialogH - num4) / 2;
-				gameSystem.CMenuBase.g.mdWindowDraw(x, y, num3, num4, ref mdWinDrawParts, -1, 100);
-				int num5;
-				iCount = (num5 = iCount + 1);
-				if (num5 > gameSystem.CMenuBase.DZ_WIN_ANIM_TIME)
+				float fTime = (float)iCount / gameSystem.CMenuBase.DZ_WIN_ANIM_TIME;
+				float fScale = UnityEngine.Mathf.Sin(fTime * UnityEngine.Mathf.PI * 0.5f);
+				int w = UnityEngine.Mathf.RoundToInt(gameSystem.CLayoutSetting.DialogW * fScale);
+				int h = UnityEngine.Mathf.RoundToInt(gameSystem.CLayoutSetting.DialogH * fScale);
+				int x = gameSystem.CLayoutSetting.DialogX + (gameSystem.CLayoutSetting.DialogW - w) / 2;
+				int y = gameSystem.CLayoutSetting.DialogY + (gameSystem.CLayoutSetting.DialogH - h) / 2;
+				gameSystem.CMenuBase.g.mdWindowDraw(x, y, w, h, ref mdWinDrawParts, -1, 100);
+				iCount++;
+				if (iCount > gameSystem.CMenuBase.DZ_WIN_ANIM_TIME)
 				{
 					iCount = gameSystem.CMenuBase.DZ_WIN_ANIM_TIME;
 				}
@@ -660,12 +659,12 @@ public partial class gameSystem
 			}
 			// Button placement is forced by count: 1, 2 or 3 buttons are repositioned, and any
 			// other count keeps the caller's positions.
-			int num6 = aTapTblArray.Length;
-			if (num6 != 1)
+			int iBtnNum = aTapTblArray.Length;
+			if (iBtnNum != 1)
 			{
-				if (num6 != 2)
+				if (iBtnNum != 2)
 				{
-					if (num6 == 3)
+					if (iBtnNum == 3)
 					{
 						aTapTblArray[0].x = 268;
 						aTapTblArray[1].x = 468;
@@ -700,13 +699,13 @@ public partial class gameSystem
 			gameSystem.MdWinDrawParts mdWinDrawParts = new gameSystem.MdWinDrawParts(gameSystem.EWinType.WinZ1, gameSystem.EWinWall.Light);
 			if (iCount != -1)
 			{
-				float num = (float)iCount / (float)gameSystem.CMenuBase.DZ_WIN_ANIM_TIME;
-				float num2 = UnityEngine.Mathf.Sin(num * 3.14159274f * 0.5f);
-				int num3 = UnityEngine.Mathf.RoundToInt((float)gameSystem.CLayoutSetting.DialogW * num2);
-				int num4 = UnityEngine.Mathf.RoundToInt((float)gameSystem.CLayoutSetting.DialogH * num2);
-				int x = gameSystem.CLayoutSetting.DialogX + (gameSystem.CLayoutSetting.DialogW - num3) / 2;
-				int y = gameSystem.CLayoutSetting.DialogY + (gameSystem.CLayoutSetting.DialogH - num4) / 2;
-				gameSystem.CMenuBase.g.mdWindowDraw(x, y, num3, num4, ref mdWinDrawParts, -1, 100);
+				float fTime = (float)iCount / gameSystem.CMenuBase.DZ_WIN_ANIM_TIME;
+				float fScale = UnityEngine.Mathf.Sin(fTime * UnityEngine.Mathf.PI * 0.5f);
+				int w = UnityEngine.Mathf.RoundToInt(gameSystem.CLayoutSetting.DialogW * fScale);
+				int h = UnityEngine.Mathf.RoundToInt(gameSystem.CLayoutSetting.DialogH * fScale);
+				int x = gameSystem.CLayoutSetting.DialogX + (gameSystem.CLayoutSetting.DialogW - w) / 2;
+				int y = gameSystem.CLayoutSetting.DialogY + (gameSystem.CLayoutSetting.DialogH - h) / 2;
+				gameSystem.CMenuBase.g.mdWindowDraw(x, y, w, h, ref mdWinDrawParts, -1, 100);
 				iCount++;
 				if (iCount > gameSystem.CMenuBase.DZ_WIN_ANIM_TIME)
 				{
@@ -723,13 +722,13 @@ public partial class gameSystem
 			gameSystem.MdWinDrawParts mdWinDrawParts = new gameSystem.MdWinDrawParts(gameSystem.EWinType.WinZ1, gameSystem.EWinWall.Light);
 			if (iCount != -1)
 			{
-				float num = (float)iCount / (float)gameSystem.CMenuBase.DZ_WIN_ANIM_TIME;
-				float num2 = UnityEngine.Mathf.Sin(num * 3.14159274f * 0.5f);
-				int num3 = UnityEngine.Mathf.RoundToInt((float)iW * num2);
-				int num4 = UnityEngine.Mathf.RoundToInt((float)iH * num2);
-				int x = iX + (iW - num3) / 2;
-				int y = iY + (iH - num4) / 2;
-				gameSystem.CMenuBase.g.mdWindowDraw(x, y, num3, num4, ref mdWinDrawParts, -1, 100);
+				float fTime = (float)iCount / gameSystem.CMenuBase.DZ_WIN_ANIM_TIME;
+				float fScale = UnityEngine.Mathf.Sin(fTime * UnityEngine.Mathf.PI * 0.5f);
+				int w = UnityEngine.Mathf.RoundToInt(iW * fScale);
+				int h = UnityEngine.Mathf.RoundToInt(iH * fScale);
+				int x = iX + (iW - w) / 2;
+				int y = iY + (iH - h) / 2;
+				gameSystem.CMenuBase.g.mdWindowDraw(x, y, w, h, ref mdWinDrawParts, -1, 100);
 				iCount++;
 				if (iCount > gameSystem.CMenuBase.DZ_WIN_ANIM_TIME)
 				{
@@ -749,23 +748,23 @@ public partial class gameSystem
 		{
 			// Alpha pulses 60±40 over a 2-second period, which is 60 frames at 30 FPS, driven by
 			// DrawCnt.
-			int num = (int)(2000f / (1000f / Renvitor.Def.FPS));
-			float num2 = (float)(this.DrawCnt % num) / (float)num;
-			int a = 60 + (int)(System.Math.Sin((double)(num2 * 360f) * 3.1415926535897931 / 180.0) * 40.0);
+			int iPeriod = (int)(2000f / (1000f / Renvitor.Def.FPS));
+			float fPhase = (float)(this.DrawCnt % iPeriod) / iPeriod;
+			int a = 60 + (int)(System.Math.Sin(fPhase * 360f * System.Math.PI / 180.0) * 40.0);
 			gameSystem.CMenuBase.g.mdSpriteDrawColor(147, aX, aY, -1, a, aScale, aScale, false);
 		}
 		public void DrawMarkNew(int aX, int aY, int aScale = 100)
 		{
-			int num = (int)(2000f / (1000f / Renvitor.Def.FPS));
-			float num2 = (float)(this.DrawCnt % num) / (float)num;
-			int a = 60 + (int)(System.Math.Sin((double)(num2 * 360f) * 3.1415926535897931 / 180.0) * 40.0);
+			int iPeriod = (int)(2000f / (1000f / Renvitor.Def.FPS));
+			float fPhase = (float)(this.DrawCnt % iPeriod) / iPeriod;
+			int a = 60 + (int)(System.Math.Sin(fPhase * 360f * System.Math.PI / 180.0) * 40.0);
 			gameSystem.CMenuBase.g.mdSpriteDrawColor(146, aX, aY, -1, a, aScale, aScale, false);
 		}
 		public void DrawMarkNewBig(int aX, int aY, int aScale = 100)
 		{
-			int num = (int)(2000f / (1000f / Renvitor.Def.FPS));
-			float num2 = (float)(this.DrawCnt % num) / (float)num;
-			int a = 60 + (int)(System.Math.Sin((double)(num2 * 360f) * 3.1415926535897931 / 180.0) * 40.0);
+			int iPeriod = (int)(2000f / (1000f / Renvitor.Def.FPS));
+			float fPhase = (float)(this.DrawCnt % iPeriod) / iPeriod;
+			int a = 60 + (int)(System.Math.Sin(fPhase * 360f * System.Math.PI / 180.0) * 40.0);
 			gameSystem.CMenuBase.g.mdSpriteDrawColor(146, aX, aY, -1, a, aScale, aScale, false);
 		}
 		public static void SetSSCamDepth(float fDepth)
