@@ -58,10 +58,9 @@ public partial class gameSystem
 		else if (p[0].Equals("CMOVE"))
 		{
 			string label2 = string.Empty;
-			int num = -9999;
-			int move_x = num;
-			int move_y = num;
-			int idx = num;
+			int move_x = -9999;
+			int move_y = -9999;
+			int idx = -9999;
 			if (1 < p.Length)
 			{
 				label2 = this.eve_img_label_get(p[1]);
@@ -71,8 +70,8 @@ public partial class gameSystem
 			// same offset.
 			string label3 = label2.Replace("CHARA_", "FAMILIAR_");
 			int ofs_line_image_tbl_chara_ser = this.get_line_image_tbl(label2);
-			int num2 = 0;
-			int num3 = 0;
+			int ofs_x = 0;
+			int ofs_y = 0;
 			if (2 < p.Length)
 			{
 				move_x = int.Parse(p[2]);
@@ -83,9 +82,9 @@ public partial class gameSystem
 			}
 			// The character's offset is taken before eve_img_req moves it. The table still holds
 			// the old position here, so the difference is the move distance. For example, x=100
-			// moving to 160 gives num2=60.
-			num2 = (move_x == -9999) ? 0 : move_x - (int)this.line_eve_img_tbl[ofs_line_image_tbl_chara_ser].x;
-			num3 = (move_y == -9999) ? 0 : move_y - (int)this.line_eve_img_tbl[ofs_line_image_tbl_chara_ser].y;
+			// moving to 160 gives ofs_x=60.
+			ofs_x = (move_x == -9999) ? 0 : move_x - (int)this.line_eve_img_tbl[ofs_line_image_tbl_chara_ser].x;
+			ofs_y = (move_y == -9999) ? 0 : move_y - (int)this.line_eve_img_tbl[ofs_line_image_tbl_chara_ser].y;
 			// The index is reused for the familiar picture. It is -1 when there is no familiar
 			// picture, and the familiar move below is then skipped.
 			ofs_line_image_tbl_chara_ser = this.get_line_image_tbl(label3);
@@ -101,9 +100,9 @@ public partial class gameSystem
 				// The familiar's target is its current position plus the character's move
 				// distance. A familiar at x=130 therefore ends at 190 when the character moves by
 				// 60.
-				num2 += (int)this.line_eve_img_tbl[ofs_line_image_tbl_chara_ser].x;
-				num3 += (int)this.line_eve_img_tbl[ofs_line_image_tbl_chara_ser].y;
-				this.eve_img_req(label3, -9999, num2, num3, idx, 1, -9999f, -9999f);
+				ofs_x += (int)this.line_eve_img_tbl[ofs_line_image_tbl_chara_ser].x;
+				ofs_y += (int)this.line_eve_img_tbl[ofs_line_image_tbl_chara_ser].y;
+				this.eve_img_req(label3, -9999, ofs_x, ofs_y, idx, 1, -9999f, -9999f);
 			}
 		}
 		else if (p[0].Equals("CSHAKE"))
@@ -130,7 +129,6 @@ public partial class gameSystem
 			int r = 0;
 			int g = 0;
 			int b = 0;
-			int num4 = 0;
 			int i2 = 0;
 			int fade_time2 = 30;
 			if (1 < p.Length)
@@ -197,20 +195,20 @@ public partial class gameSystem
 		else if (p[0].Equals("SPOT"))
 		{
 			string label6 = string.Empty;
-			int num5 = -1;
+			int spot_idx = -1;
 			if (1 < p.Length)
 			{
 				label6 = this.eve_img_label_get(p[1]);
-				num5 = this.get_line_image_tbl(label6);
+				spot_idx = this.get_line_image_tbl(label6);
 			}
 			// Dims every picture whose label contains "CHARA" to 0x7F7F7F, then restores the
-			// chosen one. With no argument num5 stays -1, so every character is dimmed.
+			// chosen one. With no argument spot_idx stays -1, so every character is dimmed.
 			for (int j = 0; j < this.line_eve_img_tbl.Length; j++)
 			{
 				if (this.line_eve_img_tbl[j].label.Contains("CHARA"))
 				{
 					this.line_eve_img_tbl[j].color_set(8355711);
-					if (j == num5)
+					if (j == spot_idx)
 					{
 						this.line_eve_img_tbl[j].color_revert();
 					}
@@ -269,7 +267,7 @@ public partial class gameSystem
 				Vector3 vec = new Vector3(this.float_Parse(p[4]), this.float_Parse(p[5]), this.float_Parse(p[6]));
 				// Field of view and rotation are optional. They fall back to the current event
 				// field of view and to 0.
-				float num6 = (p.Length <= 7) ? this.event_cam_fview : this.float_Parse(p[7]);
+				float fview = (p.Length <= 7) ? this.event_cam_fview : this.float_Parse(p[7]);
 				float direct = (8 >= p.Length) ? 0f : this.float_Parse(p[8]);
 				if (9 < p.Length)
 				{
@@ -277,7 +275,7 @@ public partial class gameSystem
 					// CAM, VIEWPORT, CHR3D, STR, RECT and SPRITE commands that leave it out.
 					this.eve_ease_type = p[9];
 				}
-				this.event_camera_set(pos, vec, num6, direct, this.eve_ease_type);
+				this.event_camera_set(pos, vec, fview, direct, this.eve_ease_type);
 			}
 		}
 		else if (p[0].Equals("VIEWPORT3D"))
@@ -288,13 +286,13 @@ public partial class gameSystem
 				int y = this.int_Parse(p[2]);
 				int width = this.int_Parse(p[3]);
 				int height = this.int_Parse(p[4]);
-				int num7 = (p.Length <= 5) ? 0 : this.int_Parse(p[5]);
+				int view_idx = (p.Length <= 5) ? 0 : this.int_Parse(p[5]);
 				float time2 = (6 >= p.Length) ? 0f : this.float_Parse(p[6]);
 				if (7 < p.Length)
 				{
 					this.eve_ease_type = p[7];
 				}
-				this.eve_view3d_req(num7, new Rect((float)x3, (float)y, (float)width, (float)height), time2, this.eve_ease_type);
+				this.eve_view3d_req(view_idx, new Rect(x3, y, width, height), time2, this.eve_ease_type);
 			}
 		}
 		else if (p[0].Equals("VIEWPORT2D"))
@@ -305,13 +303,13 @@ public partial class gameSystem
 				int y2 = this.int_Parse(p[2]);
 				int width2 = this.int_Parse(p[3]);
 				int height2 = this.int_Parse(p[4]);
-				int num8 = (p.Length <= 5) ? 0 : this.int_Parse(p[5]);
+				int view_idx = (p.Length <= 5) ? 0 : this.int_Parse(p[5]);
 				float time3 = (6 >= p.Length) ? 0f : this.float_Parse(p[6]);
 				if (7 < p.Length)
 				{
 					this.eve_ease_type = p[7];
 				}
-				this.eve_view2d_req(num8, new Rect((float)x4, (float)y2, (float)width2, (float)height2), time3, this.eve_ease_type);
+				this.eve_view2d_req(view_idx, new Rect(x4, y2, width2, height2), time3, this.eve_ease_type);
 			}
 		}
 		else if (p[0].Equals("CHR3D"))
@@ -324,8 +322,8 @@ public partial class gameSystem
 				int mode = this.mdl_num_get(p[1], true);
 				if (mode != -1)
 				{
-					int num9 = this.event_chr_idx_get(mode);
-					if (num9 != -1)
+					int chr_idx = this.event_chr_idx_get(mode);
+					if (chr_idx != -1)
 					{
 						Vector3 pos2 = this.event_chr_pos_get(this.float_Parse(p[2]), this.float_Parse(p[3]), this.float_Parse(p[4]));
 						Vector3 rot = this.event_chr_rot_get((5 >= p.Length) ? 0f : this.float_Parse(p[5]));
@@ -333,8 +331,8 @@ public partial class gameSystem
 						int type = (7 >= p.Length) ? 0 : this.int_Parse(p[7]);
 						// The optional trailing index selects one of several instances of the same
 						// model. It defaults to 0.
-						int num10 = (8 >= p.Length) ? 0 : this.int_Parse(p[8]);
-						this.event_chr_make(num9, mode, pos2, rot, local_scale, 0, type, num10);
+						int layer = (8 >= p.Length) ? 0 : this.int_Parse(p[8]);
+						this.event_chr_make(chr_idx, mode, pos2, rot, local_scale, 0, type, layer);
 						result = true;
 					}
 				}
@@ -352,8 +350,8 @@ public partial class gameSystem
 					{
 						index = this.int_Parse(p[6]);
 					}
-					int num11 = this.event_chr_idx_get(mode2, index);
-					if (num11 != -1)
+					int chr_idx = this.event_chr_idx_get(mode2, index);
+					if (chr_idx != -1)
 					{
 						float r2 = this.float_Parse(p[2]);
 						float g2 = this.float_Parse(p[3]);
@@ -364,7 +362,7 @@ public partial class gameSystem
 						{
 							this.eve_ease_type = p[8];
 						}
-						this.event_chr_col_set(num11, r2, g2, b2, a2, time4, this.eve_ease_type);
+						this.event_chr_col_set(chr_idx, r2, g2, b2, a2, time4, this.eve_ease_type);
 					}
 				}
 			}
@@ -381,8 +379,8 @@ public partial class gameSystem
 					{
 						index2 = this.int_Parse(p[5]);
 					}
-					int num12 = this.event_chr_idx_get(mode3, index2);
-					if (num12 != -1)
+					int chr_idx = this.event_chr_idx_get(mode3, index2);
+					if (chr_idx != -1)
 					{
 						float move_x2 = this.float_Parse(p[2]);
 						float move_y2 = this.float_Parse(p[3]);
@@ -392,7 +390,7 @@ public partial class gameSystem
 						{
 							this.eve_ease_type = p[7];
 						}
-						this.event_chr_mov_set(num12, move_x2, move_y2, move_z, time5, this.eve_ease_type);
+						this.event_chr_mov_set(chr_idx, move_x2, move_y2, move_z, time5, this.eve_ease_type);
 					}
 				}
 			}
@@ -410,10 +408,10 @@ public partial class gameSystem
 					{
 						index3 = this.int_Parse(p[3]);
 					}
-					int num13 = this.event_chr_idx_get(mode4, index3);
-					if (num13 != -1)
+					int chr_idx = this.event_chr_idx_get(mode4, index3);
+					if (chr_idx != -1)
 					{
-						this.event_chr_layer_set(num13, layer);
+						this.event_chr_layer_set(chr_idx, layer);
 					}
 				}
 			}
@@ -430,12 +428,12 @@ public partial class gameSystem
 					{
 						index4 = this.int_Parse(p[2]);
 					}
-					int num14 = this.event_chr_idx_get(mode5, index4);
-					if (num14 != -1)
+					int chr_idx = this.event_chr_idx_get(mode5, index4);
+					if (chr_idx != -1)
 					{
-						this.event_chr_vis(num14, 0);
+						this.event_chr_vis(chr_idx, 0);
 						// The model is hidden before it is removed.
-						this.event_chr_kill(num14);
+						this.event_chr_kill(chr_idx);
 					}
 				}
 			}
@@ -452,10 +450,10 @@ public partial class gameSystem
 					{
 						index5 = this.int_Parse(p[2]);
 					}
-					int num15 = this.event_chr_idx_get(mode6, index5);
-					if (num15 != -1)
+					int chr_idx = this.event_chr_idx_get(mode6, index5);
+					if (chr_idx != -1)
 					{
-						this.event_chr_vis(num15, 1);
+						this.event_chr_vis(chr_idx, 1);
 					}
 				}
 			}
@@ -472,10 +470,10 @@ public partial class gameSystem
 					{
 						index6 = this.int_Parse(p[2]);
 					}
-					int num16 = this.event_chr_idx_get(mode7, index6);
-					if (num16 != -1)
+					int chr_idx = this.event_chr_idx_get(mode7, index6);
+					if (chr_idx != -1)
 					{
-						this.event_chr_vis(num16, 0);
+						this.event_chr_vis(chr_idx, 0);
 					}
 				}
 			}
@@ -492,10 +490,10 @@ public partial class gameSystem
 					{
 						index7 = this.int_Parse(p[3]);
 					}
-					int num17 = this.event_chr_idx_get(mode8, index7);
-					if (num17 != -1)
+					int chr_idx = this.event_chr_idx_get(mode8, index7);
+					if (chr_idx != -1)
 					{
-						this.event_chr_anim_set(num17, p[2]);
+						this.event_chr_anim_set(chr_idx, p[2]);
 					}
 				}
 			}
@@ -504,15 +502,15 @@ public partial class gameSystem
 		{
 			if (4 < p.Length)
 			{
-				int num18 = this.mdl_num_get(p[1], true);
-				if (num18 != -1)
+				int mdl_no = this.mdl_num_get(p[1], true);
+				if (mdl_no != -1)
 				{
 					Vector2 pos_2d = this.event_2d_pos_get(p[2], p[3]);
 					Vector3 vec2 = this.event_chr_rot_get(this.float_Parse(p[4]));
 					int ord = (5 >= p.Length) ? 0 : this.int_Parse(p[5]);
 					// Effect speed is always 0 from scripts.
 					float speed = 0f;
-					this.event_efe2d_req(num18, pos_2d.x, pos_2d.y, vec2.y, speed, ord);
+					this.event_efe2d_req(mdl_no, pos_2d.x, pos_2d.y, vec2.y, speed, ord);
 				}
 			}
 		}
@@ -520,14 +518,14 @@ public partial class gameSystem
 		{
 			if (5 < p.Length)
 			{
-				int num19 = this.mdl_num_get(p[1], true);
-				if (num19 != -1)
+				int mdl_no = this.mdl_num_get(p[1], true);
+				if (mdl_no != -1)
 				{
 					Vector3 pos3 = this.event_chr_pos_get(this.float_Parse(p[2]), this.float_Parse(p[3]), this.float_Parse(p[4]));
 					Vector3 vec3 = this.event_chr_rot_get(this.float_Parse(p[5]));
 					int ord2 = (6 >= p.Length) ? 0 : this.int_Parse(p[6]);
 					float speed2 = 0f;
-					this.event_efe3d_req(num19, pos3, vec3, speed2, ord2);
+					this.event_efe3d_req(mdl_no, pos3, vec3, speed2, ord2);
 				}
 			}
 		}
@@ -580,10 +578,10 @@ public partial class gameSystem
 				if (!text2.Equals(string.Empty))
 				{
 					int idx3 = 0;
-					int num20 = this.line_eve_label_idx_get(text2, idx3);
-					if (num20 != -1)
+					int label_idx = this.line_eve_label_idx_get(text2, idx3);
+					if (label_idx != -1)
 					{
-						this.line_eve_idx = num20;
+						this.line_eve_idx = label_idx;
 						// After moving the line index, the message is advanced and reading breaks,
 						// so the jumped-to line runs on the next pass instead of the rest of this
 						// one.
@@ -770,14 +768,14 @@ public partial class gameSystem
 				// Unlike STR and SPRITE, alpha here is left at 0 and comes from p[9] (default 255)
 				// at the call below. RGB 10,20,30 with alpha 128 packs to 0x800A141E.
 				int col = (8 >= p.Length) ? 16777215 : (this.int_Parse(p[8]) & 255 | (this.int_Parse(p[7]) & 255) << 8 | (this.int_Parse(p[6]) & 255) << 16 | 0);
-				int num23 = (9 >= p.Length) ? 255 : this.int_Parse(p[9]);
+				int alpha = (9 >= p.Length) ? 255 : this.int_Parse(p[9]);
 				int idx7 = (10 >= p.Length) ? 0 : this.int_Parse(p[10]);
 				float time7 = (11 >= p.Length) ? 0f : this.float_Parse(p[11]);
 				if (12 < p.Length)
 				{
 					this.eve_ease_type = p[12];
 				}
-				this.eve_rect_req(tag3, r3, col | (num23 & 255) << 24, idx7, time7, this.eve_ease_type);
+				this.eve_rect_req(tag3, r3, col | (alpha & 255) << 24, idx7, time7, this.eve_ease_type);
 			}
 		}
 		else if (p[0].Equals("RECT_OFF"))
@@ -797,13 +795,13 @@ public partial class gameSystem
 				int order = (4 >= p.Length) ? 0 : this.int_Parse(p[4]);
 				int vtype2 = (5 >= p.Length) ? 0 : this.int_Parse(p[5]);
 				int col2 = (8 >= p.Length) ? 16777215 : (this.int_Parse(p[8]) & 255 | (this.int_Parse(p[7]) & 255) << 8 | (this.int_Parse(p[6]) & 255) << 16 | -16777216);
-				int num24 = (9 >= p.Length) ? 100 : this.int_Parse(p[9]);
+				int alpha = (9 >= p.Length) ? 100 : this.int_Parse(p[9]);
 				float time8 = (10 >= p.Length) ? 0f : this.float_Parse(p[10]);
 				if (11 < p.Length)
 				{
 					this.eve_ease_type = p[11];
 				}
-				this.eve_sprite_req(sprite_name, p2, col2, num24, vtype2, order, time8, this.eve_ease_type);
+				this.eve_sprite_req(sprite_name, p2, col2, alpha, vtype2, order, time8, this.eve_ease_type);
 			}
 		}
 		else if (p[0].Equals("FINGER"))
@@ -856,22 +854,21 @@ public partial class gameSystem
 		}
 		else if (p[0].Equals("TUTO"))
 		{
-			int num25 = 1;
-			if (num25 < p.Length)
+			if (1 < p.Length)
 			{
 				string[] array = null;
 				int i6;
-				if (num25 + 1 < p.Length)
+				if (2 < p.Length)
 				{
 					// Everything after the tutorial command name is passed on as its argument
 					// array. The array is null when there are no arguments.
-					array = new string[p.Length - (num25 + 1)];
+					array = new string[p.Length - 2];
 					for (i6 = 0; i6 < array.Length; i6++)
 					{
-						array[i6] = p[i6 + (num25 + 1)];
+						array[i6] = p[i6 + 2];
 					}
 				}
-				this.event_tutorial_cmd_req(p[num25], array);
+				this.event_tutorial_cmd_req(p[1], array);
 			}
 		}
 		else if (p[0].Equals("JUMP_TOP"))
@@ -1023,7 +1020,7 @@ public partial class gameSystem
 	/// </summary>
 	private int eve_img_ctrl()
 	{
-		int num = 0;
+		int ret = 0;
 		int count = this.line_eve_img_tbl.Length;
 		int[] array = new int[count];
 		int i = 0;
@@ -1043,24 +1040,24 @@ public partial class gameSystem
 			int k = array[j];
 			if (this.line_eve_img_tbl[k].enable != 0)
 			{
-				int num2 = this.line_eve_img_tbl[k].spr_pri;
+				int pri_k = this.line_eve_img_tbl[k].spr_pri;
 				for (i = j + 1; i < count; i++)
 				{
 					int l = array[i];
 					if (this.line_eve_img_tbl[l].enable != 0)
 					{
-						int num3 = this.line_eve_img_tbl[l].spr_pri;
-						if (num2 > num3)
+						int pri_l = this.line_eve_img_tbl[l].spr_pri;
+						if (pri_k > pri_l)
 						{
-							int num4 = array[j];
+							int tmp = array[j];
 							array[j] = array[i];
-							array[i] = num4;
+							array[i] = tmp;
 							// Reloads both priorities after the swap so later comparisons in this
 							// pass use the new front entry.
 							k = array[j];
 							l = array[i];
-							num2 = this.line_eve_img_tbl[k].spr_pri;
-							num3 = this.line_eve_img_tbl[l].spr_pri;
+							pri_k = this.line_eve_img_tbl[k].spr_pri;
+							pri_l = this.line_eve_img_tbl[l].spr_pri;
 						}
 					}
 				}
@@ -1071,18 +1068,18 @@ public partial class gameSystem
 			int k = array[j];
 			if (this.line_eve_img_tbl[k].enable != 0)
 			{
-				int num5 = this.line_eve_img_tbl[k].draw_ctrl(Renvitor.Wk.game_system);
-				if ((num5 & 2) != 0)
+				int flg = this.line_eve_img_tbl[k].draw_ctrl(Renvitor.Wk.game_system);
+				if ((flg & 2) != 0)
 				{
-					num |= 2;
+					ret |= 2;
 				}
-				if ((num5 & 1) != 0)
+				if ((flg & 1) != 0)
 				{
-					num |= 1;
+					ret |= 1;
 				}
 			}
 		}
-		return num;
+		return ret;
 	}
 
 	/// <summary>
