@@ -29,9 +29,9 @@ public partial class GSYS {
 	}
 	public static int get_version_file_wait() { return cgi_version.ret; }
 
-	public static void save_version_no(int num, int num99) {
-		PlayerPrefs.SetInt("version_no", num);
-		PlayerPrefs.SetInt("csv_version_no", num99);
+	public static void save_version_no(int version_no, int csv_version_no) {
+		PlayerPrefs.SetInt("version_no", version_no);
+		PlayerPrefs.SetInt("csv_version_no", csv_version_no);
 		PlayerPrefs.Save();
 	}
 }

@@ -1074,9 +1074,9 @@ public partial class gameSystem
 	}
 		
 	public static void save_file_vertion() {
-		int num = download_file_ver_check( 99999 );
-		int num99 = chk_csv_version_num( "99999" );
-		GSYS.save_version_no(num,num99);
+		int version_no = download_file_ver_check( 99999 );
+		int csv_version_no = chk_csv_version_num( "99999" );
+		GSYS.save_version_no(version_no,csv_version_no);
 	}
 
 	/// <summary>
