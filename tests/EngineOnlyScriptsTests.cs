@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The first commit's scripts that need only the engine, driven through the stand-in's frame loop.
+// The game's scripts that need only the engine, driven through the stand-in's frame loop.
 [Collection("engine")]
 public class EngineOnlyScriptsTests
 {

@@ -22,7 +22,7 @@ public class JobBattleTests
 		new GameObject("View").transform.SetParent(ss.transform, false);
 	}
 
-	// The only errors allowed: the first-commit log of a girl's model bundle missing (no art ships).
+	// The only errors allowed: the game's log of a girl's model bundle missing (no art ships).
 	static void AssertClean() => Assert.All(Host.Errors, e => Assert.StartsWith("Error =", e));
 
 	static void TapUntil(float x, float y, string text)

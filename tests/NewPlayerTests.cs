@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// A new player's menus: the forced tutorials that the first commit opens with the error window.
+// A new player's menus: the forced tutorials that the game opens with the error window.
 [Collection("engine")]
 public class NewPlayerTests
 {
