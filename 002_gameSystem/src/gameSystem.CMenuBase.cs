@@ -34,12 +34,12 @@ public partial class gameSystem
 			}
 			else if (aIdx == this._slideList.ItemNo - 1 && UnityEngine.Mathf.Abs(this.m_aWebImg[this._slideList.ItemNo].X - this.m_vDstPos.x) < 1f)
 			{
-				bx = (by = 0);
+				bx = by = 0;
 				flag = false;
 			}
 			else if (aIdx < this._slideList.ItemNo - 1)
 			{
-				bx = (by = 0);
+				bx = by = 0;
 				flag = false;
 			}
 			else

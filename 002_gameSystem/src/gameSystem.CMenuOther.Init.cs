@@ -83,7 +83,7 @@ public partial class gameSystem
 			if (global::gameSystem.CServerBridge.s_iServRet < 0)
 			{
 				sz = global::Msg.MSG.ERROR_SERVER_TRANS;
-				sz2 = (sz3 = string.Empty);
+				sz2 = sz3 = string.Empty;
 			}
 			global::gameSystem.CMenuBase.g.mdStringSize(KEY_DIR_8);
 			global::gameSystem.CMenuBase.g.mdStringColor(-13172736);

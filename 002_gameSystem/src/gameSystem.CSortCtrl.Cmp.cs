@@ -180,14 +180,14 @@ public partial class gameSystem
 			}
 			if (iSortId != -1)
 			{
-				m_iSelectedSort = (m_iOldSort = iSortId);
+				m_iSelectedSort = m_iOldSort = iSortId;
 			}
 			m_bForce = true;
 		}
 
 		public void SortReset()
 		{
-			m_iSelectedSort = (m_iOldSort = 0);
+			m_iSelectedSort = m_iOldSort = 0;
 		}
 
 		public void SetEquipMagic()

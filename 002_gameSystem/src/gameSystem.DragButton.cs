@@ -541,7 +541,7 @@ public partial class gameSystem
 		{
 			return 0;
 		}
-		addX = (addY = 0);
+		addX = addY = 0;
 		if (this.drag_btn_stat[drag_id] == 1 || this.drag_btn_spdx[drag_id] != 0 || this.drag_btn_spdy[drag_id] != 0 || this.drag_btn_hoseix[drag_id] != 0 || this.drag_btn_hoseiy[drag_id] != 0)
 		{
 			if (this.drag_btn_mode[drag_id] == 0)
