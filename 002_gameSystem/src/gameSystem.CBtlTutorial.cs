@@ -1,6 +1,0 @@
-public partial class gameSystem
-{
-    public partial class CBtlTutorial
-    {
-    }
-}
