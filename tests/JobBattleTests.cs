@@ -175,13 +175,10 @@ public class JobBattleTests
 		AssertClean();
 	}
 
-	// A sub-element orb tapped puts its element in the gauge; with three fire the burst casts the
-	// element spell, which starts the chain; then the pause menu's バトルを中止 > はい goes back to the
-	// stage's quests, the stamina as the server holds it.
-	[Fact]
-	public void An_orb_tapped_in_feeds_the_burst_and_a_retire_goes_back_to_the_quests()
+	// Home > 1人たたかう > the world > the stage > スライムの群れ > party > the helper ミズキ: its battle.
+	static Scene QuestBattle(string name)
 	{
-		using Scene scene = Jobs.Home("battle-elements");
+		Scene scene = Jobs.Home(name);
 		gameSystem g = scene.game;
 		Jobs.PastNotices();
 		TapUntil(521, 553, "はじまりの森");
@@ -190,6 +187,17 @@ public class JobBattleTests
 		TapUntil(720, 480, "クエストに行く");
 		TapUntil(500, 80, "ミズキ");
 		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Battle; i++) { if (i % 60 == 0) Host.Tap(400, 400); Host.Frame(); }
+		return scene;
+	}
+
+	// A sub-element orb tapped puts its element in the gauge; with three fire the burst casts the
+	// element spell, which starts the chain; then the pause menu's バトルを中止 > はい goes back to the
+	// stage's quests, the stamina as the server holds it.
+	[Fact]
+	public void An_orb_tapped_in_feeds_the_burst_and_a_retire_goes_back_to_the_quests()
+	{
+		using Scene scene = QuestBattle("battle-elements");
+		gameSystem g = scene.game;
 		for (int i = 0; i < 900 && !Host.Screen().Any(l => l.StartsWith("SubElement_0 (40, 150)")); i++) Host.Frame();
 		Host.Frames(80);		// born, then settled in its place
 		Host.Tap(40, 150); Host.Frames(120);
@@ -220,15 +228,7 @@ public class JobBattleTests
 	[Fact]
 	public void A_second_swipe_while_the_burst_list_turns_keeps_its_shown_and_cast_spell_one()
 	{
-		using Scene scene = Jobs.Home("battle-swipe");
-		gameSystem g = scene.game;
-		Jobs.PastNotices();
-		TapUntil(521, 553, "はじまりの森");
-		TapUntil(496, 392, "森の入口");
-		TapUntil(720, 480, "スライムの群れ");
-		TapUntil(720, 480, "クエストに行く");
-		TapUntil(500, 80, "ミズキ");
-		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Battle; i++) { if (i % 60 == 0) Host.Tap(400, 400); Host.Frame(); }
+		using Scene scene = QuestBattle("battle-swipe");
 		Host.Frames(300);
 		CZSwipeList list = GameObject.Find("BtlUICanvas").GetComponent<CZTaskBtlUI>().GetSwipeList();
 		Host.Drag(282, 180, 182, 180, 5); Host.Frames(3);
