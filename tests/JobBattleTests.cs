@@ -237,7 +237,7 @@ public class JobBattleTests
 	}
 
 	[Fact]
-	public void A_box_exactly_full_goes_to_the_quests_and_too_little_stamina_does_not_start_one()
+	public void A_box_exactly_full_goes_to_the_quests_and_too_little_stamina_does_not_start_one_and_a_cost_down_to_the_maximum_is_spent()
 	{
 		using Scene scene = Jobs.Home("battle-stamina");
 		gameSystem g = scene.game;
@@ -254,6 +254,11 @@ public class JobBattleTests
 		Assert.False(Jobs.Shows(Msg.MSG.QUEST_NO_STAMINA), Jobs.ScreenText());
 		Assert.True(Jobs.Shows("スライムの群れ"));
 		Assert.Equal((3, Menu), (g._workUser.stamina, g.gameLibWork.gamPha));
+		g._workUser.stamina = scene.server.Player.action_pt = 105;		// above the maximum: the quest's 5 bring it to it
+		TapUntil(720, 480, "クエストに行く");
+		TapUntil(500, 80, "ミズキ");
+		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Battle; i++) { if (i % 60 == 0) Host.Tap(400, 400); Host.Frame(); }
+		Assert.Equal((100, 100), (g._workUser.stamina, scene.server.Player.action_pt));
 	}
 
 	[Fact]

@@ -589,10 +589,9 @@ public partial class gameSystem
 		public int Stamina { get { return this.stamina; } }
 		public void SetStamina(int value)
 		{
-			// Values outside 0 to StaminaMax - 1 are dropped without clamping, so an AddStamina
-			// that would overflow leaves stamina unchanged. Because StaminaMax itself is rejected,
-			// IsStaminaMax can only be true if stamina was set some other way.
-			if (0 <= value && value < CGameSetting.StaminaMax)
+			// Values outside 0 to StaminaMax are dropped without clamping, so an AddStamina
+			// that would overflow leaves stamina unchanged.
+			if (0 <= value && value <= CGameSetting.StaminaMax)
 			{
 				this.stamina = value;
 			}
@@ -615,7 +614,7 @@ public partial class gameSystem
 		public void SetRaidStamina(int value)
 		{
 			// Same range rule as SetStamina, also bounded by StaminaMax.
-			if (0 <= value && value < CGameSetting.StaminaMax)
+			if (0 <= value && value <= CGameSetting.StaminaMax)
 			{
 				this.raidStamina = value;
 			}
