@@ -185,9 +185,15 @@ public class JobBattleTests
 		TapUntil(496, 392, "森の入口");
 		TapUntil(720, 480, "スライムの群れ");
 		TapUntil(720, 480, "クエストに行く");
+		HelperToBattle(g);
+		return scene;
+	}
+
+	// The party's go > the helper ミズキ (girl 102): till the battle starts.
+	static void HelperToBattle(gameSystem g)
+	{
 		TapUntil(500, 80, "ミズキ");
 		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Battle; i++) { if (i % 60 == 0) Host.Tap(400, 400); Host.Frame(); }
-		return scene;
 	}
 
 	// A sub-element orb tapped puts its element in the gauge; with three fire the burst casts the
@@ -256,8 +262,7 @@ public class JobBattleTests
 		Assert.Equal((3, Menu), (g._workUser.stamina, g.gameLibWork.gamPha));
 		g._workUser.stamina = scene.server.Player.action_pt = 105;		// above the maximum: the quest's 5 bring it to it
 		TapUntil(720, 480, "クエストに行く");
-		TapUntil(500, 80, "ミズキ");
-		for (int i = 0; i < 300 && g.gameLibWork.gamPha != Battle; i++) { if (i % 60 == 0) Host.Tap(400, 400); Host.Frame(); }
+		HelperToBattle(g);
 		Assert.Equal((100, 100), (g._workUser.stamina, scene.server.Player.action_pt));
 	}
 
